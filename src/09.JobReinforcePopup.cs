@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using HDSound;
 
-using PD;
-using PA;
 
 public class JobReinforcePopup : DormeBex.PopupBase
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Text;
 
-using PD;
 
 public class LanguagePopup : DormeBex.PopupBase
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Text;
 using DormeBex;
-using HDLanguage;
 
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Text;
 using DormeBex;
-using HDLanguage;
 
 /// <summary>
 /// Confirmation popup that repairs every damaged item equipped in the five dungeons for one gold

@@ -1,11 +1,8 @@
 using UnityEngine;
 using LitJson;
 using DormeBex;
-using HDLanguage;
 using HDSound;
 using LanviRex;
-using HDSaveData;
-using BR;
 using System.Text;
 using Model;
 

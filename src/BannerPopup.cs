@@ -1,8 +1,6 @@
 using System.Resources;
 using UnityEngine;
 using System;
-using HDAchievement;
-using HDColorString;
 using HDDefine;
 using DormeBex;
 using HDSound;

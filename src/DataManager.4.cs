@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using HDTextLanguage;
 using Spine.Unity;
 using System;
-using DG.Tweening;
 using DormeBex;
 using System.Text;
 using LitJson;

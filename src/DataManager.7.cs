@@ -5,7 +5,6 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 public partial class DataManager : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using HDDefine;
 using HDStruct;
 using HDTextLanguage;
-using Stores;
 using System;
 using System.Collections;
 using System.Text;

@@ -3,7 +3,6 @@ using UnityEngine;
 using HDStruct;
 using HDModel;
 using DormeBex;
-using UnityEngine.UI;
 using HDDefine;
 
 public partial class DungeonObject : MonoBehaviour

@@ -2,10 +2,7 @@ using UnityEngine;
 using System;
 using HDTextLanguage;
 using DormeBex;
-using HDSceneLoad;
-using HDData;
 using HDDefine;
-using HDItem;
 using HDModel;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using HDModel;
 using DormeBex;
-using HDUI;
 using HDSound;
 
 /// <summary>

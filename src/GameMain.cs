@@ -1,20 +1,13 @@
-using AssetBundles;
 using HDDefine;
 using HDModel;
-using HDModel.Enum;
-using HDModel.FX;
-using HDModel.Model;
-using HDRx;
 using HDSound;
 using HDTextLanguage;
 using LitJson;
-using OptimizedCode.RuneModel.Enum;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using UnityEngine.Networking;
 
 public class GameMain : SceneBase
 {

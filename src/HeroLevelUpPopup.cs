@@ -1,5 +1,4 @@
 using UnityEngine;
-using HDUI;
 using HDDefine;
 using HDModel;
 using DormeBex;

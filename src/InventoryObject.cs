@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using HDDefine;
 using UnityEngine;
-using MyUtil;
 using HDTextLanguage;
 
 /// <summary>

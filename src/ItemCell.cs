@@ -1,8 +1,6 @@
 using System.Text;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using HDDefine;
-using MyUtil;
 using HDTextLanguage;
 using LanviRex;
 using HDStruct;

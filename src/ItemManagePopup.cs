@@ -1,4 +1,3 @@
-using HDConstants;
 using DormeBex;
 using LitJson;
 using System;

@@ -1,5 +1,4 @@
 using System.Text;
-using HDConstants;
 using DormeBex;
 using LitJson;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Text;
-using HDDungeonState;
 
 /// <summary>
 /// One dungeon card: party heroes, equipped items and, when locked, a list of unlock conditions.

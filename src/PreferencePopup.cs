@@ -1,6 +1,5 @@
 using UnityEngine;
 using DormeBex;
-using HDPopupScrollList;
 using HDTextLanguage;
 using HDModel;
 using HDStruct;

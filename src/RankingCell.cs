@@ -1,4 +1,3 @@
-using BestHTTP;
 using HDDefine;
 using LanviRex;
 using DormeBex;

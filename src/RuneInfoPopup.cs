@@ -1,9 +1,7 @@
 using UnityEngine;
 using HDStruct;
 using HDDefine;
-using HDSingleTonSpace;
 using HDTextLanguage;
-using MYHASH;
 
 /// <summary>
 /// Popup for one rune from the inventory. Setting must run before any click handler, because every

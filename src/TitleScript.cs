@@ -3,7 +3,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using LitJson;
-using PublicDefine;
 using HDTextLanguage;
 
 public class TitleScript : SceneBase

@@ -1,10 +1,5 @@
-using SimpleJSON;
 using System.Collections.Generic;
 using UnityEngine;
-using CodeStage.AntiCheat.ObscuredTypes;
-using CodeStage.AntiCheat.Storage;
-using CodeStage.AntiCheat.Time;
-using DG.Tweening;
 using HDStruct;
 using HDDefine;
 

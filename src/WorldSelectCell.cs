@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Text;
-using HDLanguage;
 
 /// <summary>
 /// One stage button on the world map: shows stage number, boss attribute, earned stars, ticket cost

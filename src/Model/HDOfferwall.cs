@@ -3,7 +3,6 @@ using System.Collections;
 
 using TapjoyUnity;
 
-using TnkAd;
 
 using HDModel;
 using DormeBex;

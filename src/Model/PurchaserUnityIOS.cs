@@ -3,7 +3,6 @@ using System;
 
 using UnityEngine.Purchasing;
 using System.IO;
-using UnityEngine.UI;
 using LitJson;
 using System.Text;
 using System.Collections.Generic;
