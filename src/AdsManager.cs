@@ -68,7 +68,7 @@ public class AdsManager : MonoBehaviour
 
 		m_adsSources.Add(new AdmobWrapper());
 		m_adsSources.Add(new AdmobWrapper2());
-		m_adsSources.Add(new UnityAdsWrapper());
+		m_adsSources.Add(new FacebookWrapper());
 
 		for(int i = 0; i < m_adsSources.Count; i++)
 		{

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Text;
 using DormeBex;
+using HDTextLanguage;
 
 /// <summary>
 /// Confirmation popup that repairs every damaged item equipped in the five dungeons for one gold

@@ -18,7 +18,7 @@ public class ArtifactGambleObject : MonoBehaviour
 
     public GameObject BoxObject;
 
-    public RectEffectScript[] SSRectEffect;
+    public HDRectEffect[] SSRectEffect;
 
     public ParticleSystem OpenEffect;
 
@@ -58,8 +58,8 @@ public class ArtifactGambleObject : MonoBehaviour
                 // 유물일떄만
                 if (DM.GetInventoryItem(mItemIndex).stat.sGrade.Value > 4)
                 {
-                    SSRectEffect[0].PosSetting(RectEffectScript.RectEffectStartPos.TopLeft);
-                    SSRectEffect[1].PosSetting(RectEffectScript.RectEffectStartPos.BottomRight);
+                    SSRectEffect[0].PosSetting(HDRectEffect.RectEffectStartPos.TopLeft);
+                    SSRectEffect[1].PosSetting(HDRectEffect.RectEffectStartPos.BottomRight);
                 }
                 // 아닐때는 끄기
                 else
@@ -142,8 +142,8 @@ public class ArtifactGambleObject : MonoBehaviour
         // 유물일떄만
         if (DM.GetInventoryItem(mItemIndex).stat.sGrade.Value > 4)
         {
-            SSRectEffect[0].PosSetting(RectEffectScript.RectEffectStartPos.TopLeft);
-            SSRectEffect[1].PosSetting(RectEffectScript.RectEffectStartPos.BottomRight);
+            SSRectEffect[0].PosSetting(HDRectEffect.RectEffectStartPos.TopLeft);
+            SSRectEffect[1].PosSetting(HDRectEffect.RectEffectStartPos.BottomRight);
         }
         // 아닐때는 끄기
         else

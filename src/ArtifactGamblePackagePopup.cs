@@ -1,6 +1,7 @@
 using UnityEngine;
 using LitJson;
 using DormeBex;
+using HDTextLanguage;
 using HDSound;
 using LanviRex;
 using System.Text;
@@ -256,7 +257,7 @@ public class ArtifactGamblePackagePopup : PopupBase
 							// reported through sendGetSuperItem.
 							if( weaponInfo.mGrade == HDDefine.Grade.Star6 )
 							{
-								if( HDChat.instance.CanChat() == true )
+								if( HDChat.HDChat.instance.CanChat() == true )
 								{
 									StringBuilder sb = new StringBuilder();
 
@@ -273,7 +274,7 @@ public class ArtifactGamblePackagePopup : PopupBase
 
 									w.WriteObjectEnd();
 
-									HDChat.instance.Send( sb.ToString(), false, "" );
+									HDChat.HDChat.instance.Send( sb.ToString(), false, "" );
 								}
 								
 								DataManager.instance.sendGetSuperItem( DataManager.instance.mNickName, "GambleX10More", weaponInfo.mIndex, weaponInfo.mName, useCost.Value );

@@ -32,7 +32,7 @@ public class ArtifactGamblePopup : PopupBase
 	public GameObject TouchButtonObject;
 	public GameObject BackLightObject;
 	public GameObject BoxObject;
-	public RectEffectScript[] SSRectEffect;
+	public HDRectEffect[] SSRectEffect;
 
 	private UniversalObject mNowGambleUO;
 

@@ -850,7 +850,7 @@ public class CombinationPopup : DormeBex.PopupBase {
 						// A grade 6 result is announced in chat as JSON (name, type 0, weapon
 						// index) when chat is available, and is reported separately either way.
 						if(tempWeaponInfo.mGrade == HDDefine.Grade.Star6){
-							if(HDChat.instance.CanChat()){
+							if(HDChat.HDChat.instance.CanChat()){
 								StringBuilder stringBuilder = new StringBuilder();
 								JsonWriter writer = new JsonWriter(stringBuilder);
 								writer.WriteObjectStart();
@@ -862,7 +862,7 @@ public class CombinationPopup : DormeBex.PopupBase {
 								writer.Write(tempWeaponInfo.mIndex);
 								writer.WriteObjectEnd();
 
-								HDChat.instance.Send(stringBuilder.ToString());
+								HDChat.HDChat.instance.Send(stringBuilder.ToString());
 							}
 
 							DataManager.instance.sendGetSuperItem(DataManager.instance.mNickName, "Mix", 

@@ -149,7 +149,7 @@ public class CombinationResultPopup : DormeBex.PopupBase
 		mObjectIndex = Index;
 		mUO = DM.GetInventoryItem(mObjectIndex);
 		mItemGambleType = wType;
-		mInventoryObject.ItemSetting(Index, isStat: false);
+		mInventoryObject.ItemSetting(Index, false);
 		mNameLabel.text = HDTextLanguage.TextManager.instance.GetText(mUO.UniversalName);
 		// Grade is 1-based, so grade 1 maps to case 0. A grade outside 1..7 leaves the label
 		// colour as it was.
@@ -234,7 +234,7 @@ public class CombinationResultPopup : DormeBex.PopupBase
 	{
 		cost = 0;
 		mUO = DM.GetInventoryItem(mObjectIndex);
-		mInventoryObject.ItemSetting(mObjectIndex, isStat: false);
+		mInventoryObject.ItemSetting(mObjectIndex, false);
 		mNameLabel.text = HDTextLanguage.TextManager.instance.GetText(mUO.UniversalName);
 		switch (mUO.stat.sGrade.Value - 1)
 		{
@@ -311,7 +311,7 @@ public class CombinationResultPopup : DormeBex.PopupBase
 		else
 		{
 			SelectPopup popup2 = DormeBex.PopupManager.instance.CreatePopup<SelectPopup>(HDDefine.PopupType.SelectPopup);
-			popup2.Setting(HDTextLanguage.TextManager.instance.GetText("MagicStoneLackTitleText"), string.Format(HDTextLanguage.TextManager.instance.GetText("MagicStoneLackCommentText")), isServerBlockPopup: false, MagicStoneLackGotoShop, null, isCancelButton: true);
+			popup2.Setting(HDTextLanguage.TextManager.instance.GetText("MagicStoneLackTitleText"), string.Format(HDTextLanguage.TextManager.instance.GetText("MagicStoneLackCommentText")), false, MagicStoneLackGotoShop, null, true);
 		}
 	}
 
@@ -390,7 +390,7 @@ public class CombinationResultPopup : DormeBex.PopupBase
 	/// </summary>
 	private void ChangeCallback(LanviRex.LanviRexCode netCode, string strResult)
 	{
-		DataManager.instance.TouchBlock(isBlock: false, isProtected: false);
+		DataManager.instance.TouchBlock(false, false);
 		switch (netCode)
 		{
 		case LanviRex.LanviRexCode.NetworkSuccess:
@@ -461,13 +461,13 @@ public class CombinationResultPopup : DormeBex.PopupBase
 			{
 				DataManager.instance.IsAbusingUser = true;
 				SelectPopup popup3 = DormeBex.PopupManager.instance.CreatePopup<SelectPopup>(HDDefine.PopupType.SelectPopup);
-				popup3.Setting(HDTextLanguage.TextManager.instance.GetText("BlockTitleText"), HDTextLanguage.TextManager.instance.GetText("BlockCommentText"), isServerBlockPopup: true, BlockYes, null, isCancelButton: false);
+				popup3.Setting(HDTextLanguage.TextManager.instance.GetText("BlockTitleText"), HDTextLanguage.TextManager.instance.GetText("BlockCommentText"), true, BlockYes, null, false);
 				break;
 			}
 			case -1:
 			{
 				SelectPopup popup3 = DormeBex.PopupManager.instance.CreatePopup<SelectPopup>(HDDefine.PopupType.SelectPopup);
-				popup3.Setting(HDTextLanguage.TextManager.instance.GetText("NetworkErrorTitleText"), HDTextLanguage.TextManager.instance.GetText("NetworkErrorCommentText"), isServerBlockPopup: true, ErrorCallback, null, isCancelButton: false);
+				popup3.Setting(HDTextLanguage.TextManager.instance.GetText("NetworkErrorTitleText"), HDTextLanguage.TextManager.instance.GetText("NetworkErrorCommentText"), true, ErrorCallback, null, false);
 				break;
 			}
 			case -2:
@@ -480,18 +480,18 @@ public class CombinationResultPopup : DormeBex.PopupBase
 				DataManager.instance.sActionCount.Value = int.Parse(jsonData["action_count"].ToString());
 				DataManager.instance.SaveDataFile();
 				SelectPopup popup3 = DormeBex.PopupManager.instance.CreatePopup<SelectPopup>(HDDefine.PopupType.SelectPopup);
-				popup3.Setting(HDTextLanguage.TextManager.instance.GetText("AbusingTitleText"), HDTextLanguage.TextManager.instance.GetText("AbusingCommentText"), isServerBlockPopup: true, AbusingCheckYes, null, isCancelButton: true);
+				popup3.Setting(HDTextLanguage.TextManager.instance.GetText("AbusingTitleText"), HDTextLanguage.TextManager.instance.GetText("AbusingCommentText"), true, AbusingCheckYes, null, true);
 				break;
 			}
 			case -4:
-				DormeBex.PopupManager.instance.CreateTextPopup(HDTextLanguage.TextManager.instance.GetText("SignTokenErrorText"), isClosedPopup: false, HDDefine.PopupAddType.Overlap);
+				DormeBex.PopupManager.instance.CreateTextPopup(HDTextLanguage.TextManager.instance.GetText("SignTokenErrorText"), false, HDDefine.PopupAddType.Overlap);
 				break;
 			}
 			break;
 		}
 		case LanviRex.LanviRexCode.NetworkPoor:
 		case LanviRex.LanviRexCode.NotReachable:
-			DormeBex.PopupManager.instance.CreateTextPopup(HDTextLanguage.TextManager.instance.GetText("Common_NetworkError"), isClosedPopup: false, HDDefine.PopupAddType.Overlap);
+			DormeBex.PopupManager.instance.CreateTextPopup(HDTextLanguage.TextManager.instance.GetText("Common_NetworkError"), false, HDDefine.PopupAddType.Overlap);
 			break;
 		}
 	}
@@ -557,7 +557,7 @@ public class CombinationResultPopup : DormeBex.PopupBase
 		{
 			// Touches stay blocked until the network callback releases them. This stops a second
 			// reroll while the request is in flight.
-			DataManager.instance.TouchBlock(isBlock: true, isProtected: true);
+			DataManager.instance.TouchBlock(true, true);
 			// The server receives the current stone totals and action counter along with the
 			// action name ResetAbility.
 			string url2 = Common.commonURL + "profiles/action" + "?uuid=" + DataManager.instance.UniqueID + "&action_count=" + DataManager.instance.sActionCount.Value + "&token=" + DataManager.instance.mServerConfirmToken + "&playtime=" + DataManager.instance.sTotalPlayLongTime.Value + "&nowcash=" + DataManager.instance.sCash.Value + "&getcash=" + DataManager.instance.sGetTotalMagicStone.Value + "&usedcash=" + DataManager.instance.sUseTotalMagicStone.Value + "&buycash=" + DataManager.instance.sBuyTotalMagicStone.Value + "&code=" + Model.HDAppCheck.GetCode() + "&appversion=" + Common.Version + "&behavior=" + "ResetAbility" + "&usecash=" + 1 + "&logger=" + NativeManager.Logger + "&ij=" + DataManager.instance.ijCount.Value + "&sp=" + DataManager.instance.spCount.Value + "&purchase_count=" + DataManager.instance.pcCount.Value;
@@ -575,7 +575,7 @@ public class CombinationResultPopup : DormeBex.PopupBase
 			case 5:
 			case 6:
 			{
-				DataManager.instance.TouchBlock(isBlock: true, isProtected: true);
+				DataManager.instance.TouchBlock(true, true);
 				string url = Common.commonURL + "profiles/action" + "?uuid=" + DataManager.instance.UniqueID + "&action_count=" + DataManager.instance.sActionCount.Value + "&token=" + DataManager.instance.mServerConfirmToken + "&playtime=" + DataManager.instance.sTotalPlayLongTime.Value + "&nowcash=" + DataManager.instance.sCash.Value + "&getcash=" + DataManager.instance.sGetTotalMagicStone.Value + "&usedcash=" + DataManager.instance.sUseTotalMagicStone.Value + "&buycash=" + DataManager.instance.sBuyTotalMagicStone.Value + "&code=" + Model.HDAppCheck.GetCode() + "&appversion=" + Common.Version + "&behavior=" + "ResetAbility" + "&usecash=" + 1 + "&logger=" + NativeManager.Logger + "&ij=" + DataManager.instance.ijCount.Value + "&sp=" + DataManager.instance.spCount.Value + "&purchase_count=" + DataManager.instance.pcCount.Value;
 				LanviRex.NetworkManager.instance.DirectWeb_Request(url, ChangeCallback);
 				break;

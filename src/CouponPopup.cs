@@ -64,11 +64,11 @@ public class CouponPopup : DormeBex.PopupBase
 	/// </summary>
 	public void ClickYesButton()
 	{
-		DataManager.instance.TouchBlock(isBlock: true, isProtected: true);
+		DataManager.instance.TouchBlock(true, true);
 		Web_Coupon web_Coupon = new Web_Coupon(null);
 		web_Coupon.mTodayRewardFlag = false;
 		web_Coupon.couponText = CouponTextLabel.text;
-		LanviRex.NetworkManager.instance.Web_Request(web_Coupon, isListCheck: false);
+		LanviRex.NetworkManager.instance.Web_Request(web_Coupon, false);
 	}
 
 	private void DeleteMethod()

@@ -148,7 +148,7 @@ public partial class DataManager : MonoBehaviour
 		}
 		// Only Star6 pulls are announced, as a JSON object with name, type 0 and the weapon index.
 		// Nothing is sent when chat is unavailable.
-		if (weaponInfo.mGrade == Grade.Star6 && HDChat.instance.CanChat())
+		if (weaponInfo.mGrade == Grade.Star6 && HDChat.HDChat.instance.CanChat())
 		{
 			StringBuilder stringBuilder = new StringBuilder();
 			JsonWriter jsonWriter = new JsonWriter(stringBuilder);
@@ -160,7 +160,7 @@ public partial class DataManager : MonoBehaviour
 			jsonWriter.WritePropertyName("index");
 			jsonWriter.Write(weaponInfo.mIndex);
 			jsonWriter.WriteObjectEnd();
-			HDChat.instance.Send(stringBuilder.ToString(), false, string.Empty);
+			HDChat.HDChat.instance.Send(stringBuilder.ToString(), false, string.Empty);
 		}
 		WeaponLevelInfo weaponInfo2 = mWeaponeLevelData.GetWeaponInfo(grade, 1);
 		UniversalObject universalObject = new UniversalObject();
@@ -176,7 +176,7 @@ public partial class DataManager : MonoBehaviour
 		universalObject.stat.sTier.Value = weaponInfo.mTier;
 		universalObject.stat.sMinAtt.Value = UnityEngine.Random.Range(weaponInfo.mAtt.Min, weaponInfo.mAtt.Max);
 		// Max attack is drawn from the rolled minimum upward, so it is never below sMinAtt.
-		universalObject.stat.sMaxAtt.Value = UnityEngine.Random.Range(universalObject.stat.sMinAtt.Value, weaponInfo.mAtt.Max);
+		universalObject.stat.sMaxAtt.Value = UnityEngine.Random.Range((int)universalObject.stat.sMinAtt.Value, weaponInfo.mAtt.Max);
 		universalObject.stat.sAttSpeed.Value = UnityEngine.Random.Range(weaponInfo.mAttSpeed.Min, weaponInfo.mAttSpeed.Max);
 		universalObject.stat.sCriticalDamage.Value = UnityEngine.Random.Range(weaponInfo.mCritical.Min, weaponInfo.mCritical.Max);
 		universalObject.stat.sCriticalPercent.Value = UnityEngine.Random.Range(weaponInfo.mCriticalPercent.Min, weaponInfo.mCriticalPercent.Max);
@@ -237,7 +237,7 @@ public partial class DataManager : MonoBehaviour
 		universalObject.stat.sGrade.Value = (int)(grade + 1);
 		universalObject.stat.sTier.Value = weaponInfo.mTier;
 		universalObject.stat.sMinAtt.Value = UnityEngine.Random.Range(weaponInfo.mAtt.Min, weaponInfo.mAtt.Max);
-		universalObject.stat.sMaxAtt.Value = UnityEngine.Random.Range(universalObject.stat.sMinAtt.Value, weaponInfo.mAtt.Max);
+		universalObject.stat.sMaxAtt.Value = UnityEngine.Random.Range((int)universalObject.stat.sMinAtt.Value, weaponInfo.mAtt.Max);
 		universalObject.stat.sAttSpeed.Value = UnityEngine.Random.Range(weaponInfo.mAttSpeed.Min, weaponInfo.mAttSpeed.Max);
 		universalObject.stat.sCriticalDamage.Value = UnityEngine.Random.Range(weaponInfo.mCritical.Min, weaponInfo.mCritical.Max);
 		universalObject.stat.sCriticalPercent.Value = UnityEngine.Random.Range(weaponInfo.mCriticalPercent.Min, weaponInfo.mCriticalPercent.Max);

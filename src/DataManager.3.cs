@@ -385,7 +385,7 @@ public partial class DataManager : MonoBehaviour
                     // Star6 weapons are announced, and only when chat is available.
                     if (MixWeaponInfo.mGrade == HDDefine.Grade.Star6)
                     {
-                        if (HDChat.instance.CanChat())
+                        if (HDChat.HDChat.instance.CanChat())
                         {
                             StringBuilder sb = new StringBuilder();
                             // The chat message is a JSON object holding the player's nickname, a
@@ -406,7 +406,7 @@ public partial class DataManager : MonoBehaviour
                             
                             writer.WriteObjectEnd();
 
-                            HDChat.instance.Send(sb.ToString(), false, string.Empty);
+                            HDChat.HDChat.instance.Send(sb.ToString(), false, string.Empty);
                         }
                     }
 
@@ -481,7 +481,7 @@ public partial class DataManager : MonoBehaviour
 
                     if (MixWeaponInfo.mGrade == HDDefine.Grade.Star6)
                     {
-                        if (HDChat.instance.CanChat())
+                        if (HDChat.HDChat.instance.CanChat())
                         {
                             StringBuilder sb = new StringBuilder();
                             JsonWriter writer = new JsonWriter(sb);
@@ -499,7 +499,7 @@ public partial class DataManager : MonoBehaviour
 
                             writer.WriteObjectEnd();
 
-                            HDChat.instance.Send(sb.ToString(), false, string.Empty);
+                            HDChat.HDChat.instance.Send(sb.ToString(), false, string.Empty);
                         }
                     }
 
@@ -571,7 +571,7 @@ public partial class DataManager : MonoBehaviour
 
                     if (MixWeaponInfo.mGrade == HDDefine.Grade.Star6)
                     {
-                        if (HDChat.instance.CanChat())
+                        if (HDChat.HDChat.instance.CanChat())
                         {
                             StringBuilder sb = new StringBuilder();
                             JsonWriter writer = new JsonWriter(sb);
@@ -589,7 +589,7 @@ public partial class DataManager : MonoBehaviour
 
                             writer.WriteObjectEnd();
 
-                            HDChat.instance.Send(sb.ToString(), false, string.Empty);
+                            HDChat.HDChat.instance.Send(sb.ToString(), false, string.Empty);
                         }
                     }
 

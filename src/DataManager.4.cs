@@ -59,7 +59,7 @@ public partial class DataManager : MonoBehaviour
     public void SendNotiMessage(int index)
     {
         HDStruct.WeaponInfo _info = mWeaponData.GetWeaponInfo(index);
-        if(_info.mGrade == HDDefine.Grade.Star6 && HDChat.instance.CanChat())
+        if(_info.mGrade == HDDefine.Grade.Star6 && HDChat.HDChat.instance.CanChat())
         {
             StringBuilder builder = new StringBuilder();
             JsonWriter w = new JsonWriter(builder);
@@ -72,7 +72,7 @@ public partial class DataManager : MonoBehaviour
             w.WritePropertyName("index");
             w.Write(_info.mIndex);
             w.WriteObjectEnd();
-            HDChat.instance.Send(builder.ToString(), false);
+            HDChat.HDChat.instance.Send(builder.ToString(), false);
         }
     }
 
@@ -244,7 +244,7 @@ public partial class DataManager : MonoBehaviour
                         // If none is found, the last reroll is kept, which may still be of the
                         // wrong element.
                         if ((int)skillInfo.mSkillType >= 32 && (int)skillInfo.mSkillType <= 38
-                            && skillInfo.mSkillType != attributeSkill && skillInfo.mTargetType == HDDefine.TargetType.TargetSelf && whileCount < 10)
+                            && skillInfo.mSkillType != attributeSkill && skillInfo.mTargetType == HDDefine.SkillTargetType.Single && whileCount < 10)
                         {
                             skillInfo = mSkillActiveInfo[UnityEngine.Random.Range(0, mSkillActiveInfo.Count)];
                             whileCount += 1;
@@ -281,7 +281,7 @@ public partial class DataManager : MonoBehaviour
                         // Does the same for passive skills, whose elemental attack-up types fall
                         // in range 9..15.
                         if ((int)skillInfo.mSkillType >= 9 && (int)skillInfo.mSkillType <= 15
-                            && skillInfo.mSkillType != attributeSkill && skillInfo.mTargetType == HDDefine.TargetType.TargetSelf && whileCount < 10)
+                            && skillInfo.mSkillType != attributeSkill && skillInfo.mTargetType == HDDefine.SkillTargetType.Single && whileCount < 10)
                         {
                             skillInfo = mSkillPassiveInfo[UnityEngine.Random.Range(0, mSkillPassiveInfo.Count)];
                             whileCount += 1;
@@ -408,7 +408,7 @@ public partial class DataManager : MonoBehaviour
             int whileCount = 0;
             while (skillElementFlag)
             {
-                if ((int)skillInfo.mSkillType >= 32 && (int)skillInfo.mSkillType <= 38 && skillInfo.mSkillType != attributeSkill && skillInfo.mTargetType == HDDefine.TargetType.TargetSelf && whileCount < 10)
+                if ((int)skillInfo.mSkillType >= 32 && (int)skillInfo.mSkillType <= 38 && skillInfo.mSkillType != attributeSkill && skillInfo.mTargetType == HDDefine.SkillTargetType.Single && whileCount < 10)
                 {
                     skillInfo = mSkillActiveInfo[UnityEngine.Random.Range(0, mSkillActiveInfo.Count)];
                     whileCount += 1;
@@ -441,7 +441,7 @@ public partial class DataManager : MonoBehaviour
             while (skillElementFlag)
             {
                 if ((int)skillInfo.mSkillType >= 9 && (int)skillInfo.mSkillType <= 15
-                    && skillInfo.mSkillType != attributeSkill && skillInfo.mTargetType == HDDefine.TargetType.TargetSelf && whileCount < 10)
+                    && skillInfo.mSkillType != attributeSkill && skillInfo.mTargetType == HDDefine.SkillTargetType.Single && whileCount < 10)
                 {
                     skillInfo = mSkillPassiveInfo[UnityEngine.Random.Range(0, mSkillPassiveInfo.Count)];
                     whileCount += 1;

@@ -63,7 +63,7 @@ public partial class DataManager : MonoBehaviour
                     }
                     sActionCount.Value = binaryReader.ReadInt32();
                     sAbusingCount.Value = binaryReader.ReadInt32();
-                    DataManager.FirstFlag = binaryReader.ReadBoolean();
+                    FirstFlag = binaryReader.ReadBoolean();
                     sGold.Value = binaryReader.ReadInt64();
                     sCash.Value = binaryReader.ReadInt32();
                     sRebirthPoint.Value = binaryReader.ReadInt32();
@@ -197,7 +197,7 @@ public partial class DataManager : MonoBehaviour
                             // An index of -1 marks an empty slot, which gets no skill info lookup.
                             if (skillItem.nSkillIndex != -1)
                             {
-                                skillItem.mSkillInfo = mSkillData.GetData((HDDefine.Grade)(universalObject.stat.sGrade.Value - 1), universalObject.stat.sTier.Value, loop2 == 0 ? HDDefine.SkillUseType.PROACTIVE : HDDefine.SkillUseType.PASSIVE, skillItem.nSkillIndex);
+                                skillItem.mSkillInfo = mSkillData.GetData((HDDefine.Grade)(universalObject.stat.sGrade.Value - 1), universalObject.stat.sTier.Value, loop2 == 0 ? HDDefine.SkillUseType.Active : HDDefine.SkillUseType.Passive, skillItem.nSkillIndex);
                             }
 
                             //최신 스킬 데이터에서 신화 무기 스킬 슬롯이 줄면서 배열 인덱스 범위를 충족하지 못해 런타임 장비 역직렬화 단계가 중단되는 구간을 방어했습니다.

@@ -12,6 +12,546 @@ using HDSound;
 
 public partial class DataManager : MonoBehaviour {
 
+    #region Game state (fields)
+    // The game's state, saved by SaveDataFile (DataManager.6) and read back by ReadDataFile
+    // (DataManager.7) in the order written there. Each field starts at a new game's value.
+
+    static DataManager _instance = null;
+    /// <summary>
+    /// The one DataManager. The first scene reads it before any scene object could hold one, so
+    /// it is found or created on first use and kept across scene loads.
+    /// </summary>
+    public static DataManager instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = (DataManager)FindObjectOfType(typeof(DataManager));
+                if (_instance == null)
+                {
+                    GameObject dataManagerObject = new GameObject("DataManager");
+                    DontDestroyOnLoad(dataManagerObject);
+                    _instance = dataManagerObject.AddComponent<DataManager>();
+                }
+            }
+            return _instance;
+        }
+    }
+
+    void Awake()
+    {
+        if (_instance == null)
+        {
+            _instance = this;
+            DontDestroyOnLoad(gameObject);
+        }
+        if (_instance == this)
+        {
+            // PreferencePopup keeps the music and sound switches in PlayerPrefs (the copies in
+            // the save file are skipped when it is read), so they are read back from there.
+            mBGMFlag = PlayerPrefs.GetInt("BGM", 1) == 1;
+            mSoundFlag = PlayerPrefs.GetInt("Sound", 1) == 1;
+        }
+        else
+        {
+            Destroy(gameObject);
+        }
+    }
+
+    public GameMain GM = null;
+    public Model.Slack mSlack = new Model.Slack();
+    public StringBuilder sb = null;
+    public StringBuilder DisassembleSB = null;
+    public Vector2 ScreenSize = new Vector2(720f, 1280f);
+
+    // Scene and view
+    public SceneType mSceneState = SceneType.Title;
+    public DungeonType mNowViewDungeon = DungeonType.NormalDungeon1;
+    public DungeonType mBackupDungeonType = DungeonType.NormalDungeon1;
+    public DungeonType NewOpenDungeonType = DungeonType.None;
+    public bool mTownView = false;
+    public bool mWorldMapView = false;
+    public bool mTouchBlockFlag = false;
+    public bool mRebirthingFlag = false;
+    public bool mBackgroundCheck = false;
+    public DateTime mBackgroundModeTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    public bool mExitFlag = false;
+    public bool mIsDungeonResultFlag = false;
+    public int mDungeonCount = 0;
+    public Dictionary<DungeonType, DungeonObject> mDungeonObjectList = new Dictionary<DungeonType, DungeonObject>();
+    public Dictionary<string, UIAtlas> mMonsterAtlas = new Dictionary<string, UIAtlas>();
+    public Dictionary<string, Spine.Unity.SkeletonDataAsset> vSpineData = new Dictionary<string, Spine.Unity.SkeletonDataAsset>();
+
+    // Account, server and device
+    public string UniqueID = string.Empty;
+    public string mServerConfirmToken = string.Empty;
+    public string mNickName = string.Empty;
+    public string mCountryCode = string.Empty;
+    public bool mCountryCodeFlag = false;
+    public string mToken = string.Empty;
+    public bool mGCMInitFlag = false;
+    public HDCountryCode m_eCountryCode = HDCountryCode.None;
+    public SecValueInt32 sActionCount = new SecValueInt32();
+    public SecValueInt32 sAbusingCount = new SecValueInt32();
+    public SecValueInt32 sMacroCheckCount = new SecValueInt32();
+    public bool IsAbusingUser = false;
+    public bool mServerJoinFlag = false;
+    public bool mRankingInfoRefresh = false;
+    // Feature switches sent by the server at sign-in.
+    public bool ServerUseDays3Flag = false;
+    public bool ServerUseWeekFlag = false;
+    public bool ServerUseDailyFlag = false;
+    public bool ServerUseAutoSell = false;
+    public bool FirstFlag = false;
+    public static int DeckBackUp = 0;
+
+    // Save and load
+    public bool LoadDataFileCompleteFlag = false;
+    public bool m_bNowSavingFlag = false;
+    public bool m_bBackupFileLoadFlag = false;
+    public bool NotSaveFlag = false;
+    public int SaveBackupDataCount = 0;
+    public DateTime mLastSaveDateTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+    // Preferences
+    public bool mBGMFlag = true;
+    public bool mSoundFlag = true;
+    public bool mNotiFlag = true;
+
+    // Goods
+    public SecValueInt64 sGold = new SecValueInt64();
+    public SecValueInt32 sCash = new SecValueInt32();
+    public SecValueInt32 sRebirthPoint = new SecValueInt32();
+    public SecValueInt32 sVillagePoint = new SecValueInt32();
+    public SecValueInt32 sMagicPowderPoint = new SecValueInt32();
+    public SecValueInt32 sAutoRepairTicket = new SecValueInt32();
+    public SecValueInt32 sRefundGold = new SecValueInt32();
+    public SecValueInt32 sRefundMagicStone = new SecValueInt32();
+    public SecValueInt32 sRefundMagicPowder = new SecValueInt32();
+    public Dictionary<AttributeType, SecValueInt32> vAttributeStone = NewAttributeGoods();
+    public Dictionary<AttributeType, SecValueInt32> vAttributePowder = NewAttributeGoods();
+
+    // Gamble tickets and prices
+    public SecValueInt32 sGambleNormal = new SecValueInt32();
+    public SecValueInt32 sGambleBest = new SecValueInt32();
+    // One ticket count per ItemGambleType.Define1 to Define6.
+    public SecValueInt32[] sGambleDefines = NewSecInt32Array(6);
+    // Shop prices: the shop's labels show Common.GambleCost in the same order (normal, best, ten).
+    public SecValueInt32 GambleNormalCost = new SecValueInt32(Common.GambleCost[0]);
+    public SecValueInt32 GambleBestCost = new SecValueInt32(Common.GambleCost[1]);
+    public SecValueInt32 GambleBestX10Cost = new SecValueInt32(Common.GambleCost[2]);
+    // The item powder draw (magic powder) and the rune draws (magic stones) have no price in
+    // Common; these follow the other draws.
+    public SecValueInt32 GamblePowderCost = new SecValueInt32(10);
+    public SecValueInt32 sRuneGambleNormalCost = new SecValueInt32(30);
+    public SecValueInt32 sRuneGambleBestCost = new SecValueInt32(100);
+    // Price factor of the "buy again" offers after a draw (0.8 charges 80%).
+    public SecValueFloat NormalGambleDiscount = new SecValueFloat(0.8f);
+    public SecValueFloat BestGambleDiscount = new SecValueFloat(0.8f);
+    public List<UniversalObject> mGamble10UOList = new List<UniversalObject>();
+    // Kept in the save only; one value per Grade.
+    public SecValueInt32[] sGradeTierBackup = NewSecInt32Array((int)Grade.Star7 + 1);
+
+    // Dungeon tickets: seconds to the next ticket and whether one is charging. The gold, treasure
+    // and world ticket counts are in DataManager.8.
+    public SecValueInt32 mSpecialTicket = new SecValueInt32(Common.SpecialTicketMax);
+    public float SpecialTicketTime = Common.SpecialTicketCreateTime;
+    public bool SpecialTicketChargeFlag = false;
+    public float GoldTicketTime = Common.GoldTicketCreateTime;
+    public bool GoldTicketChargeFlag = false;
+    public float TreasureTicketTime = Common.TreasureTicketCreateTime;
+    public bool TreasureTicketChargeFlag = false;
+    public float WorldTicketTime = Common.WorldTicketCreateTime;
+    public bool WorldTicketChargeFlag = false;
+    public bool TicketRefreshFlag = false;
+    public bool Update16FirstFreeFlag = false;
+
+    // Play time and daily goods
+    public SecValueInt64 sTotalPlayLongTime = new SecValueInt64();
+    public float mTotalPlayTime = 0f;
+    public SecValueInt64 mMagicDungeonRewardGetTime = new SecValueInt64();
+    public SecValueInt64 sGiftMagicStoneTimeBackup = new SecValueInt64();
+    public SecValueInt32 sMagicStoneDaily30 = new SecValueInt32();
+    public SecValueInt32 sMagicStoneDaily150 = new SecValueInt32();
+    public DateTime mLastDateMagicStoneDaily30 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    public DateTime mLastDateMagicStoneDaily150 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+    // Inventory
+    public List<UniversalObject> vItemList = new List<UniversalObject>();
+    public List<UniversalObject> vInventoryItemList = new List<UniversalObject>();
+    public SecValueInt32 sItemInventoryValue = new SecValueInt32();
+    public int mUniqueItemIndex = 0;
+    public int mSelectInventoryItemIndex = -1;
+    public int mUseItemIndex = 0;
+    public bool ItemManageUseFlag = false;
+    public float ItemManageRemainingTime = 0f;
+    // Locks of the ability change: flags 0-3 are the four stats, 4-10 the seven skill slots.
+    public bool[] vAbilityResetFlag = new bool[11];
+    public bool mMixCompleteFlag = false;
+
+    // Runes
+    public List<HDStruct.RuneItem> vRuneInventoryItemList = new List<HDStruct.RuneItem>();
+    public List<HDStruct.RuneItem> vRuneCoolTimeList = new List<HDStruct.RuneItem>();
+    public Dictionary<RuneType, List<string>> vRuneNameList = new Dictionary<RuneType, List<string>>();
+    public int mRuneSelectWeaponIndex = -1;
+    public bool RuneCoroutineFlag = false;
+    public bool RuneRefreshFlag = false;
+
+    // Dungeons
+    public Dictionary<DungeonType, DungeonData> vDungeonDataList = NewDungeonDataList();
+    // Extra weapon slots opened for dungeon types 0-4, at index type * 5 + slot.
+    public bool[] OpenWeaponSlotState = new bool[Common.DungeonCreateMaxValue * 5];
+    public Dictionary<DungeonType, Dictionary<BuffType, BuffData>> vBuffData = NewBuffData();
+    // Runs played per dungeon type (limits on entries).
+    public Dictionary<DungeonType, int> vSentdInfo = NewSentInfo();
+    public bool mAutoGetFlag = false;
+    public RewardType mBonusRewardType = RewardType.Gold;
+    public bool mSpecialDungeonMissionFailed = false;
+    public int mTreasureSelectFloor = 1;
+    public int mWeeklySelectFloor = 1;
+    public DeckType mDeckType = DeckType.Gold;
+    public int mSelectHeroOrder = 0;
+    public int mSelectItemOrder = 0;
+    public WorldMapDifficultyType mDifficultyType = WorldMapDifficultyType.Normal;
+    public int mWorldMapNowWorldIndex = 0;
+    public int mWorldMapNowStageIndex = 0;
+    public Dictionary<WorldMapDifficultyType, List<WorldDungeonRewardInfo>> vWorldDungeonRewardInfo = new Dictionary<WorldMapDifficultyType, List<WorldDungeonRewardInfo>>();
+    // Stars collected per world map difficulty.
+    public SecValueInt32[] sWorldTotalStarCount = NewSecInt32Array((int)WorldMapDifficultyType.Max);
+
+    // Town
+    public Dictionary<BuildingType, VillageInfo> vVillageDataList = NewVillageDataList();
+    public Dictionary<VillageAbilityType, VillageAbilityInfo> vVillageAbilityDataList = NewVillageAbilityDataList();
+    public int[] TownStructureLevel = new int[Common.TownUpgradeStructureCount];
+    public int[] TownStructureLevelImageIndex = new int[Common.TownUpgradeStructureCount];
+    public int mLevelUpStructureIndex = 0;
+    public bool mBuildingConstructionFlag = false;
+
+    // Heroes and jobs: five heroes for each of the first five dungeon types.
+    public List<HeroInfo> vHeroList = NewHeroList();
+    public List<HeroJobInfo> vHeroJobList = new List<HeroJobInfo>();
+
+    // Missions, achievements, collection
+    public Dictionary<AchievementType, AchievementInfo> vAchievementList = NewAchievementList();
+    public SecValueInt32 sGuideMissionOrder = new SecValueInt32();
+    public SecValueInt32 sGuideMissionNowValue = new SecValueInt32();
+    public List<DailyMissionInfo> vDailyMissionInfoList = new List<DailyMissionInfo>();
+    public DateTime mDailyMissionDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    public bool DailyMissionRefreshFlag = false;
+    public List<LegendForgeInfo> mLegendForgeInfoList = new List<LegendForgeInfo>();
+    // Indexed by weapon group (WeaponInfo.mGroup).
+    public List<WeaponUseInfo> vWeaponUseInfo = new List<WeaponUseInfo>();
+
+    // Attendance and rewards
+    public DateTime mJuniorRewardLastGotDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    public DateTime mAttend7RewardLastGotDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    public int mAttend28RewardGetCount = 0;
+    public DateTime mAttend28RewardLastGotDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    public bool mTodayRewardFlag = false;
+    public bool mCouponPopupTodayRewardUseFlag = false;
+
+    // Free factories and ads: the day of the last reset, today's remaining count, and the time
+    // from which the next one may be taken.
+    public DateTime FreeMagicStoneDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    public SecValueInt32 sFreeMagicStoneFactoryTodayCount = new SecValueInt32(Common.FreeMagicStoneFactoryDailyMaxCount);
+    public DateTime FreeMagicStoneFactoryWaitDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    public DateTime FreeGambleDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    public SecValueInt32 sFreeGambleFactoryTodayCount = new SecValueInt32(Common.FreeGambleFactoryDailyMaxCount);
+    public DateTime FreeGambleFactoryWaitDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    public DateTime FreeMagicVideoADDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    public SecValueInt32 sFreeMagicVideoADTodayCount = new SecValueInt32(Common.FreeMagicStoneVideoADDailyMaxCount);
+    public DateTime FreeMagicVideoADWaitDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    public DateTime FreeGoldADDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    public SecValueInt32 sFreeGoldADTodayCount = new SecValueInt32(Common.FreeGoldADDailyMaxCount);
+    public DateTime FreeGoldADWaitDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    public DateTime FreeHammerADDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    public SecValueInt32 sFreeHammerADTodayCount = new SecValueInt32(Common.FreeHammerADDailyMaxCount);
+    public SecValueInt32 sFreeHammerADFinishCount = new SecValueInt32();
+    public DateTime FreeHammerADWaitDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    public DateTime FreeTicketADDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    public SecValueInt32 sFreeTicketADTodayCount = new SecValueInt32(Common.FreeTicketADDailyMaxCount);
+    public DateTime FreeTicketADWaitDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    public DateTime SpecialPackageDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    public int bannerAdCount = 0;
+    public int GetADCash = 0;
+    public int VideoADCount = 0;
+    public float mAdPlayTime = 0f;
+    public bool mAdPlayFlag = false;
+
+    // Shop and packages
+    // Buy count of each magic stone product; products 0 and 1 show only until bought once.
+    public Dictionary<int, int> vMagicStoneBuyCountList = new Dictionary<int, int>() { { 0, 0 }, { 1, 0 } };
+    // Bought flag of each package, keyed by package number.
+    public Dictionary<int, bool> vPackageBuyInfo = new Dictionary<int, bool>();
+    public List<PackageConditionProduct> vPackageConditionList = new List<PackageConditionProduct>();
+    public List<int> vPackageHeroBuyBackupList = new List<int>();
+    // Counters of the special, hunting-dog and patriot package conditions.
+    public SecValueInt32 spCount = new SecValueInt32();
+    public SecValueInt32 ijCount = new SecValueInt32();
+    public SecValueInt32 pcCount = new SecValueInt32();
+    public bool mStoreBuyingFlag = false;
+    public bool mPurchaseFlag = false;
+    public bool misPurchasing = false;
+
+    // Rankings
+    // Total ranking: Max is the player's rank, Min the rank last sent; -1 when unknown.
+    public MiniMax vTotalRankingScore = new MiniMax() { Min = -1, Max = -1 };
+    public List<RankerPool> vRankPool = new List<RankerPool>();
+    // Ticks of the last ranking refresh, per DungeonType (DungeonType.Max is the total ranking).
+    public long[] vRankingRefreshLimitTime = new long[(int)DungeonType.Max + 1];
+
+    // Notices of rare items
+    public List<NotiPoolObject> vNotiPoolList = new List<NotiPoolObject>();
+    public NotiState mNotiState = NotiState.None;
+    public float mNotiPlayTime = 0f;
+    public float notiTime = 0f;
+
+    // Tutorial and review
+    public bool mReviewFlag = false;
+    public int mTutorialMainProgressIndex = 0;
+    public bool mTutorialCompleteFlag = false;
+    public bool mTutorialTownCompleteFlag = false;
+    public bool mTutorialJobCompleteFlag = false;
+
+    // Effect pools, set up by StorageInitialize.
+    public HDStorageObject<NormalDamageEffect> mDamageEffectStoreage = new HDStorageObject<NormalDamageEffect>();
+    public HDStorageObject<NormalDamageEffect> mCriticalDamageEffectStoreage = new HDStorageObject<NormalDamageEffect>();
+    public HDStorageObject<NormalDamageEffect> mTextEffectStoreage = new HDStorageObject<NormalDamageEffect>();
+    public HDStorageObject<EffectScript> mDoubleAttackEffectStoreage = new HDStorageObject<EffectScript>();
+    public HDStorageObject<EffectScript> mTripleAttackEffectStoreage = new HDStorageObject<EffectScript>();
+    public HDStorageObject<MoveDamageEffect> mMoveDamageEffectStorage = new HDStorageObject<MoveDamageEffect>();
+    public HDStorageObject<ParticleLabelScript> mTownUpEffectStorage = new HDStorageObject<ParticleLabelScript>();
+
+    // Data sheets (read by LoadAll).
+    public Weapon mWeaponData = new Weapon();
+    public WeaponLevelData mWeaponeLevelData = new WeaponLevelData();
+    public SkillData mSkillData = new SkillData();
+    public RuneData mRuneData = new RuneData();
+    public MonsterData mMonsterData = new MonsterData();
+    public DungeonMonsterData mDungeonMonsterData = new DungeonMonsterData();
+    public TreasureDungeonData mTreasureDungeonData = new TreasureDungeonData();
+    public WeeklyDungeonData mWeeklyDungeonData = new WeeklyDungeonData();
+    public WorldMapData mWorldMapData = new WorldMapData();
+    public WorldMonsterData mWorldMonsterData = new WorldMonsterData();
+    public WorldRewardData mWorldRewardData = new WorldRewardData();
+    public DragonRaidData mDragonRaidData = new DragonRaidData();
+    public VillageData mVillageData = new VillageData();
+    public VillageAbilityData mVillageAbilityData = new VillageAbilityData();
+    public VillageHeroData mVillageHeroData = new VillageHeroData();
+    public HeroJobData mHeroJobData = new HeroJobData();
+    public AchievementData mAchievementData = new AchievementData();
+    public GPAchievementData mGPAchivementData = new GPAchievementData();
+    public GuideMissionData mGuideMissionData = new GuideMissionData();
+    public DailyRewardData mDailyRewardData = new DailyRewardData();
+    public LegendWeaponData mLegendForgeData = new LegendWeaponData();
+    public ItemStore mItemStoreData = new ItemStore();
+    public MagicStoneStore mMagicStoneStoreData = new MagicStoneStore();
+    public PackageStore mPackageStoreData = new PackageStore();
+    public TicketStore mTicketStore = new TicketStore();
+
+    /// <summary>
+    /// Sizes the state lists that follow the data sheets, to a new game's values. The sheets must
+    /// be loaded first, and this must run before ReadDataFile, which reads into these lists by
+    /// position (an empty job list would leave the saved jobs unread and shift the rest of the
+    /// file). Each list is rebuilt, so running it again does not add entries twice.
+    /// </summary>
+    public void SheetStateInitialize()
+    {
+        // Jobs: job 0 ("no job") is open; the others are closed, held by no hero, and start at the
+        // reinforcement that ReadDataFile gives jobs missing from a save (4 from index 24 on).
+        vHeroJobList = new List<HeroJobInfo>();
+        for (int i = 0; i < mHeroJobData.GetCount(); i++)
+        {
+            HeroJobInfo job = new HeroJobInfo();
+            job.nIndex = i;
+            job.bIsOpened = (i == 0);
+            job.nReinforce = (i < 24) ? 0 : 4;
+            job.nUseHeroIndex = -1;
+            vHeroJobList.Add(job);
+        }
+
+        // One entry per legend forge row, in sheet order.
+        mLegendForgeInfoList = new List<LegendForgeInfo>();
+        for (int i = 0; i < mLegendForgeData.GetCount(); i++)
+        {
+            LegendForgeInfo info = new LegendForgeInfo();
+            info.nWeaponIndex = mLegendForgeData.GetData(i).nWeaponIndex;
+            mLegendForgeInfoList.Add(info);
+        }
+
+        // One entry per weapon group, indexed by WeaponInfo.mGroup.
+        int groupCount = 0;
+        for (int i = 0; i < mWeaponData.GetCount(); i++)
+        {
+            groupCount = Mathf.Max(groupCount, mWeaponData.GetWeaponInfo(i).mGroup + 1);
+        }
+        vWeaponUseInfo = new List<WeaponUseInfo>();
+        for (int i = 0; i < groupCount; i++)
+        {
+            WeaponUseInfo info = new WeaponUseInfo();
+            info.nGroupIndex = i;
+            vWeaponUseInfo.Add(info);
+        }
+
+        // Reward flags of every world, per difficulty of the world map sheet.
+        vWorldDungeonRewardInfo = new Dictionary<WorldMapDifficultyType, List<WorldDungeonRewardInfo>>();
+        for (int d = 0; d < mWorldMapData.GetDifficultyCount(); d++)
+        {
+            List<WorldDungeonRewardInfo> worlds = new List<WorldDungeonRewardInfo>();
+            for (int w = 0; w < mWorldMapData.GetWorldCount((WorldMapDifficultyType)d); w++)
+            {
+                WorldDungeonRewardInfo info = new WorldDungeonRewardInfo();
+                info.eDifficulty = (WorldMapDifficultyType)d;
+                info.nWorld = w;
+                worlds.Add(info);
+            }
+            vWorldDungeonRewardInfo.Add((WorldMapDifficultyType)d, worlds);
+        }
+
+        // Nothing bought yet: one flag per package number. SaveDataFile walks the keys 0 to
+        // Count - 1, so every number up to the highest gets a flag.
+        int packageCount = 0;
+        foreach (KeyValuePair<int, List<PackageStoreData>> package in mPackageStoreData.GetOriginalData())
+        {
+            packageCount = Mathf.Max(packageCount, package.Key + 1);
+        }
+        vPackageBuyInfo = new Dictionary<int, bool>();
+        for (int i = 0; i < packageCount; i++)
+        {
+            vPackageBuyInfo.Add(i, false);
+        }
+    }
+
+    static SecValueInt32[] NewSecInt32Array(int count)
+    {
+        SecValueInt32[] values = new SecValueInt32[count];
+        for (int i = 0; i < count; i++)
+        {
+            values[i] = new SecValueInt32();
+        }
+        return values;
+    }
+
+    static Dictionary<AttributeType, SecValueInt32> NewAttributeGoods()
+    {
+        Dictionary<AttributeType, SecValueInt32> goods = new Dictionary<AttributeType, SecValueInt32>();
+        for (int i = 0; i < (int)AttributeType.Max; i++)
+        {
+            goods.Add((AttributeType)i, new SecValueInt32());
+        }
+        return goods;
+    }
+
+    /// <summary>
+    /// One entry per dungeon type, keyed 0 to Max - 1: level 1, nothing equipped, the first slot
+    /// open. Normal dungeons 2 to 4 (types 1 to 4) start locked and open through play; the first
+    /// one is open, and the ticket dungeons (GoldDungeon and up) are entered by ticket, not
+    /// unlocked. The first party level needs 100 exp (DungeonObject grows it from there).
+    /// </summary>
+    static Dictionary<DungeonType, DungeonData> NewDungeonDataList()
+    {
+        Dictionary<DungeonType, DungeonData> list = new Dictionary<DungeonType, DungeonData>();
+        for (int i = 0; i < (int)DungeonType.Max; i++)
+        {
+            DungeonData data = new DungeonData();
+            data.mDungeonIndex = i;
+            data.mDungeonType = (DungeonType)i;
+            data.DungeonName = ((DungeonType)i).ToString();
+            data.sDungeonLevel = new SecValueInt32(1);
+            data.sDungeonBestLevel = new SecValueInt32(1);
+            data.mPartyLevel = new SecValueInt32(1);
+            data.mMonsterIndex = 0;
+            data.mPartyExp = 0;
+            data.mPartyMaxExp = 100;
+            data.mOpenEquipFlag[0] = true;
+            data.mUnlockFlag = (DungeonType)i == DungeonType.NormalDungeon1 || (DungeonType)i >= DungeonType.GoldDungeon;
+            list.Add((DungeonType)i, data);
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Buffs of every dungeon type, all inactive. Only types 0 to 4 can be bought and are saved;
+    /// the others stay inactive, since the battle code reads the buffs of any dungeon type.
+    /// </summary>
+    static Dictionary<DungeonType, Dictionary<BuffType, BuffData>> NewBuffData()
+    {
+        Dictionary<DungeonType, Dictionary<BuffType, BuffData>> buffs = new Dictionary<DungeonType, Dictionary<BuffType, BuffData>>();
+        for (int i = 0; i < (int)DungeonType.Max; i++)
+        {
+            Dictionary<BuffType, BuffData> dungeonBuffs = new Dictionary<BuffType, BuffData>();
+            for (int b = 0; b < (int)BuffType.Max; b++)
+            {
+                dungeonBuffs.Add((BuffType)b, new BuffData());
+            }
+            buffs.Add((DungeonType)i, dungeonBuffs);
+        }
+        return buffs;
+    }
+
+    static Dictionary<DungeonType, int> NewSentInfo()
+    {
+        Dictionary<DungeonType, int> sent = new Dictionary<DungeonType, int>();
+        for (int i = 0; i < (int)DungeonType.Max; i++)
+        {
+            sent.Add((DungeonType)i, 0);
+        }
+        return sent;
+    }
+
+    static Dictionary<BuildingType, VillageInfo> NewVillageDataList()
+    {
+        Dictionary<BuildingType, VillageInfo> list = new Dictionary<BuildingType, VillageInfo>();
+        for (int i = 0; i < (int)BuildingType.Max; i++)
+        {
+            VillageInfo info = new VillageInfo();
+            info.mIndex = i;
+            info.mBuildingType = (BuildingType)i;
+            list.Add((BuildingType)i, info);
+        }
+        return list;
+    }
+
+    static Dictionary<VillageAbilityType, VillageAbilityInfo> NewVillageAbilityDataList()
+    {
+        Dictionary<VillageAbilityType, VillageAbilityInfo> list = new Dictionary<VillageAbilityType, VillageAbilityInfo>();
+        for (int i = 0; i < (int)VillageAbilityType.Max; i++)
+        {
+            VillageAbilityInfo info = new VillageAbilityInfo();
+            info.mIndex = i;
+            info.mAbilityType = (VillageAbilityType)i;
+            list.Add((VillageAbilityType)i, info);
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Hero i * 5 + j is slot j of dungeon type i, at level 0 with no job (job 0).
+    /// </summary>
+    static List<HeroInfo> NewHeroList()
+    {
+        List<HeroInfo> list = new List<HeroInfo>();
+        for (int i = 0; i < Common.DungeonCreateMaxValue * 5; i++)
+        {
+            HeroInfo info = new HeroInfo();
+            info.nIndex = i;
+            list.Add(info);
+        }
+        return list;
+    }
+
+    static Dictionary<AchievementType, AchievementInfo> NewAchievementList()
+    {
+        Dictionary<AchievementType, AchievementInfo> list = new Dictionary<AchievementType, AchievementInfo>();
+        for (int i = 0; i < (int)AchievementType.Max; i++)
+        {
+            list.Add((AchievementType)i, new AchievementInfo());
+        }
+        return list;
+    }
+    #endregion
+
     #region 인벤토리 관련 함수
     public bool isInventoryFullAndAdvice(int plus = 0) {
         // Capacity is counted in rows of five: (purchased expansions + default count) * 5 slots.
@@ -786,10 +1326,10 @@ public partial class DataManager : MonoBehaviour {
                 int getGold = vItemList[loop].stat.sSellCost.Value;
                 // Building bonuses are per attribute (offset from Fire) and per grade (offset from
                 // Common, grade 1 maps to Common). Both are stored as fractions and scaled here.
-                float percent = instance.GetBuildingAbilityValue((VillageAbilityType)(VillageAbilityType.ItemSellCostPercent_Fire + (int)vItemList[loop].stat.mAttributeType)) * 100.0f;
+                float percent = instance.GetBuildingAbilityValue((VillageAbilityType)(VillageAbilityType.FireAttributeSellCostUp + (int)vItemList[loop].stat.mAttributeType)) * 100.0f;
                 // This preview truncates the grade bonus to an int while SellAllItem does not, so
                 // the preview can fall below the gold actually paid.
-                percent += (int)(instance.GetBuildingAbilityValue((VillageAbilityType)(VillageAbilityType.ItemSellCostPercent_Common + (vItemList[loop].stat.sGrade.Value - 1))) * 100.0f);
+                percent += (int)(instance.GetBuildingAbilityValue((VillageAbilityType)(VillageAbilityType.Star1SellCostUp + (vItemList[loop].stat.sGrade.Value - 1))) * 100.0f);
 
                 vItemList[loop].SkillAbilityRefresh();
                 if (vItemList[loop].vSkillAbilityValue[SkillType.Passive_SellCostUp].mSingle != 0 || vItemList[loop].vSkillAbilityValue[SkillType.Passive_SellCostUp].mMulti != 0) {
@@ -814,8 +1354,8 @@ public partial class DataManager : MonoBehaviour {
             if (vItemList[loop].stat.mUseFlag == false && vItemList[loop].stat.mLock == false && vItemList[loop].stat.sGrade.Value == grade && mWeaponData.GetWeaponInfo(vItemList[loop].ItemInfoIndex).mSellFlag == true) {
 
                 int getGold = vItemList[loop].stat.sSellCost.Value;
-                float percent = instance.GetBuildingAbilityValue((VillageAbilityType)(VillageAbilityType.ItemSellCostPercent_Fire + (int)vItemList[loop].stat.mAttributeType)) * 100.0f;
-                percent += instance.GetBuildingAbilityValue((VillageAbilityType)(VillageAbilityType.ItemSellCostPercent_Common + (vItemList[loop].stat.sGrade.Value - 1))) * 100.0f;
+                float percent = instance.GetBuildingAbilityValue((VillageAbilityType)(VillageAbilityType.FireAttributeSellCostUp + (int)vItemList[loop].stat.mAttributeType)) * 100.0f;
+                percent += instance.GetBuildingAbilityValue((VillageAbilityType)(VillageAbilityType.Star1SellCostUp + (vItemList[loop].stat.sGrade.Value - 1))) * 100.0f;
 
                 vItemList[loop].SkillAbilityRefresh();
                 if (vItemList[loop].vSkillAbilityValue[SkillType.Passive_SellCostUp].mSingle != 0 || vItemList[loop].vSkillAbilityValue[SkillType.Passive_SellCostUp].mMulti != 0) {

@@ -140,7 +140,7 @@ public class DungeonEquipObject : MonoBehaviour {
         DurabilitySlider.gameObject.SetActive(true);
         AttackCoolTimeSlider.gameObject.SetActive(true);
         // 보상상자는 내구도를 가지고있지않아야한다
-        if (mParentObject != null && (int)mParentObject.mDungeonType >= (int)HDDefine.DungeonType.RewardDungeon)
+        if (mParentObject != null && (int)mParentObject.mDungeonType >= (int)HDDefine.DungeonType.GoldDungeon)
         {
             stringBuilder.Remove(0, stringBuilder.Length);
             stringBuilder.Append(mUO.stat.sDurabilityMax.Value);
@@ -402,7 +402,7 @@ public class DungeonEquipObject : MonoBehaviour {
 
         // The label and slider are redrawn only below RewardDungeon, and only when a parent is
         // set. Reward dungeons always show a full bar, as set up in Setting.
-        if (mParentObject != null && (int)mParentObject.mDungeonType < (int)HDDefine.DungeonType.RewardDungeon)
+        if (mParentObject != null && (int)mParentObject.mDungeonType < (int)HDDefine.DungeonType.GoldDungeon)
         {
             stringBuilder.Remove(0, stringBuilder.Length);
             stringBuilder.Append(mUO.stat.sDurability.Value);
@@ -451,7 +451,7 @@ public class DungeonEquipObject : MonoBehaviour {
         {
             mUO.mActiveSkillUseState = HDDefine.SkillUseState.Use;
         }
-        else if (mObjectIndex != -1 && mUO != null && mParentObject != null && (int)mParentObject.mDungeonType < (int)HDDefine.DungeonType.RewardDungeon && mUO.stat.sDurability.Value == 0)
+        else if (mObjectIndex != -1 && mUO != null && mParentObject != null && (int)mParentObject.mDungeonType < (int)HDDefine.DungeonType.GoldDungeon && mUO.stat.sDurability.Value == 0)
         {
             RepairPopup Popup = DormeBex.PopupManager.instance.CreatePopup<RepairPopup>(HDDefine.PopupType.RepairPopup);
             Popup.Setting(mObjectIndex);

@@ -474,7 +474,7 @@ public partial class DungeonObject : MonoBehaviour
 	{
 		// 장착되어있는 무기가 있는데, 무기가 장착되어 있을 경우
 		if ((mDungeonData.mUseEquipIndex[i] != -1 && mDungeonEquipObjects[i].mUO != null && mDungeonEquipObjects[i].mObjectIndex != -1 && mDungeonEquipObjects[i].mUO.stat.sDurability.Value > 0) ||
-			(mDungeonData.mUseEquipIndex[i] != -1 && mDungeonEquipObjects[i].mUO != null && mDungeonEquipObjects[i].mObjectIndex != -1 && (int)mDungeonData.mDungeonType >= (int)HDDefine.DungeonType.Snowfall))
+			(mDungeonData.mUseEquipIndex[i] != -1 && mDungeonEquipObjects[i].mUO != null && mDungeonEquipObjects[i].mObjectIndex != -1 && (int)mDungeonData.mDungeonType >= (int)HDDefine.DungeonType.GoldDungeon))
 		{
 			AttackCoolTime[i] += mCommonDeltaTime;
 			// The slider shows the fraction of the attack interval that has passed.
@@ -503,7 +503,7 @@ public partial class DungeonObject : MonoBehaviour
 				AttackCoolTime[i] = 0f;
 				mDungeonEquipObjects[i].AttackCoolTimeSlider.value = 0f;
 
-				if (mDungeonType < HDDefine.DungeonType.Snowfall)
+				if (mDungeonType < HDDefine.DungeonType.GoldDungeon)
 				{
 					// Hero entries are grouped five per dungeon type. For example, type 2, slot 3
 					// reads entry 13. An attack value of 0 is raised to 1.

@@ -379,7 +379,7 @@ public partial class DungeonObject : MonoBehaviour
         }
     }
 
-    void NormalAttack(int Index, int damage, bool isCritical, bool isDouble = false)
+    void NormalAttack(int Index, int damage, bool isCritical = false, bool isDouble = false)
     {
         // The town AttUp buff applies only below WorldDungeon, and to each strike separately.
         if (mDungeonType < DungeonType.WorldDungeon)

@@ -14,7 +14,7 @@ public partial class DungeonObject : MonoBehaviour
     {
         // Relies on the enum order: every type below SpecialDungeon1 takes the durability branch,
         // and SpecialDungeon1 and everything after it take the inability-flag branch.
-        if (mDungeonType < HDDefine.DungeonType.SpecialDungeon1)
+        if (mDungeonType < HDDefine.DungeonType.GoldDungeon)
         {
             // 일반 던젼 상태 체크 
             if ((mDungeonEquipObjects[index].mObjectIndex != -1) && (mDungeonEquipObjects[index].mUO != null) && (mSkillUseState[index] == HDDefine.SkillUseState.Ready) && (mDungeonEquipObjects[index].mUO.stat.sDurability.Value > 0))
@@ -190,7 +190,7 @@ public partial class DungeonObject : MonoBehaviour
     {
         // The integer Random.Range excludes its upper bound, so this picks one of the seven sounds
         // starting at Hit_01 (offsets 0 to 6). Those entries must stay consecutive in the enum.
-        HDSound.SoundManager.instance.SoundPlay(Random.Range(0, 7) + HDSound.eSound.Hit_01, 1f);
+        HDSound.SoundManager.instance.SoundPlay(Random.Range(0, 7) + HDSound.eSound.Hit1, 1f);
     }
 
     #region 타운 내 던전 몬스터 변경 NormalMonsterChange()
@@ -398,7 +398,7 @@ public partial class DungeonObject : MonoBehaviour
 
         // Special dungeons draw the same monster on three sprites. The other types use the single
         // mMonsterSprite.
-        if (mDungeonType >= HDDefine.DungeonType.SpecialDungeon1)
+        if (mDungeonType >= HDDefine.DungeonType.GoldDungeon)
         {
             for (int i = 0; i < 3; i++)
             {

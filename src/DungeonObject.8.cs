@@ -57,7 +57,7 @@ public partial class DungeonObject : MonoBehaviour
     /// </summary>
     private void BottomRankingRefresh()
     {
-        if (mDungeonType < HDDefine.DungeonType.FriendDungeon)
+        if (mDungeonType < HDDefine.DungeonType.GoldDungeon)
         {
             return;
         }

@@ -84,7 +84,7 @@ public class EffectManager : MonoBehaviour
 	
 	}
 
-    public void Play(HDDefine.EffectType eType, Vector3 pos, Vector3 scale, float completeTime)
+    public void Play(HDDefine.EffectType eType, Vector3 pos, Vector3 scale, float completeTime = 1.0f)
     {
         switch (eType)
         {

@@ -728,7 +728,7 @@ public class GameMain : SceneBase
             this.mRankingInfoRefreshTime = Common.DungeonInfomationRefreshTime;
             if (this.DM.m_eCountryCode != HDCountryCode.CN)
             {
-                HDChat.instance.ChatConnect();
+                HDChat.HDChat.instance.ChatConnect();
             }
             this.NaverCafeObject.SetActive(false);
             this.DM.mBackgroundModeTime = HDTime.Time;

@@ -51,10 +51,10 @@ public class GetItemObject : MonoBehaviour
         int totalCash = uo.stat.sSellCost.Value;
         // The attribute bonus is found by offset from Market_SellUpAttribute_fire, so the village
         // ability enum must list attributes in AttributeType order.
-        float abilityCash = DM.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.Market_SellUpAttribute_fire + (int)uo.stat.mAttributeType));
+        float abilityCash = DM.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.FireAttributeSellCostUp + (int)uo.stat.mAttributeType));
         abilityCash *= 100f;
         // The grade bonus is found the same way, and grades start at 1.
-        abilityCash += DM.GetBuildingAbilityValue(((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.Market_SellUpGrade_1 + ((int)uo.stat.sGrade.Value - 1)))) * 100f;
+        abilityCash += DM.GetBuildingAbilityValue(((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.Star1SellCostUp + ((int)uo.stat.sGrade.Value - 1)))) * 100f;
 
         uo.SkillAbilityRefresh();
         if (uo.vSkillAbilityValue[HDDefine.SkillType.Passive_SellCostUp].mSingle != 0 || uo.vSkillAbilityValue[HDDefine.SkillType.Passive_SellCostUp].mMulti != 0)

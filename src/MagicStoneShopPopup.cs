@@ -1,6 +1,7 @@
 using UnityEngine;
 using HDDefine;
 using DormeBex;
+using HDTextLanguage;
 
 /// <summary>
 /// Shop popup for premium currency. Its gold and cash labels track the balances every frame.

@@ -93,27 +93,27 @@ public class RankingItemInfoPopup : DormeBex.PopupBase
 			HDStruct.WeaponInfo weaponInfo = DataManager.instance.mWeaponData.GetWeaponInfo(mUO.ItemInfoIndex);
 			mWeaponObject.ObjectInit(uo.ItemInfoIndex, mUO);
 			mNameLabel.text = TextManager.instance.GetText(weaponInfo.mName);
-			switch (weaponInfo.mGrade)
+			switch ((HDDefine.WeaponGrade)weaponInfo.mGrade)
 			{
-			case HDStruct.WeaponGrade.WC:
+			case HDDefine.WeaponGrade.WC:
 				mNameLabel.SetColor("FFFFFF");
 				break;
-			case HDStruct.WeaponGrade.WU:
+			case HDDefine.WeaponGrade.WU:
 				mNameLabel.SetColor("1e8c35");
 				break;
-			case HDStruct.WeaponGrade.WR:
+			case HDDefine.WeaponGrade.WR:
 				mNameLabel.SetColor("1d3afc");
 				break;
-			case HDStruct.WeaponGrade.WS:
+			case HDDefine.WeaponGrade.WS:
 				mNameLabel.SetColor("#9c20fd");
 				break;
-			case HDStruct.WeaponGrade.WL:
+			case HDDefine.WeaponGrade.WL:
 				mNameLabel.SetColor("d41011");
 				break;
-			case HDStruct.WeaponGrade.WE:
+			case HDDefine.WeaponGrade.WE:
 				mNameLabel.SetColor("ffd21d");
 				break;
-			case HDStruct.WeaponGrade.WM:
+			case HDDefine.WeaponGrade.WM:
 				mNameLabel.SetColor("f1a43e");
 				break;
 			}

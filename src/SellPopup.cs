@@ -59,10 +59,10 @@ public class SellPopup : DormeBex.PopupBase {
         gold = mUO.stat.sSellCost.Value;
         // The weapon ability type is found by offsetting from SellAdjust_Weapon by the item's
         // attribute type, so the enum must keep one entry per attribute in the same order.
-        float gvalue = DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.SellAdjust_Weapon + ((int)mUO.stat.mAttributeType)))*100f;
+        float gvalue = DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.FireAttributeSellCostUp + ((int)mUO.stat.mAttributeType)))*100f;
         // The grade ability is offset from SellAdjust_Grade1 by grade minus one, so grade 1 maps
         // to SellAdjust_Grade1 itself. A grade of 0 would point one entry before it.
-        gvalue += DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.SellAdjust_Grade1 + ((int)mUO.stat.sGrade.Value - 1)))*100f;
+        gvalue += DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.Star1SellCostUp + ((int)mUO.stat.sGrade.Value - 1)))*100f;
 
         // Refresh the skill values before reading Passive_SellCostUp so the bonus matches the
         // item's current skills.
@@ -188,8 +188,8 @@ public class SellPopup : DormeBex.PopupBase {
             // The single-item price is recalculated from the base cost the same way as in Setting.
             // Any change to the bonus formula must be made in both places.
             gold = mUO.stat.sSellCost.Value;
-            float gvalue = DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.SellAdjust_Weapon + ((int)mUO.stat.mAttributeType))) * 100f;
-            gvalue += DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.SellAdjust_Grade1 + ((int)mUO.stat.sGrade.Value - 1))) * 100f;
+            float gvalue = DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.FireAttributeSellCostUp + ((int)mUO.stat.mAttributeType))) * 100f;
+            gvalue += DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.Star1SellCostUp + ((int)mUO.stat.sGrade.Value - 1))) * 100f;
 
             mUO.SkillAbilityRefresh();
             if (mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_SellCostUp].mSingle != 0 || mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_SellCostUp].mMulti != 0)

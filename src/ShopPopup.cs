@@ -842,7 +842,7 @@ public class ShopPopup : DormeBex.PopupBase
                         // spent: useCost for Gamble3 and 0 for ticket draws.
                         if (weaponInfo.mGrade == HDDefine.Grade.Star6)
                         {
-                            if (HDChat.instance.CanChat())
+                            if (HDChat.HDChat.instance.CanChat())
                             {
                                 StringBuilder builder = new StringBuilder();
                                 LitJson.JsonWriter writer = new LitJson.JsonWriter(builder);
@@ -854,7 +854,7 @@ public class ShopPopup : DormeBex.PopupBase
                                 writer.WritePropertyName("index");
                                 writer.Write(weaponInfo.mIndex);
                                 writer.WriteObjectEnd();
-                                HDChat.instance.Send(builder.ToString(), false, string.Empty);
+                                HDChat.HDChat.instance.Send(builder.ToString(), false, string.Empty);
                             }
                             if (mItemGambleType == HDDefine.ItemGambleType.Gamble3)
                             {
@@ -929,7 +929,7 @@ public class ShopPopup : DormeBex.PopupBase
                             HDStruct.WeaponInfo weaponInfo = DataManager.instance.mWeaponData.GetWeaponInfo(DataManager.instance.GetInventoryItem(inventoryIndex).ItemInfoIndex);
                             if (weaponInfo.mGrade == HDDefine.Grade.Star6)
                             {
-                                if (HDChat.instance.CanChat())
+                                if (HDChat.HDChat.instance.CanChat())
                                 {
                                     StringBuilder builder = new StringBuilder();
                                     LitJson.JsonWriter writer = new LitJson.JsonWriter(builder);
@@ -941,7 +941,7 @@ public class ShopPopup : DormeBex.PopupBase
                                     writer.WritePropertyName("index");
                                     writer.Write(weaponInfo.mIndex);
                                     writer.WriteObjectEnd();
-                                    HDChat.instance.Send(builder.ToString(), false, string.Empty);
+                                    HDChat.HDChat.instance.Send(builder.ToString(), false, string.Empty);
                                 }
                                 // Each 6-star in the batch is reported separately, with the full
                                 // ten-draw cost on each report.

@@ -164,7 +164,7 @@ public void SkillAbilityRefresh()
 
             if (i == 0 || (vSkill[i].nSkillIndex != -1 && stat.sReinforcement.Value >= 2 + (i - 1)))
             {
-                if (vSkill[i].mSkillInfo.mTargetType == HDDefine.SkillTargetType.SingleTarget)
+                if (vSkill[i].mSkillInfo.mTargetType == HDDefine.SkillTargetType.Single)
                 {
                     // Stored as a whole percent, rounded up. For example, level 3 with 0.05 per
                     // level and base 0.1 gives (2*0.05+0.1)*100 = 20.

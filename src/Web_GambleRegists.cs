@@ -256,7 +256,7 @@ public class Web_GambleRegists : NetworkBase
                             }
                             else
                             {
-                                HDStruct.SkillInfo info = DataManager.instance.mSkillData.GetData((HDDefine.Grade)(uo.stat.sGrade.Value - 1), uo.stat.sTier.Value, j == 0 ? HDDefine.SkillUseType.Craft : HDDefine.SkillUseType.Weapon, uo.vSkill[j].nSkillIndex);
+                                HDStruct.SkillInfo info = DataManager.instance.mSkillData.GetData((HDDefine.Grade)(uo.stat.sGrade.Value - 1), uo.stat.sTier.Value, j == 0 ? HDDefine.SkillUseType.Active : HDDefine.SkillUseType.Passive, uo.vSkill[j].nSkillIndex);
                                 uo.vSkill[j].mSkillInfo = info;
                                 uo.vSkill[j].mAbility = (int.Parse(eachValue[9 + (j * 3)].ToString())) * 0.001f;
                                 uo.vSkill[j].mLevel = 1;

@@ -964,7 +964,7 @@ namespace DormeBex {
             }
         }
 
-        public void CloseSelectPopup(PopupType ePopupType) {
+        public void CloseSelectPopup(PopupType ePopupType = PopupType.SelectPopup) {
             for(int i = 0; i < PopupList.Count; i++) {
                 if(PopupList[i].ePopupType == ePopupType) {
                     PopupList[i].ClosePopup();

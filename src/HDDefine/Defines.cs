@@ -151,7 +151,11 @@ namespace HDDefine
         Star4,
         Star5,
         Star6,
-        Star7
+        Star7,
+        /// <summary>
+        /// The epic grade (WeaponGrade.WE) under its letter name; the same value as Star6.
+        /// </summary>
+        EPIC = Star6
     }
     public enum DungeonState
     {
@@ -1063,5 +1067,131 @@ namespace HDDefine
         BestRuneTicket,
         RebirthPoint,
         AttackUpBuff
+    }
+
+    /// <summary>
+    /// The achievement rows in AchievementData's order: a cell's row index is cast to this, and the
+    /// save writes one entry per value from 0. Max counts them.
+    /// </summary>
+    public enum AchievementType
+    {
+        MonsterKill,
+        ItemGet,
+        ItemReinforce,
+        ItemCombination,
+        ItemDisassamble,
+        ItemSell,
+        Rebirth,
+        RuneGet,
+        RuneReinforce,
+        Max
+    }
+
+    /// <summary>
+    /// State of one ad wrapper: loading, ready to show, playing, and how the last play ended.
+    /// </summary>
+    public enum AdsResultType
+    {
+        None,
+        Loading,
+        LoadingFailed,
+        Ready,
+        Play,
+        Playing,
+        Success,
+        Failed
+    }
+
+    /// <summary>
+    /// Product type of a ticket store row (nProductType). The values match PackageProductType's
+    /// numbers for the same goods; TicketBuff, which has no counterpart there, follows them.
+    /// </summary>
+    public enum ProductType
+    {
+        Gem = 0,
+        GoldBuff = 2,
+        ExpBuff = 3,
+        AutoBuff = 4,
+        DropBuff = 5,
+        AttackBuff = 6,
+        SpeedBuff = 7,
+        SpecialDungeon = 16,
+        GoldDungeonTicket = 21,
+        WeaponDungeonTicket = 22,
+        WorldDungeonTicket = 23,
+        TicketBuff = 24
+    }
+
+    /// <summary>
+    /// Payment type of a ticket store row (nPaymentType), with PaymentType's numbers: Gem is the
+    /// magic stone and Music the magic powder.
+    /// </summary>
+    public enum ShopPaymentType
+    {
+        Gold = 0,
+        Gem = 1,
+        Music = 2
+    }
+
+    /// <summary>
+    /// Weapon grades. The letter names (common to mythic) follow Grade's zero-based order, so a
+    /// Grade casts to them; WeaponGrade1 to WeaponGrade9 are the one-based grade numbers that
+    /// HDStatus.sGrade holds.
+    /// </summary>
+    public enum WeaponGrade
+    {
+        WC = 0,
+        WU,
+        WR,
+        WS,
+        WL,
+        WE,
+        WM,
+        WeaponGrade1 = 1,
+        WeaponGrade2,
+        WeaponGrade3,
+        WeaponGrade4,
+        WeaponGrade5,
+        WeaponGrade6,
+        WeaponGrade7,
+        WeaponGrade8,
+        WeaponGrade9
+    }
+
+    /// <summary>
+    /// Reinforce state of a hero job; Non (0) is a job not yet opened.
+    /// </summary>
+    public enum HeroJobState
+    {
+        Non = 0
+    }
+
+    /// <summary>
+    /// The package numbers of the beginner packages in the package store sheet. Hero packages
+    /// follow from 4.
+    /// </summary>
+    public enum StorePackageType
+    {
+        Beginner1 = 0,
+        Beginner2,
+        Beginner3,
+        Beginner4
+    }
+
+    /// <summary>
+    /// Product type of a package store row (nProductType).
+    /// </summary>
+    public enum StoreProductType
+    {
+        Normal = 0,
+        Hero
+    }
+
+    /// <summary>
+    /// Kind of a message sent through the chat module.
+    /// </summary>
+    public enum ModuleType
+    {
+        ModuleChat = 0
     }
 }

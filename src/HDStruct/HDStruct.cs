@@ -17,7 +17,7 @@ namespace HDStruct{
 
     public struct lMiniMax
     {
-        public lMiniMax(bool init)
+        public lMiniMax(bool isMax)
         {
             Min = new SecValueInt64();
             Max = new SecValueInt64();

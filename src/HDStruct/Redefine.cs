@@ -106,7 +106,7 @@ namespace HDStruct
     /// MonsterIndex and AttributeStone are ranges, not single values. Order gives the position
     /// within the dungeon given by mDungeonType.
     /// </summary>
-    public struct DungeonMonsterInfoData
+    public class DungeonMonsterInfoData
     {
         public int Index;
         public DungeonType mDungeonType;
@@ -123,7 +123,7 @@ namespace HDStruct
     /// The product and payment types are stored as plain ints, so they must be cast to
     /// PackageProductType and PaymentType.
     /// </summary>
-    public struct ItemStoreData
+    public class ItemStoreData
     {
         public int nProductType;        
         public string strTitle;
@@ -133,7 +133,7 @@ namespace HDStruct
         public int nGiveValue;
     }
 
-    public struct MagicStoneStoreData
+    public class MagicStoneStoreData
     {
         public int nIndex;
         public string strTitle;

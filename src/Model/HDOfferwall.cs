@@ -3,6 +3,7 @@ using System.Collections;
 
 using TapjoyUnity;
 
+using TnkAd;
 
 using HDModel;
 using DormeBex;
@@ -107,7 +108,7 @@ namespace Model
             WWW req = null;
 
             if (isPost) {
-                PostParameter parameter = new PostParameter();
+                HDPostParameter parameter = new HDPostParameter();
                 req = parameter.MakeRequest(URL);
             } else {
                 req = new WWW(string.Format("{0}?uuid={1}", URL, CloudSaveManager.GetAccessId()));

@@ -1,0 +1,64 @@
+using UnityEngine;
+using HDDefine;
+
+namespace HDSocial
+{
+    /// <summary>
+    /// Sign-in to the platform's game service (Google Play / Game Center). No service is reachable
+    /// here: a login attempt completes and leaves the user signed out, and the leaderboard and
+    /// achievement screens ask for a login instead of opening.
+    /// </summary>
+    public class SocialManager
+    {
+        static SocialManager _instance;
+        public static SocialManager instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = new SocialManager();
+                }
+                return _instance;
+            }
+        }
+
+        /// <summary>True while signed in.</summary>
+        public bool m_bLoginFlag;
+
+        /// <summary>True once a sign-in attempt has finished, signed in or not.</summary>
+        public bool m_bConnectCompleteFlag;
+
+        public SocialType m_eSocialType;
+        public int m_nLoginTryCount;
+
+        public void Login(SocialType type)
+        {
+            m_eSocialType = type;
+            m_nLoginTryCount++;
+            Debug.Log("SocialManager : " + type + " sign-in is not available; signed out.");
+            m_bLoginFlag = false;
+            m_bConnectCompleteFlag = true;
+        }
+
+        public void ShowLeaderboard(SocialType type)
+        {
+            if (!m_bLoginFlag)
+            {
+                Login(type);
+                return;
+            }
+            Debug.Log("SocialManager : show leaderboard " + type);
+        }
+
+        public void ShowAchievement(SocialType type)
+        {
+            if (!m_bLoginFlag)
+            {
+                Login(type);
+                return;
+            }
+            Debug.Log("SocialManager : show achievements " + type);
+        }
+    }
+}

@@ -1,0 +1,54 @@
+// Part of the ad SDK stand-ins (GoogleMobileAds, UnityEngine.Advertisements, TapjoyUnity, TnkAd): the
+// real SDKs report back on a later frame, so their callbacks are queued here and run on the next
+// Update of a hidden object.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace AdsStandIn
+{
+    internal class AdsFrameQueue : MonoBehaviour
+    {
+        static AdsFrameQueue s_instance;
+        static readonly List<Action> s_pending = new List<Action>();
+
+        /// <summary>Runs the action on the next frame.</summary>
+        public static void Post(Action action)
+        {
+            if (action == null)
+                return;
+            lock (s_pending)
+            {
+                s_pending.Add(action);
+            }
+            if (s_instance == null)
+            {
+                GameObject go = new GameObject("AdsFrameQueue");
+                DontDestroyOnLoad(go);
+                s_instance = go.AddComponent<AdsFrameQueue>();
+            }
+        }
+
+        void Update()
+        {
+            Action[] actions;
+            lock (s_pending)
+            {
+                if (s_pending.Count == 0)
+                    return;
+                actions = s_pending.ToArray();
+                s_pending.Clear();
+            }
+            for (int i = 0; i < actions.Length; i++)
+            {
+                actions[i]();
+            }
+        }
+
+        void OnDestroy()
+        {
+            if (s_instance == this)
+                s_instance = null;
+        }
+    }
+}

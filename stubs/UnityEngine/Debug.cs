@@ -1,0 +1,149 @@
+// Stands in for the Unity engine (UnityEngine): Debug to the console; Application, Screen and Input
+// of a 720 x 1280 Android device with no touches and no keys pressed.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message) { Console.WriteLine(message); }
+        public static void Log(object message, Object context) { Console.WriteLine(message); }
+        public static void LogFormat(string format, params object[] args) { Console.WriteLine(format, args); }
+        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
+        public static void LogWarning(object message, Object context) { LogWarning(message); }
+        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
+
+        public static void LogError(object message)
+        {
+            EngineLoop.Errors.Add(Convert.ToString(message));
+            Console.Error.WriteLine("Error: " + message);
+        }
+        public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
+
+        public static void LogException(Exception exception)
+        {
+            EngineLoop.Errors.Add(exception.GetType().Name + ": " + exception.Message);
+            Console.Error.WriteLine("Exception: " + exception);
+        }
+        public static void LogException(Exception exception, Object context) { LogException(exception); }
+
+        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
+        public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + message); }
+
+        public static bool isDebugBuild { get { return false; } }
+    }
+
+    public static class Application
+    {
+        // Android: the back-key branches run (Input reports no key unless a test presses one);
+        // AndroidJavaObject calls answer defaults.
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+        public static bool isEditor { get { return false; } }
+        public static bool isMobilePlatform { get { return true; } }
+        public static bool isPlaying { get { return true; } }
+        public static string version { get { return "1.0.0"; } }
+        public static string identifier { get { return "com.example.game"; } }
+
+        // Settable so a test can try another language or a lost connection.
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool runInBackground { get; set; }
+
+        public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
+        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
+        public static string persistentDataPath
+        {
+            get
+            {
+                string dir = Path.Combine(EngineSettings.PrefsDir, "persistent");
+                Directory.CreateDirectory(dir);
+                return dir;
+            }
+        }
+        public static string temporaryCachePath { get { return Path.Combine(Path.GetTempPath(), "game-cache"); } }
+
+        // URLs asked to open (logged, never opened).
+        public static readonly List<string> OpenedUrls = new List<string>();
+
+        public static void OpenURL(string url)
+        {
+            OpenedUrls.Add(url);
+            Console.WriteLine("Application.OpenURL: " + url);
+        }
+
+        // Sends OnApplicationQuit, saves PlayerPrefs and tells the host to stop (EngineLoop.QuitRequested).
+        public static void Quit()
+        {
+            if (EngineLoop.QuitRequested) return;
+            EngineLoop.QuitRequested = true;
+            Engine.Broadcast("OnApplicationQuit");
+            PlayerPrefs.Save();
+        }
+
+        internal static void Reset()
+        {
+            systemLanguage = SystemLanguage.English;
+            internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            targetFrameRate = -1;
+            runInBackground = false;
+            OpenedUrls.Clear();
+        }
+    }
+
+    public struct Resolution
+    {
+        public int width;
+        public int height;
+        public int refreshRate;
+    }
+
+    public static class Screen
+    {
+        public static int width { get; private set; } = 720;
+        public static int height { get; private set; } = 1280;
+        public static bool fullScreen { get; set; } = true;
+        public static float dpi { get { return 320f; } }
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+
+        public static Resolution currentResolution { get { return new Resolution { width = 720, height = 1280, refreshRate = 60 }; } }
+
+        public static void SetResolution(int w, int h, bool fullscreen)
+        {
+            width = w;
+            height = h;
+            fullScreen = fullscreen;
+        }
+
+        internal static void Reset()
+        {
+            width = 720;
+            height = 1280;
+            sleepTimeout = SleepTimeout.SystemSetting;
+        }
+    }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> s_keysUp = new HashSet<KeyCode>();
+
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static int touchCount { get { return 0; } }
+        public static bool GetMouseButton(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetKey(KeyCode key) { return false; }
+        public static bool GetKeyDown(KeyCode key) { return false; }
+        public static bool GetKeyUp(KeyCode key) { return s_keysUp.Contains(key); }
+
+        // A test's key press: the key reads as released (GetKeyUp) until the end of the next frame.
+        public static void SimulateKeyUp(KeyCode key) { s_keysUp.Add(key); }
+
+        internal static void EndFrame() { s_keysUp.Clear(); }
+        internal static void Reset() { s_keysUp.Clear(); }
+    }
+}
