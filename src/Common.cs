@@ -20,7 +20,7 @@ public class Common
     /// "normal" without a slash).
     /// </summary>
     public const string rURL = "http://127.0.0.1:8090/rank";
-    public const string Version = "1.0.0";
+    public const int Version = 100;
     public const string DeviceOS = "and";
     public const int RankNetworkVersion = 2;
     /// <summary>
@@ -142,7 +142,7 @@ public class Common
     /// Weapon sheet index of the first reinforce item (the hammers); Start + k is the hammer for
     /// grade k + 1, seven in all.
     /// </summary>
-    public const int ReinforceItemStartIndex = 9000;
+    public const int ReinforceItemStartIndex = 68;
     #endregion
 
     #region Reinforcement odds (index: base grade - material grade)
@@ -310,7 +310,7 @@ public class Common
     /// Most dungeons the game runs at once.
     /// </summary>
     public const int DungeonCreateMaxValue = 5;
-    public const float SpecialDungeonEndTime = 3f;
+    public const float SpecialDungeonEndTime = 60f;
     /// <summary>
     /// Seconds between ranking refreshes in a dungeon, and minutes a ranking list stays cached.
     /// </summary>

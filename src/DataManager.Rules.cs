@@ -501,8 +501,8 @@ public partial class DataManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A building ability's value is its level times the per-level ability of the table, as a
-    /// fraction (0.05 for 5%).
+    /// A building ability's value is its level times the per-level ability of the table, in
+    /// percent (5 for 5%); callers scale it.
     /// </summary>
     public float GetBuildingAbilityValue(VillageAbilityType type)
     {
@@ -621,7 +621,7 @@ public partial class DataManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Job ability of the given type, as a fraction. In the normal dungeons index is the hero
+    /// Job ability of the given type, in percent. In the normal dungeons index is the hero
     /// (dungeon * 5 + slot) and the hero's job counts; in the deck dungeons index is the job.
     /// </summary>
     public float GetJobAbilityValue(int index, HeroJobAbilityType type, DungeonType dType)

@@ -55,7 +55,8 @@ public partial class DataManager : MonoBehaviour {
         }
         else
         {
-            Destroy(gameObject);
+            // A second DataManager (one placed in a later scene) gives way to the first.
+            Destroy(this);
         }
     }
 
@@ -80,7 +81,7 @@ public partial class DataManager : MonoBehaviour {
     public bool mIsDungeonResultFlag = false;
     public int mDungeonCount = 0;
     public Dictionary<DungeonType, DungeonObject> mDungeonObjectList = new Dictionary<DungeonType, DungeonObject>();
-    public Dictionary<string, UIAtlas> mMonsterAtlas = new Dictionary<string, UIAtlas>();
+    public MonsterAtlasTable mMonsterAtlas = new MonsterAtlasTable();
     public Dictionary<string, Spine.Unity.SkeletonDataAsset> vSpineData = new Dictionary<string, Spine.Unity.SkeletonDataAsset>();
 
     // Account, server and device
@@ -420,6 +421,29 @@ public partial class DataManager : MonoBehaviour {
         for (int i = 0; i < packageCount; i++)
         {
             vPackageBuyInfo.Add(i, false);
+        }
+    }
+
+    /// <summary>
+    /// Monster atlases by the monster sheet's PrefabName. The dungeons index it with any monster's
+    /// name, so an atlas not held yet is loaded from Resources/Atlas/Monster/&lt;name&gt; on first
+    /// use and kept.
+    /// </summary>
+    public class MonsterAtlasTable : Dictionary<string, UIAtlas>
+    {
+        public new UIAtlas this[string prefabName]
+        {
+            get
+            {
+                UIAtlas atlas;
+                if (!TryGetValue(prefabName, out atlas))
+                {
+                    atlas = Resources.Load<UIAtlas>("Atlas/Monster/" + prefabName);
+                    base[prefabName] = atlas;
+                }
+                return atlas;
+            }
+            set { base[prefabName] = value; }
         }
     }
 

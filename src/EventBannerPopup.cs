@@ -8,7 +8,6 @@ using HDDefine;
 /// </summary>
 public class EventBannerPopup : PopupBase
 {
-    public UISprite BannerSprite;
     public HDButton CloseButton;
 
     protected override void InitializePopup()
@@ -49,14 +48,6 @@ public class EventBannerPopup : PopupBase
 
     protected override void LateUpdatePopup()
     {
-    }
-
-    public void Setting(string spriteName)
-    {
-        if (BannerSprite != null && !string.IsNullOrEmpty(spriteName))
-        {
-            BannerSprite.spriteName = spriteName;
-        }
     }
 
     /// <summary>

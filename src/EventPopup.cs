@@ -62,11 +62,6 @@ public class EventPopup : PopupBase
         }
     }
 
-    public void Refresh()
-    {
-        Setting();
-    }
-
     public void ClickClose()
     {
         ClosePopup();

@@ -217,11 +217,8 @@ public class LegendForgeItemPopup : PopupBase
         }
 
         ClosePopup();
-        InventoryItemPopup itemPopup = PopupManager.instance.CreatePopup<InventoryItemPopup>(PopupType.InventoryItemPopup);
-        if (itemPopup != null)
-        {
-            itemPopup.Setting(newIndex);
-        }
+        UniversalObject uo = DM.GetInventoryItem(newIndex);
+        PopupManager.instance.CreateToast(string.Format(TextManager.instance.GetText("LegendForgeCompleteText"), uo != null ? TextManager.instance.GetText(uo.UniversalName) : string.Empty), false);
     }
 
     public void ClickClose()

@@ -71,21 +71,6 @@ public class RuneInventoryObject : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Redraws the rune the slot holds, e.g. after its lock or upgrade state changed.
-    /// </summary>
-    public void Refresh()
-    {
-        if (mRuneIndex != -1)
-        {
-            ItemSetting(mRuneIndex, SelectRectSprite != null && SelectRectSprite.activeSelf);
-        }
-        else
-        {
-            Empty();
-        }
-    }
-
     void Setting(HDStruct.RuneItem rune)
     {
         mRuneObject = rune;
@@ -242,11 +227,6 @@ public class RuneInventoryObject : MonoBehaviour
                     popup.Setting(mRuneIndex, false);
                 }
                 break;
-        }
-
-        if (!DM.mTutorialCompleteFlag)
-        {
-            TutorialManager.instance.endTutorial();
         }
     }
 }

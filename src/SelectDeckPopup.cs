@@ -155,7 +155,7 @@ public class SelectDeckPopup : PopupBase
     /// Which ticket a dungeon uses: gold dungeon its own, the weekly dungeons the special
     /// ticket, treasure and world their own. The dragon raid takes none.
     /// </summary>
-    public static SelectDungeonType GetSelectDungeonType(DungeonType dType)
+    static SelectDungeonType GetSelectDungeonType(DungeonType dType)
     {
         switch (dType)
         {

@@ -151,7 +151,7 @@ public class SpecialDungeonResultPopup : PopupBase
     /// <summary>
     /// Each weekly dungeon gives stones of its own element; the others neutral ones.
     /// </summary>
-    public static AttributeType GetDungeonAttribute(DungeonType dType)
+    static AttributeType GetDungeonAttribute(DungeonType dType)
     {
         switch (dType)
         {

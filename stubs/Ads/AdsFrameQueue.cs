@@ -48,7 +48,14 @@ namespace AdsStandIn
         void OnDestroy()
         {
             if (s_instance == this)
+            {
+                // The engine was torn down: callbacks of that run are dropped with it.
                 s_instance = null;
+                lock (s_pending)
+                {
+                    s_pending.Clear();
+                }
+            }
         }
     }
 }

@@ -8,44 +8,39 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static void Log(object message) { Console.WriteLine(message); }
-        public static void Log(object message, Object context) { Console.WriteLine(message); }
-        public static void LogFormat(string format, params object[] args) { Console.WriteLine(format, args); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
+        // A host or test may turn the console output off; errors are still kept in EngineLoop.Errors.
+        public static bool LogToConsole = true;
+
+        public static void Log(object message) { Write(Console.Out, message); }
+        public static void Log(object message, Object context) { Write(Console.Out, message); }
+        public static void LogFormat(string format, params object[] args) { Write(Console.Out, string.Format(format, args)); }
+        public static void LogWarning(object message) { Write(Console.Out, "Warning: " + message); }
 
         public static void LogError(object message)
         {
             EngineLoop.Errors.Add(Convert.ToString(message));
-            Console.Error.WriteLine("Error: " + message);
+            Write(Console.Error, "Error: " + message);
         }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 
         public static void LogException(Exception exception)
         {
             EngineLoop.Errors.Add(exception.GetType().Name + ": " + exception.Message);
-            Console.Error.WriteLine("Exception: " + exception);
+            Write(Console.Error, "Exception: " + exception);
         }
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
 
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + message); }
-
-        public static bool isDebugBuild { get { return false; } }
+        static void Write(System.IO.TextWriter to, object message)
+        {
+            if (LogToConsole) to.WriteLine(message);
+        }
     }
 
     public static class Application
     {
         // Android: the back-key branches run (Input reports no key unless a test presses one);
-        // AndroidJavaObject calls answer defaults.
+        // AndroidJavaObject calls do nothing.
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return true; } }
-        public static bool isPlaying { get { return true; } }
         public static string version { get { return "1.0.0"; } }
-        public static string identifier { get { return "com.example.game"; } }
 
         // Settable so a test can try another language or a lost connection.
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
@@ -55,7 +50,6 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
 
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
         public static string persistentDataPath
         {
             get
@@ -65,7 +59,6 @@ namespace UnityEngine
                 return dir;
             }
         }
-        public static string temporaryCachePath { get { return Path.Combine(Path.GetTempPath(), "game-cache"); } }
 
         // URLs asked to open (logged, never opened).
         public static readonly List<string> OpenedUrls = new List<string>();
@@ -106,8 +99,6 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 720;
         public static int height { get; private set; } = 1280;
-        public static bool fullScreen { get; set; } = true;
-        public static float dpi { get { return 320f; } }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
         public static Resolution currentResolution { get { return new Resolution { width = 720, height = 1280, refreshRate = 60 }; } }
@@ -116,7 +107,6 @@ namespace UnityEngine
         {
             width = w;
             height = h;
-            fullScreen = fullscreen;
         }
 
         internal static void Reset()
@@ -132,12 +122,7 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_keysUp = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static int touchCount { get { return 0; } }
         public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
         public static bool GetKeyUp(KeyCode key) { return s_keysUp.Contains(key); }
 
         // A test's key press: the key reads as released (GetKeyUp) until the end of the next frame.

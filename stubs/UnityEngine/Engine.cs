@@ -1,10 +1,9 @@
 // Stands in for the Unity engine: its inner bookkeeping (live objects, the lifecycle by reflection,
-// deferred Awake while a scene or copy is built, Destroy, Instantiate's deep copy, coroutines, Invoke).
+// deferred Awake while a scene or copy is built, Destroy, Instantiate's deep copy, coroutines).
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -17,7 +16,6 @@ namespace UnityEngine
         static List<MonoBehaviour> s_pending = new List<MonoBehaviour>();
         static readonly List<KeyValuePair<Object, double>> s_destroyQueue = new List<KeyValuePair<Object, double>>();
         static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-        static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
 
         const BindingFlags Declared = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
@@ -70,7 +68,7 @@ namespace UnityEngine
             bool active = go.activeInHierarchy;
             foreach (MonoBehaviour mb in Behaviours(go))
             {
-                if (!active) StopCoroutines(mb, c => true);
+                if (!active) StopCoroutines(mb);
                 Refresh(mb);
             }
         }
@@ -115,7 +113,7 @@ namespace UnityEngine
                     mb.m_started = true;
                     any = true;
                     if (Call(mb, "Start") is IEnumerator routine && mb.m_gameObject.activeInHierarchy)
-                        StartCoroutine(mb, routine, "Start");
+                        StartCoroutine(mb, routine);
                 }
                 if (!any) break;
             }
@@ -159,24 +157,6 @@ namespace UnityEngine
             try { return m.Invoke(mb, args != null && args.Length > 0 ? args : null); }
             catch (TargetInvocationException e) { ReportException(e.InnerException ?? e); }
             catch (Exception e) { ReportException(e); }
-            return null;
-        }
-
-        // SendMessage / Invoke: a method of that name with no parameter or with one.
-        internal static bool CallByName(MonoBehaviour mb, string name, object value)
-        {
-            if (value != null && FindMethod(mb.GetType(), name, 1) != null) { Call(mb, name, value); return true; }
-            if (FindMethod(mb.GetType(), name, 0) != null) { Call(mb, name); return true; }
-            if (FindMethod(mb.GetType(), name, 1) != null) { Call(mb, name, new object[] { null }); return true; }
-            return false;
-        }
-
-        internal static IEnumerator CallForEnumerator(MonoBehaviour mb, string name, object value)
-        {
-            MethodInfo m = FindMethod(mb.GetType(), name, value == null ? 0 : 1) ?? FindMethod(mb.GetType(), name, 0);
-            if (m == null) { Debug.LogError("Coroutine '" + name + "' couldn't be started!"); return null; }
-            try { return m.Invoke(mb, m.GetParameters().Length == 1 ? new[] { value } : null) as IEnumerator; }
-            catch (TargetInvocationException e) { ReportException(e.InnerException ?? e); }
             return null;
         }
 
@@ -246,8 +226,7 @@ namespace UnityEngine
                 mb.m_onEnableCalled = false;
                 Call(mb, "OnDisable");
             }
-            StopCoroutines(mb, c => true);
-            CancelInvokes(mb, null);
+            StopCoroutines(mb);
             if (mb.m_awoken) Call(mb, "OnDestroy");
             mb.m_destroyed = true;
         }
@@ -267,7 +246,6 @@ namespace UnityEngine
             s_pending.Clear();
             s_destroyQueue.Clear();
             s_coroutines.Clear();
-            s_invokes.Clear();
             s_deferDepth = 0;
             s_templateDepth = 0;
         }
@@ -276,7 +254,6 @@ namespace UnityEngine
         {
             s_behaviours.RemoveAll(mb => mb.m_destroyed);
             s_coroutines.RemoveAll(c => c.done);
-            s_invokes.RemoveAll(i => i.cancelled);
         }
 
         internal static IEnumerable<Object> FindObjects(Type type, bool firstOnly)
@@ -296,7 +273,7 @@ namespace UnityEngine
 
         // ---- Instantiate -----------------------------------------------------------------------
 
-        internal static Object Instantiate(Object original, Transform parent, Vector3? position, Quaternion? rotation, bool worldPositionStays)
+        internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
         {
             if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.m_gameObject;
@@ -316,18 +293,8 @@ namespace UnityEngine
                 foreach (KeyValuePair<Object, Object> pair in new List<KeyValuePair<Object, Object>>(map))
                     if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
                 copy.name = source.name + "(Clone)";
-                Transform t = copy.m_transform;
-                if (parent != null)
-                {
-                    t.SetParent(parent, false);
-                    if (worldPositionStays && position == null)
-                    {
-                        t.position = source.m_transform.position;
-                        t.rotation = source.m_transform.rotation;
-                    }
-                }
-                if (position != null) t.position = position.Value;
-                if (rotation != null) t.rotation = rotation.Value;
+                if (position != null) copy.m_transform.position = position.Value;
+                if (rotation != null) copy.m_transform.rotation = rotation.Value;
             }
             finally { EndDefer(); }
             return map[original];
@@ -430,9 +397,9 @@ namespace UnityEngine
 
         // ---- coroutines ------------------------------------------------------------------------
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine co = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            Coroutine co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             s_coroutines.Add(co);
             Advance(co);
@@ -475,7 +442,6 @@ namespace UnityEngine
                 case Coroutine child: return child.done;
                 case WWW www: return www.isDone;
                 case AsyncOperation op: return op.isDone;
-                case CustomYieldInstruction custom: return !custom.keepWaiting;
                 default: return Time.frameCount > co.waitFrame;
             }
         }
@@ -491,52 +457,10 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> match)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in s_coroutines)
-                if (co.owner == (object)owner && !co.done && match(co)) co.Stop();
-        }
-
-        // ---- Invoke ----------------------------------------------------------------------------
-
-        sealed class InvokeEntry
-        {
-            public MonoBehaviour owner;
-            public string method;
-            public double due;
-            public float repeat;
-            public bool cancelled;
-        }
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            s_invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.s_time + time, repeat = repeat });
-        }
-
-        internal static void CancelInvokes(MonoBehaviour owner, string method)
-        {
-            foreach (InvokeEntry e in s_invokes)
-                if (e.owner == (object)owner && (method == null || e.method == method)) e.cancelled = true;
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            foreach (InvokeEntry e in s_invokes)
-                if (!e.cancelled && e.owner == (object)owner && (method == null || e.method == method)) return true;
-            return false;
-        }
-
-        internal static void RunInvokes()
-        {
-            foreach (InvokeEntry e in s_invokes.ToArray())
-            {
-                if (e.cancelled || e.due > Time.s_time) continue;
-                if (Object.IsNull(e.owner)) { e.cancelled = true; continue; }
-                if (e.repeat > 0f) e.due += e.repeat;
-                else e.cancelled = true;
-                if (!CallByName(e.owner, e.method, null))
-                    Debug.LogError("Trying to Invoke method: " + e.owner.GetType().Name + "." + e.method + " couldn't be called.");
-            }
+                if (co.owner == (object)owner && !co.done) co.Stop();
         }
     }
 }

@@ -41,7 +41,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)
         {
@@ -69,14 +68,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.s_objects)
-                if (!go.m_destroyed && go.tag == tag && go.activeInHierarchy) return go;
-            return null;
-        }
-
         internal void Attach(Component c)
         {
             c.m_gameObject = this;
@@ -101,41 +92,17 @@ namespace UnityEngine
                 if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_components)
-                if (!c.m_destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
 
         public T[] GetComponents<T>() { return ToArray<T>(Collect(typeof(T), false, true, false)); }
-        public Component[] GetComponents(Type type) { return Collect(type, false, true, false).ToArray(); }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             List<Component> found = Collect(typeof(T), true, includeInactive, true);
             return found.Count > 0 ? (T)(object)found[0] : default(T);
         }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> found = Collect(type, true, includeInactive, true);
-            return found.Count > 0 ? found[0] : null;
-        }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return ToArray<T>(Collect(typeof(T), true, includeInactive, false)); }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-            {
-                if (!t.gameObject.activeInHierarchy && !m_template) continue;
-                Component c = t.gameObject.GetComponent(typeof(T));
-                if (c != null) return (T)(object)c;
-            }
-            return default(T);
-        }
 
         // Depth-first over this object and (optionally) its children, this object first.
-        List<Component> Collect(Type type, bool children, bool includeInactive, bool firstOnly)
+        internal List<Component> Collect(Type type, bool children, bool includeInactive, bool firstOnly)
         {
             List<Component> found = new List<Component>();
             CollectInto(found, type, children, includeInactive, firstOnly);
@@ -165,18 +132,5 @@ namespace UnityEngine
             for (int i = 0; i < list.Count; i++) result[i] = (T)(object)list[i];
             return result;
         }
-
-        // Calls the named method on every MonoBehaviour of this object that has it.
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = false;
-            foreach (Component c in m_components.ToArray())
-                if (c is MonoBehaviour mb && !mb.m_destroyed)
-                    received |= Engine.CallByName(mb, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 }

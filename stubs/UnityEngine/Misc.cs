@@ -31,11 +31,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float orthographicSize { get; set; } = 1f;
-        public float depth { get; set; }
-
         public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
-        public Vector3 ViewportToScreenPoint(Vector3 p) { return new Vector3(p.x * Screen.width, p.y * Screen.height, p.z); }
     }
 
     public class Collider : Component
@@ -43,54 +39,45 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
     }
 
-    public class BoxCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
-    }
+    public class BoxCollider : Collider { }
 
-    // No physics runs: forces change the velocity, nothing moves the body.
+    // No physics runs: a force changes the velocity (mass 1), nothing moves the body.
     public class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
         public bool isKinematic { get; set; }
-        public float mass { get; set; } = 1f;
-        public float gravityScale { get; set; } = 1f;
 
         public void AddForce(Vector2 force)
         {
-            if (!isKinematic) velocity += force / mass * Time.fixedDeltaTime;
+            if (!isKinematic) velocity += force * Time.fixedDeltaTime;
         }
     }
 
-    // Nothing is drawn; play state is kept.
+    // Nothing is drawn; the play state is kept.
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
-        public bool isPaused { get; private set; }
-        public bool isStopped { get { return !isPlaying && !isPaused; } }
         public Color startColor { get; set; } = Color.white;
-        public float duration { get; set; } = 5f;
-        public bool loop { get; set; } = true;
 
-        public void Play() { Play(true); }
-        public void Play(bool withChildren) { isPlaying = true; isPaused = false; }
-        public void Stop() { Stop(true); }
-        public void Stop(bool withChildren) { isPlaying = false; isPaused = false; }
-        public void Pause() { if (isPlaying) { isPlaying = false; isPaused = true; } }
+        public void Play(bool withChildren = true) { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
     }
 
-    // Java is never reached on this machine: calls answer default values.
+    // There is no Java here: methods do nothing and answer default values, except that an object
+    // asked for is a blank one, so a chain of calls ends quietly instead of on a null.
     public class AndroidJavaObject : IDisposable
     {
         public AndroidJavaObject(string className, params object[] args) { }
         public void Call(string methodName, params object[] args) { }
-        public T Call<T>(string methodName, params object[] args) { return default(T); }
-        public void CallStatic(string methodName, params object[] args) { }
-        public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
-        public T Get<T>(string fieldName) { return default(T); }
-        public T GetStatic<T>(string fieldName) { return default(T); }
+        public T Call<T>(string methodName, params object[] args) { return Blank<T>(); }
+        public T CallStatic<T>(string methodName, params object[] args) { return Blank<T>(); }
+        public T GetStatic<T>(string fieldName) { return Blank<T>(); }
         public void Dispose() { }
+
+        static T Blank<T>()
+        {
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("java.lang.Object") : default(T);
+        }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

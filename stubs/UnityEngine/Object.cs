@@ -59,29 +59,12 @@ namespace UnityEngine
             go.transform.root.gameObject.m_dontDestroy = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Instantiate(original, null, null, null, true); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Engine.Instantiate(original, parent, null, null, worldPositionStays);
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Engine.Instantiate(original, null, position, rotation, true);
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Engine.Instantiate(original, parent, position, rotation, true);
-        }
-        public static Object Instantiate(Object original) { return Engine.Instantiate(original, null, null, null, true); }
-        public static Object Instantiate(Object original, Transform parent) { return Engine.Instantiate(original, parent, null, null, false); }
+        // A deep copy of the object's hierarchy (Engine.Instantiate); Awake/OnEnable run before it returns.
+        public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Instantiate(original, null, null); }
+        public static Object Instantiate(Object original) { return Engine.Instantiate(original, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            return Engine.Instantiate(original, null, position, rotation, true);
-        }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Engine.Instantiate(original, parent, position, rotation, true);
+            return Engine.Instantiate(original, position, rotation);
         }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -96,6 +79,5 @@ namespace UnityEngine
             foreach (Object o in Engine.FindObjects(typeof(T), false)) list.Add((T)o);
             return list.ToArray();
         }
-        public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.FindObjects(type, false)).ToArray(); }
     }
 }

@@ -69,8 +69,6 @@ namespace UnityEngine
             return all;
         }
 
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
-
         static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
         static string LastSegment(string path) { return path.Substring(path.LastIndexOf('/') + 1); }
@@ -188,8 +186,6 @@ namespace UnityEngine
         {
             if (characters != null) m_characters.UnionWith(characters);
         }
-
-        public bool HasCharacter(char c) { return m_characters.Contains(c); }
 
         internal static void ClearEvents() { textureRebuilt = null; }
     }

@@ -10,8 +10,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded { get { return name != null; } }
-        public bool IsValid() { return name != null; }
     }
 
     public static class SceneManager
@@ -20,8 +18,6 @@ namespace UnityEngine.SceneManagement
         static readonly List<KeyValuePair<string, Action>> s_scenes = new List<KeyValuePair<string, Action>>();
         static readonly List<KeyValuePair<int, AsyncOperation>> s_queued = new List<KeyValuePair<int, AsyncOperation>>();
         static Scene s_active = new Scene { name = "", buildIndex = -1 };
-
-        public static int sceneCountInBuildSettings { get { return s_scenes.Count; } }
 
         public static void RegisterScene(string name, Action build)
         {

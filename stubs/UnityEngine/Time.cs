@@ -52,7 +52,7 @@ namespace UnityEngine
         public static bool InFrame { get; private set; }
         public static bool QuitRequested { get; internal set; }
 
-        // One frame: Start for new behaviours, Update, Invoke, coroutines, LateUpdate,
+        // One frame: Start for new behaviours, Update, coroutines, LateUpdate,
         // WaitForEndOfFrame coroutines, pending Destroy, then a scene load asked for in the frame.
         public static void Step(float deltaTime = 1f / 30f)
         {
@@ -64,7 +64,6 @@ namespace UnityEngine
                 WWW.WaitForPending();
                 Engine.RunStarts();
                 Engine.RunUpdates("Update");
-                Engine.RunInvokes();
                 Engine.RunCoroutines(false);
                 Engine.RunUpdates("LateUpdate");
                 Engine.RunCoroutines(true);
@@ -93,8 +92,8 @@ namespace UnityEngine
         }
 
         // Destroys every object and clears the engine's state, so a test can start the game again
-        // in this process. Registered scenes and PlaceholderSettings stay; PlayerPrefs are saved and
-        // read again from their file on next use.
+        // in this process. Registered scenes and prefabs and PlaceholderSettings stay; PlayerPrefs
+        // are saved and read again from their file on next use.
         public static void Reset()
         {
             InFrame = false;

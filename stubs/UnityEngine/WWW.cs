@@ -24,10 +24,8 @@ namespace UnityEngine
         string m_error;
 
         public string url { get; }
-        public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 
         // A body makes it a POST, as in Unity.
@@ -76,8 +74,6 @@ namespace UnityEngine
                 using (HttpResponseMessage response = await s_client.SendAsync(request, m_cancel.Token).ConfigureAwait(false))
                 {
                     m_bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                    foreach (var h in response.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
-                    foreach (var h in response.Content.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
                     if (!response.IsSuccessStatusCode) m_error = (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
             }
@@ -92,7 +88,6 @@ namespace UnityEngine
         }
 
         public bool isDone { get { return m_done; } }
-        public float progress { get { return m_done ? 1f : 0f; } }
         public string error { get { return m_done ? m_error : null; } }
         public byte[] bytes { get { return m_done ? m_bytes : new byte[0]; } }
 
@@ -113,7 +108,6 @@ namespace UnityEngine
         }
 
         public static string EscapeURL(string s) { return WebUtility.UrlEncode(s ?? ""); }
-        public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s ?? ""); }
 
         // The frame loop waits for requests in flight, so a request is done by the next frame.
         internal static void WaitForPending()
