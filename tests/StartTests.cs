@@ -1,0 +1,52 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void LogoTitleAndGameSceneLoadInTurn()
+    {
+        using (Game game = new Game())
+        {
+            Assert.Equal("Scene", SceneManager.GetActiveScene().name);
+            Assert.Equal(HDDefine.SceneType.Game, game.DM.mSceneState);
+            Assert.True(game.DM.mWeaponData.GetCount() > 0);
+            // GameMain.Initialize reports its catch to customer support; a clean start sends none.
+            Assert.DoesNotContain(game.Server.Received, r => r.Body.Contains("ERROR Check"));
+            Assert.NotEmpty(game.Server.ReceivedAt("/prod/sign/sign"));
+            Assert.Equal("", game.Thrown());
+        }
+    }
+
+    [Fact]
+    public void IdleBattleClimbsFloorsAndPaysGold()
+    {
+        using (Game game = new Game())
+        {
+            long gold = game.DM.sGold.Value;
+            Assert.True(game.RunUntil(() => game.Dungeon.mDungeonData.sDungeonLevel.Value >= 3, 120f), "no floor was cleared");
+            Assert.True(game.DM.sGold.Value > gold);
+            Assert.True(game.DM.vAchievementList[HDDefine.AchievementType.MonsterKill].nNowCompleteCount >= 2);
+            Assert.Equal(game.Dungeon.mDungeonData.sDungeonLevel.Value, game.Dungeon.mDungeonData.sDungeonBestLevel.Value);
+        }
+    }
+
+    [Fact]
+    public void BossThatTimesOutOffersRetry()
+    {
+        using (Game game = new Game())
+        {
+            Assert.True(game.RunUntil(() => game.GM.PublicBossTimeSlider.gameObject.activeSelf, 180f), "no boss came");
+            int floor = game.Dungeon.mDungeonData.sDungeonLevel.Value;
+            Assert.True(game.RunUntil(() => game.GM.PublicBossReTryButtonObject.activeSelf, 60f), "the boss did not time out");
+            game.Run(20f);
+            Assert.Equal(floor, game.Dungeon.mDungeonData.sDungeonLevel.Value);
+
+            game.GM.ClickBossChallange();
+            Assert.False(game.GM.PublicBossReTryButtonObject.activeSelf);
+            Assert.True(game.GM.PublicBossTimeSlider.gameObject.activeSelf);
+        }
+    }
+}
