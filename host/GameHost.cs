@@ -26,16 +26,45 @@ public static class GameHost
         PlaceholderSettings.SetCompanions(typeof(UIWidget), typeof(TweenAlpha));
         PlaceholderSettings.SetCompanions(typeof(DungeonObject), typeof(UISprite));
         PlaceholderSettings.SetCompanions(typeof(InventoryCell), typeof(UIWidget));
+        PlaceholderSettings.SetCompanions(typeof(UniversalInvenCell), typeof(UIWidget));
+        PlaceholderSettings.SetCompanions(typeof(SkillCell), typeof(UIWidget));
+        foreach (Type cell in new[] { typeof(MagicStoneCell), typeof(ItemCell), typeof(TicketItemCell), typeof(PackageCell), typeof(RuneInvenCell) })
+            PlaceholderSettings.SetCompanions(cell, typeof(UIWidget));
+        foreach (Type cell in new[] { typeof(TownNormalCell), typeof(HeroHouseCell), typeof(JobCell), typeof(JobSelectCell), typeof(CollectItemCell), typeof(LegendItemCell), typeof(RankingCell), typeof(RankingInfoCell) })
+            PlaceholderSettings.SetCompanions(cell, typeof(UIWidget));
+        foreach (Type cell in new[] { typeof(AchievementCell), typeof(DailyMissionCell), typeof(MissionRewardCell), typeof(WorldSelectCell) })
+            PlaceholderSettings.SetCompanions(cell, typeof(UIWidget));
+        PlaceholderSettings.SetArrayLength(typeof(AchievementPopup), "vAchievementCell", 7);
+        PlaceholderSettings.SetArrayLength(typeof(DailyMissionPopup), "vCellList", 6);
+        PlaceholderSettings.SetArrayLength(typeof(NormalAttendPopup), "vCellList", 7);
+        PlaceholderSettings.SetArrayLength(typeof(WorldSelectPopup), "vWorldSelectCellList", 8);
+        PlaceholderSettings.SetArrayLength(typeof(TownCommonPopup), "vNormalCellList", 19);
+        PlaceholderSettings.SetArrayLength(typeof(JobChangePopup), "vJobCellList", 6);
+        PlaceholderSettings.SetArrayLength(typeof(SelectJobPopup), "vJobCellList", 6);
+        PlaceholderSettings.SetArrayLength(typeof(CollectPopup), "vCollectItemCell", 8);
+        PlaceholderSettings.SetArrayLength(typeof(LegendItemCell), "LegendObjects", 4);
         PlaceholderSettings.SetArrayLength(typeof(ShopPopup), "GambleItemLabels", Common.GambleCost.Length);
         PlaceholderSettings.SetArrayLength(typeof(GameMain), "vInventoryCell", 6);
+        PlaceholderSettings.SetArrayLength(typeof(ReinforcePopup), "vInventoryCell", 6);
+        PlaceholderSettings.SetArrayLength(typeof(TranscendPopup), "vInventoryCell", 6);
         PlaceholderSettings.SetArrayLength(typeof(GameMain), "MainTabNotiSprites", 12);
+        PlaceholderSettings.SetArrayLength(typeof(GameMain), "WorldButtonNotiObjects", 10);
         PlaceholderSettings.SetArrayLength(typeof(GameMain), "TownQuickMenuNotiObjects", 9);
         PlaceholderSettings.SetArrayLength(typeof(TutorialManager), "TutorialRect", 29);
         PlaceholderSettings.SetArrayLength(typeof(BannerPopup), "SmallButtons", 9);
+        PlaceholderSettings.SetArrayLength(typeof(BannerPopup), "GameADs", (int)HDDefine.BannerType.Max);
         PlaceholderSettings.SetArrayLength(typeof(OfferwallPopup), "ButtonCommentLabels", 6);
         PlaceholderSettings.SetArrayLength(typeof(OfferwallPopup), "ButtonNotiSprites", 6);
         PlaceholderSettings.SetArrayLength(typeof(RankingPopup), "RightMenuToggles", 6);
         PlaceholderSettings.SetArrayLength(typeof(RankingPopup), "DungeonToggles", 6);
+        PlaceholderSettings.SetArrayLength(typeof(MoneyStorePopup), "mAttributeStone", 7);
+        PlaceholderSettings.SetArrayLength(typeof(ArtifactGamblePackagePopup), "mAGOs", 10);
+        PlaceholderSettings.SetArrayLength(typeof(CombinationPopup), "vInventoryCell", 6);
+        PlaceholderSettings.SetArrayLength(typeof(CombinationResultPopup), "vSkillCell", 7);
+        PlaceholderSettings.SetArrayLength(typeof(CombinationResultPopup), "LockSprite", 11);
+        PlaceholderSettings.SetArrayLength(typeof(UnMacroPopup), "NumberButtonLabels", 9);
+        foreach (string array in new[] { "DefineGambleFreeButton", "DefineGambleStarLabel", "DefineGambleFreeCountLabel", "FreeGambleDefineNotiSprites" })
+            PlaceholderSettings.SetArrayLength(typeof(ShopPopup), array, 6);
         foreach (string array in new[] { "ConstructionParents", "ConstructionFastCompleteButtons", "ConstructionOkayButtons", "ConstructionSliders", "ConstructionTimeLabels" })
             PlaceholderSettings.SetArrayLength(typeof(GameMain), array, (int)HDDefine.BuildingType.Max);
         foreach (string popup in new[] { "ToastPopup", "TextPopup", "TodayRewardPopup" })
@@ -66,9 +95,17 @@ public static class GameHost
             popup.transform.SetParent(popupParent.transform);
             popups.PopupObjects[i] = popup;
         }
+        // The world's three star rewards each show one of four products; the third (attribute
+        // stone) is a sprite whose name changes.
+        WorldSelectPopup worldSelect = popups.PopupObjects[(int)HDDefine.PopupType.WorldSelectPopup].GetComponent<WorldSelectPopup>();
+        worldSelect.mReward1Products = RewardProducts(worldSelect.transform);
+        worldSelect.mReward2Products = RewardProducts(worldSelect.transform);
+        worldSelect.mReward3Products = RewardProducts(worldSelect.transform);
 
         new GameObject("TutorialManager").AddComponent<TutorialManager>();
         new GameObject("Indicator").AddComponent<Indicator>();
+        new GameObject("Purchaser").AddComponent<Purchaser>();
+        new GameObject("AdsManager").AddComponent<AdsManager>();
         HDSceneManager scenes = new GameObject("HDSceneManager").AddComponent<HDSceneManager>();
         GameObject title = new GameObject("Title");
         title.SetActive(false);
@@ -78,6 +115,16 @@ public static class GameHost
         scenes.GameScene = game.AddComponent<GameMain>();
         scenes.SceneBases = new SceneBase[] { scenes.TitleScene, scenes.GameScene };
         scenes.GameScene.DungeonPrefab = Resources.Load<GameObject>("DungeonObject");
+        scenes.GameScene.RebornSprite = new GameObject("RebornSprite", typeof(TweenAlpha));
+        scenes.GameScene.RebornSprite.transform.SetParent(game.transform);
+        // The town's structures play a scale tween when a building's construction completes.
+        scenes.GameScene.TownUpgradeStructures = new UISprite[Common.TownUpgradeStructureCount];
+        for (int i = 0; i < Common.TownUpgradeStructureCount; i++)
+        {
+            GameObject structure = new GameObject("TownUpgradeStructure" + i, typeof(UISprite), typeof(TweenScale));
+            structure.transform.SetParent(game.transform);
+            scenes.GameScene.TownUpgradeStructures[i] = structure.GetComponent<UISprite>();
+        }
         scenes.TitleScene.TitleButton = new GameObject("TitleButton", typeof(UISprite));
         scenes.TitleScene.TitleButton.transform.SetParent(title.transform);
         new GameObject("LoadingLabel", typeof(UILabel));
@@ -86,6 +133,14 @@ public static class GameHost
     static void AddBackgroundPanel(GameObject popup)
     {
         new GameObject("BackgroundPanel").transform.SetParent(popup.transform);
+    }
+
+    static GameObject[] RewardProducts(Transform parent)
+    {
+        GameObject[] products = { new GameObject("Gold"), new GameObject("Cash"), new GameObject("AttributeStone", typeof(UISprite)), new GameObject("Ticket") };
+        foreach (GameObject product in products)
+            product.transform.SetParent(parent);
+        return products;
     }
 
     /// <summary>

@@ -96,13 +96,15 @@ public class Common
 
     #region Weapons by grade (index sGrade - 1)
     /// <summary>
-    /// Level cap per grade. Legend weapons can pass 30 by transcending.
+    /// Level cap per grade (30, as the item popup's "Max" label and the tutorial's max-level
+    /// weapon read it). Legend weapons can pass 30 by transcending.
     /// </summary>
-    public static readonly int[] MaxLevel = new int[] { 10, 15, 20, 25, 30, 30, 30 };
+    public static readonly int[] MaxLevel = new int[] { 30, 30, 30, 30, 30, 30, 30 };
     /// <summary>
-    /// Reinforcement cap per grade.
+    /// Reinforcement cap per grade; grade 1 tops out at 3, as the tutorial's first weapon (+2,
+    /// reinforced once to its cap) and its max weapon (+3) show.
     /// </summary>
-    public static readonly int[] MaxReinforceValue = new int[] { 5, 7, 9, 11, 13, 15, 20 };
+    public static readonly int[] MaxReinforceValue = new int[] { 3, 7, 9, 11, 13, 15, 20 };
     /// <summary>
     /// Attack (percent of the level's ability) added per reinforcement level.
     /// </summary>
@@ -148,10 +150,11 @@ public class Common
     #region Reinforcement odds (index: base grade - material grade)
     /// <summary>
     /// Success percent by grade gap; 0 means the material is too weak to use. Grade 7 weapons use
-    /// the 7Grade tables.
+    /// the 7Grade tables. A material of the same grade always succeeds (so ReinforcePopup offers no
+    /// premium for it, and the tutorial's one reinforce cannot fail).
     /// </summary>
-    public static readonly int[] ReinforceSucccessPercent = new int[] { 50, 30, 15, 5, 0, 0, 0 };
-    public static readonly int[] ReinforceSuccess7GradePercent = new int[] { 30, 15, 5, 0, 0, 0, 0 };
+    public static readonly int[] ReinforceSucccessPercent = new int[] { 100, 30, 15, 5, 0, 0, 0 };
+    public static readonly int[] ReinforceSuccess7GradePercent = new int[] { 100, 15, 5, 0, 0, 0, 0 };
     /// <summary>
     /// Success percent added to the weapon after a failure, by grade gap.
     /// </summary>

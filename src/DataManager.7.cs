@@ -113,13 +113,13 @@ public partial class DataManager : MonoBehaviour
                     {
                         sGradeTierBackup[i].Value = binaryReader.ReadInt32();
                     }
-                    // These three booleans are read and discarded only to keep the stream position
-                    // aligned.
+                    // Music and sound are read and discarded to keep the stream position aligned
+                    // (PlayerPrefs keeps them); the notification switch is kept from the save.
                     binaryReader.ReadBoolean();
 
                     binaryReader.ReadBoolean();
 
-                    binaryReader.ReadBoolean();
+                    mNotiFlag = binaryReader.ReadBoolean();
 
                     mLastSaveDateTime = new DateTime(binaryReader.ReadInt64());
 

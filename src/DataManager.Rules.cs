@@ -512,11 +512,20 @@ public partial class DataManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Total of the ability levels bought in one building.
+    /// Total of the ability levels bought in one building; the hero house has heroes in place of
+    /// abilities, so its count is the total of the hero levels.
     /// </summary>
     public int GetBuildingAbilityUpgradeCount(BuildingType type)
     {
         int count = 0;
+        if (type == BuildingType.HeroHouse)
+        {
+            for (int i = 0; i < vHeroList.Count; i++)
+            {
+                count += vHeroList[i].nLevel;
+            }
+            return count;
+        }
         List<VillageAbilityInfoData> list = mVillageAbilityData.GetData(type);
         for (int i = 0; i < list.Count; i++)
         {
@@ -1079,7 +1088,8 @@ public partial class DataManager : MonoBehaviour
         HashSet<int> equipped = new HashSet<int>();
         if (vDungeonDataList != null)
         {
-            for (int d = 0; d < vDungeonDataList.Count; d++)
+            // Only the normal dungeons equip weapons; a special dungeon's slots hold its deck for a run.
+            for (int d = 0; d < vDungeonDataList.Count && d < (int)DungeonType.GoldDungeon; d++)
             {
                 if (!vDungeonDataList.ContainsKey((DungeonType)d))
                     continue;

@@ -17,7 +17,7 @@ public partial class DungeonObject : MonoBehaviour
     {
         MiniMax minmax = new MiniMax();
         int herouid = 0;
-        if (mDungeonType >= DungeonType.WorldDungeon)
+        if (mDungeonType >= DungeonType.GoldDungeon)
             herouid = DM.vDeckStorage[DM.mDeckType].HeroIndexs[Index];
         else
             herouid = Index + (int)mDungeonType * 5;
@@ -25,7 +25,7 @@ public partial class DungeonObject : MonoBehaviour
         minmax.Min = (int)mDungeonEquipObjects[Index].mUO.mFixAttack.Min.Value;
         minmax.Max = (int)mDungeonEquipObjects[Index].mUO.mFixAttack.Max.Value;
 
-        if (mDungeonType < DungeonType.WorldDungeon)
+        if (mDungeonType < DungeonType.GoldDungeon)
         {
             minmax.Min += DataManager.instance.vHeroList[herouid].nAttackValue;
             minmax.Max += DataManager.instance.vHeroList[herouid].nAttackValue;

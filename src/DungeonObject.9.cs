@@ -465,6 +465,9 @@ public partial class DungeonObject : MonoBehaviour
         mDungeonType = type;
         mDungeonData = DM.vDungeonDataList[type];
         mDungeonData.sDungeonLevel.Value = 1;
+        // The run fights with the weapons of the deck picked in SelectDeckPopup.
+        for (int i = 0; i < 5; i++)
+            mDungeonData.mUseEquipIndex[i] = DM.vDeckStorage[DM.mDeckType].ItemIndexs[i];
 
         SpecialDungeonEndTime = Common.SpecialDungeonEndTime;
         SpecialDungeonEndNowTime = (int)SpecialDungeonEndTime;

@@ -1191,7 +1191,7 @@ public class GameMain : SceneBase
             if (this.DM.ItemManageRemainingLongTime.Value > 0L)
             {
                 // Auto-sell time only runs down while at least one filter is on.
-                if (this.DM.ItemManageGoldSwordFlag.Value == 1 || this.DM.ItemManageAttributeFlag.Value == 1 || this.DM.ItemManageStar1Flag.Value != 0 || this.DM.ItemManageStar2Flag.Value != 0 || this.DM.ItemManageStar3Flag.Value != 0)
+                if (this.DM.ItemManageGoldSwordFlag.Value == 1 || this.DM.ItemManageGoldSword2Flag.Value == 1 || this.DM.ItemManageGoldSword3Flag.Value == 1 || this.DM.ItemManageAttributeFlag.Value == 1 || this.DM.ItemManageAttribute2Flag.Value == 1 || this.DM.ItemManageAttribute3Flag.Value == 1 || this.DM.ItemManageStar1Flag.Value != 0 || this.DM.ItemManageStar2Flag.Value != 0 || this.DM.ItemManageStar3Flag.Value != 0)
                 {
                     this.DM.ItemManageRemainingTime += Time.deltaTime;
                     // Whole seconds are taken from the long counter and the fraction is kept, as

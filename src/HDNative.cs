@@ -1,3 +1,4 @@
+// Plain stand-in for the device's native calls (country, push token, local notifications).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

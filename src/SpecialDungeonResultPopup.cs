@@ -101,6 +101,11 @@ public class SpecialDungeonResultPopup : PopupBase
         {
             DM.addAttributeGoods(AttributeGoodsType.Stone, GetDungeonAttribute(mDungeonType), mStone);
         }
+        // The dragon keeps the damage it took for the next fight of the day.
+        if (mDungeonType == DungeonType.DragonRaid && dungeon != null)
+        {
+            DM.sDragonsNowHp[(int)DM.mDifficultyType].Value = dungeon.mMonsterData.HP;
+        }
 
         if (mSuccess)
         {

@@ -20,14 +20,16 @@ public sealed class Game : IDisposable
     public GameMain GM { get { return DataManager.instance.GM; } }
     public DungeonObject Dungeon { get { return DM.mDungeonObjectList[HDDefine.DungeonType.NormalDungeon1]; } }
 
-    public Game()
+    /// <param name="start">false leaves the boot to the test (GameHost.Boot and frames of its own).</param>
+    public Game(bool start = true)
     {
         PrefsDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("GAME_PREFS_DIR", PrefsDir);
         Server = GameServerStandIn.StartNew(0);
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.BaseUrl);
         Debug.LogToConsole = false;
-        Start();
+        if (start)
+            Start();
     }
 
     /// <summary>

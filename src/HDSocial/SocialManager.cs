@@ -1,3 +1,4 @@
+// Plain stand-in for the platform sign-in service (Google Play / Game Center), which is not rebuilt.
 using UnityEngine;
 using HDDefine;
 

@@ -1,3 +1,4 @@
+// Plain stand-in for the sound device: nothing is heard; what plays is kept.
 using System.Collections.Generic;
 using UnityEngine;
 

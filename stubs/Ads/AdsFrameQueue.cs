@@ -29,6 +29,24 @@ namespace AdsStandIn
             }
         }
 
+        /// <summary>How long a video ad plays before it reports back (real ones run 15 to 30 s).</summary>
+        public const float VideoSeconds = 15f;
+
+        /// <summary>Runs the action on the first frame once the given real seconds have passed.</summary>
+        public static void PostAfter(float seconds, Action action)
+        {
+            float due = Time.realtimeSinceStartup + seconds;
+            Action wait = null;
+            wait = () =>
+            {
+                if (Time.realtimeSinceStartup >= due)
+                    action();
+                else
+                    Post(wait);
+            };
+            Post(wait);
+        }
+
         void Update()
         {
             Action[] actions;

@@ -1,6 +1,7 @@
 // Stands in for the Google Mobile Ads SDK (GoogleMobileAds.Api): MobileAds, AdRequest, InterstitialAd
 // and RewardedAd. Plain: every load succeeds, and an ad that is shown opens, (for rewarded ads) pays
-// its reward and closes, each reported through the events on the next frame.
+// its reward and closes, each reported through the events on the next frame (a rewarded ad once its
+// video has played, AdsFrameQueue.VideoSeconds).
 using System;
 using AdsStandIn;
 
@@ -146,7 +147,7 @@ namespace GoogleMobileAds.Api
             if (!loaded)
                 return;
             loaded = false;
-            AdsFrameQueue.Post(() =>
+            AdsFrameQueue.PostAfter(AdsFrameQueue.VideoSeconds, () =>
             {
                 if (OnAdOpening != null)
                     OnAdOpening(this, EventArgs.Empty);

@@ -1,6 +1,6 @@
 // Stands in for the Unity Ads SDK (UnityEngine.Advertisements): Advertisement, ShowOptions, ShowResult,
 // PlacementState. Plain: once initialized an ad is always ready, and a shown ad reports Finished
-// through ShowOptions.resultCallback on the next frame.
+// through ShowOptions.resultCallback once its video has played (AdsFrameQueue.VideoSeconds).
 using System;
 using AdsStandIn;
 
@@ -82,7 +82,7 @@ namespace UnityEngine.Advertisements
                 return;
             }
             isShowing = true;
-            AdsFrameQueue.Post(() =>
+            AdsFrameQueue.PostAfter(AdsFrameQueue.VideoSeconds, () =>
             {
                 isShowing = false;
                 if (callback != null)

@@ -430,12 +430,15 @@ namespace GameServer
         }
 
         // GET profiles/action?uuid&action_count&behavior&...: a paid action is confirmed and the
-        // action count moves one on.
+        // action count moves one on. A count behind the server's (an older save played again) is
+        // refused as abuse (-2) with the server's count.
         JsonObject Action(ReceivedRequest r)
         {
             string uuid = r.QueryValue("uuid");
             if (uuid.Length == 0) return Result(-1);
             User user = GetUser(uuid);
+            if (Int(r.QueryValue("action_count")) < user.ActionCount)
+                return new JsonObject { ["result"] = -2, ["action_count"] = user.ActionCount };
             user.ActionCount = Int(r.QueryValue("action_count")) + 1;
             return new JsonObject { ["result"] = 0, ["action_count"] = user.ActionCount };
         }

@@ -20,6 +20,7 @@ namespace UnityEngine
         readonly CancellationTokenSource m_cancel = new CancellationTokenSource();
         readonly Task m_task;
         volatile bool m_done;
+        volatile bool m_finished;
         byte[] m_bytes = new byte[0];
         string m_error;
 
@@ -82,8 +83,7 @@ namespace UnityEngine
             finally
             {
                 request.Dispose();
-                m_done = true;
-                lock (s_pending) s_pending.Remove(this);
+                m_finished = true;
             }
         }
 
@@ -109,22 +109,27 @@ namespace UnityEngine
 
         public static string EscapeURL(string s) { return WebUtility.UrlEncode(s ?? ""); }
 
-        // The frame loop waits for requests in flight, so a request is done by the next frame.
+        // The frame loop waits for requests in flight, so a request is done by the next frame and,
+        // as in Unity, never in the frame that made it.
         internal static void WaitForPending()
         {
-            Task[] tasks;
-            lock (s_pending)
-            {
-                tasks = new Task[s_pending.Count];
-                for (int i = 0; i < tasks.Length; i++) tasks[i] = s_pending[i].m_task;
-            }
+            WWW[] pending;
+            lock (s_pending) pending = s_pending.ToArray();
+            Task[] tasks = new Task[pending.Length];
+            for (int i = 0; i < tasks.Length; i++) tasks[i] = pending[i].m_task;
             if (tasks.Length > 0) Task.WaitAll(tasks, TimeSpan.FromSeconds(35));
+            foreach (WWW w in pending)
+            {
+                if (!w.m_finished) continue;
+                w.m_done = true;
+                lock (s_pending) s_pending.Remove(w);
+            }
         }
 
         internal static void Clear()
         {
             WWW[] all;
-            lock (s_pending) all = s_pending.ToArray();
+            lock (s_pending) { all = s_pending.ToArray(); s_pending.Clear(); }
             foreach (WWW w in all) w.Dispose();
         }
     }
