@@ -86,6 +86,7 @@ public class Web_Gamble10Regist : NetworkBase
                     {
                         //Gotcha ID
                         writer.WritePropertyName("idx");
+                        writer.Write(DataManager.instance.mUniqueItemIndex + i);
                         writer.WritePropertyName("option");
 
                         writer.WriteArrayStart();

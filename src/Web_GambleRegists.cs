@@ -114,6 +114,7 @@ public class Web_GambleRegists : NetworkBase
                 writer.WriteObjectStart();
                 {
                     writer.WritePropertyName("idx");
+                    writer.Write(DataManager.instance.mUniqueItemIndex);
 
                     writer.WritePropertyName("option");
 

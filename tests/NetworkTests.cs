@@ -205,4 +205,51 @@ public class NetworkTests
             Assert.Equal("", game.Thrown());
         }
     }
+
+    [Fact]
+    public void RequestsNoScreenSendsReachTheServerAndTheirAnswersTakeEffect()
+    {
+        using (Game game = new Game())
+        {
+            bool? answered = null;
+            NetworkCallBack answer = ok => answered = ok;
+            System.Func<bool> done = () => game.RunUntil(() => answered != null, 5f) && answered == true;
+
+            // A single draw is registered: the server echoes its option and the weapon is granted.
+            UniversalObject rolled = game.DM.GetInventoryItem(game.DM.BuyItemSelect(10));
+            int items = game.DM.vItemList.Count;
+            NetworkManager.instance.Web_Request(new Web_GambleRegists(rolled, ItemGambleType.Best, answer));
+            Assert.True(done());
+            Assert.Equal(items + 1, game.DM.vItemList.Count);
+            Assert.Equal(rolled.stat.sMinAtt.Value, game.DM.vItemList.Last().stat.sMinAtt.Value);
+
+            // Ten draws registered at once are all granted, then one is confirmed.
+            Web_Gamble10Regist ten = new Web_Gamble10Regist(Common.GambleBestKeyword, answer);
+            for (int i = 0; i < 10; i++)
+                ten.addObject(rolled);
+            answered = null;
+            NetworkManager.instance.Web_Request(ten);
+            Assert.True(done());
+            Assert.Equal(items + 11, game.DM.vItemList.Count);
+            answered = null;
+            NetworkManager.instance.Web_Request(new Web_GambleConfirm(rolled, rolled.UniversalIndex, ItemGambleType.Best, answer));
+            Assert.True(done());
+            Assert.Single(game.Server.ReceivedAt("/gotcha/confirm"));
+
+            // The rankings in one request: the ranks come back from the server's answer.
+            game.Server.SetScore(DungeonType.GoldDungeon.ToString(), "rival", 1000000, "Rival");
+            Web_RankingInfo info = new Web_RankingInfo(null);
+            info.mSnedingRankingList.Add(DungeonType.GoldDungeon, 5);
+            NetworkManager.instance.Web_Request(info);
+            game.Run(0.5f);
+            Assert.Equal(2, game.DM.vRankingList[DungeonType.GoldDungeon].nNowRanking);
+
+            answered = null;
+            NetworkManager.instance.Web_Request(new Web_RegistBossRanking(answer));
+            Assert.True(done());
+            NetworkManager.instance.Web_Request(new Web_RegistNormalRanking(null));
+            game.Run(0.5f);
+            Assert.Single(game.Server.ReceivedAt("/rank/dungeon"));
+        }
+    }
 }
