@@ -52,11 +52,6 @@ namespace HDChat
             m_bConnected = true;
         }
 
-        public void ChatDisconnect()
-        {
-            m_bConnected = false;
-        }
-
         /// <summary>
         /// True while the session is open.
         /// </summary>

@@ -71,34 +71,12 @@ namespace HDModel
             throw new System.FormatException(key);
         }
 
-        public double GetDouble(string key)
-        {
-            JsonData v = Get(key);
-            if (v.IsDouble) return (double)v;
-            if (v.IsInt) return (int)v;
-            if (v.IsLong) return (long)v;
-            if (v.IsString) return double.Parse((string)v, System.Globalization.CultureInfo.InvariantCulture);
-            throw new System.FormatException(key);
-        }
-
-        public bool GetBool(string key)
-        {
-            JsonData v = Get(key);
-            if (v.IsBoolean) return (bool)v;
-            return GetInt64(key) != 0;
-        }
-
         public string GetString(string key)
         {
             JsonData v = Get(key);
             if (v == null) return null;
             if (v.IsString) return (string)v;
             return v.ToJson();
-        }
-
-        public HDJson GetObject(string key)
-        {
-            return new HDJson(Get(key));
         }
 
         /// <summary>

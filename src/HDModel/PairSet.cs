@@ -32,11 +32,6 @@ namespace HDModel
             return m_forward.ContainsKey(key);
         }
 
-        public bool ContainsValue(V value)
-        {
-            return m_backward.ContainsKey(value);
-        }
-
         public V GetValue(K key)
         {
             return m_forward[key];
@@ -50,11 +45,6 @@ namespace HDModel
         public bool TryGetValue(K key, out V value)
         {
             return m_forward.TryGetValue(key, out value);
-        }
-
-        public bool TryGetKey(V value, out K key)
-        {
-            return m_backward.TryGetValue(value, out key);
         }
 
         public IEnumerable<K> Keys { get { return m_forward.Keys; } }

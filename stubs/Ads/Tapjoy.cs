@@ -61,16 +61,6 @@ namespace TapjoyUnity
             return new TJPlacement(placementName);
         }
 
-        public string GetName()
-        {
-            return placementName;
-        }
-
-        public bool IsContentAvailable()
-        {
-            return contentReady;
-        }
-
         public bool IsContentReady()
         {
             return contentReady;

@@ -209,11 +209,6 @@ namespace GameServer
             lock (m_received) return m_received.Where(r => r.Path == p).ToArray();
         }
 
-        public void ClearReceived()
-        {
-            lock (m_received) m_received.Clear();
-        }
-
         #endregion
 
         #region State set up by a test or the host, and read back
@@ -288,12 +283,6 @@ namespace GameServer
         public long? GetScore(string type, string uuid)
         {
             lock (m_lock) return m_scores.TryGetValue(type, out var s) && s.TryGetValue(uuid ?? "", out Score e) ? e.Value : (long?)null;
-        }
-
-        /// <summary>The 1-based rank of the user in this ranking type, 0 when they have no score.</summary>
-        public int GetRanking(string type, string uuid)
-        {
-            lock (m_lock) return Rank(type, uuid);
         }
 
         public byte[] GetCloudSave(string uuid)

@@ -305,14 +305,6 @@ public partial class UIToggle : UIWidgetContainer
         }
     }
 
-    /// <summary>The active toggle of a group, if any.</summary>
-    public static UIToggle GetActiveToggle(int group)
-    {
-        for (int i = 0; i < list.Count; i++)
-            if (list[i] != null && list[i].group == group && list[i].mIsActive) return list[i];
-        return null;
-    }
-
     protected void OnEnable() { if (!list.Contains(this)) list.Add(this); }
     protected void OnDisable() { list.Remove(this); }
 

@@ -185,11 +185,6 @@ public partial class UIScrollView : MonoBehaviour
         }
     }
 
-    public void MoveAbsolute(Vector3 absolute)
-    {
-        MoveRelative(absolute - transform.localPosition);
-    }
-
     /// <summary>Scrolls so that the view shows the content at a fraction: 0,0 = top left edge, 1,1 = bottom right.</summary>
     public void SetDragAmount(float x, float y, bool updateScrollbars)
     {

@@ -111,7 +111,6 @@ public abstract partial class UITweener : MonoBehaviour
 
     public void Play() { Play(true); }
     public void PlayForward() { Play(true); }
-    public void PlayReverse() { Play(false); }
 
     /// <summary>Plays towards `to` (forward) or back towards `from`, from the current factor.</summary>
     public void Play(bool forward)
@@ -128,10 +127,6 @@ public abstract partial class UITweener : MonoBehaviour
         mFactor = amountPerDelta < 0f ? 1f : 0f;
         Sample(mFactor, false);
     }
-
-    public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
-    public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
-    public void RemoveOnFinished(EventDelegate del) { onFinished.Remove(del); }
 
     /// <summary>A tween whose from and to were never set (both at their default) takes the object's current value for both.</summary>
     void TakeValues()

@@ -121,15 +121,6 @@ namespace UnityEngine.Purchasing
             return null;
         }
 
-        public Product WithStoreSpecificID(string id)
-        {
-            for (int i = 0; i < products.Length; i++)
-            {
-                if (products[i].definition.storeSpecificId == id)
-                    return products[i];
-            }
-            return null;
-        }
     }
 
     public class PurchaseEventArgs

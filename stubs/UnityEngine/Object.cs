@@ -22,8 +22,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetInstanceID() { return m_id; }
-
         public override string ToString() { return IsNull(this) ? "null" : name + " (" + GetType().FullName + ")"; }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
         public override int GetHashCode() { return m_id; }
@@ -44,12 +42,6 @@ namespace UnityEngine
         {
             if (IsNull(obj)) return;
             Engine.QueueDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj)) return;
-            Engine.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)

@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public static class PlayerPrefs
     {
-        // key -> [kind ("int", "float", "string"), value in invariant form]
+        // key -> [kind ("int", "string"), value in invariant form]
         static Dictionary<string, string[]> s_values;
         static bool s_dirty;
 
@@ -45,7 +45,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Set(key, "int", value.ToString(CultureInfo.InvariantCulture)); }
-        public static void SetFloat(string key, float value) { Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, "string", value ?? ""); }
 
         public static int GetInt(string key, int defaultValue = 0)
@@ -54,23 +53,11 @@ namespace UnityEngine
             return v != null && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int r) ? r : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            string v = Get(key, "float");
-            return v != null && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float r) ? r : defaultValue;
-        }
-
         public static string GetString(string key, string defaultValue = "") { return Get(key, "string") ?? defaultValue; }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
         public static void DeleteKey(string key) { if (Values.Remove(key)) s_dirty = true; }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            s_dirty = true;
-        }
 
         public static void Save()
         {
