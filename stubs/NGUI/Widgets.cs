@@ -26,7 +26,6 @@ public abstract partial class UIRect : MonoBehaviour
 
     public abstract float alpha { get; set; }
 
-    public Transform cachedTransform { get { return transform; } }
 
     public bool isAnchored
     {
@@ -155,7 +154,6 @@ public partial class UIWidget : UIRect
 /// <summary>A text label. The printed size is measured on each text or font change (no glyphs are drawn).</summary>
 public partial class UILabel : UIWidget
 {
-    public enum Effect { None, Shadow, Outline, Outline8 }
     public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
 
     string mText = "";
@@ -166,12 +164,8 @@ public partial class UILabel : UIWidget
     int mFinalFontSize = 16;
     Vector2 mPrintedSize;
 
-    public Effect effectStyle = Effect.None;
-    public Color effectColor = Color.black;
-    public Vector2 effectDistance = new Vector2(1f, 1f);
     public int spacingX = 0;
     public int spacingY = 0;
-    public int maxLineCount = 0;
     public bool supportEncoding = true;
 
     public string text
@@ -352,15 +346,12 @@ public partial class UIAtlas : UnityEngine.Object
 public partial class UISprite : UIWidget
 {
     public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
-    public enum FillDirection { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
     UIAtlas mAtlas;
     string mSpriteName;
     float mFillAmount = 1f;
 
     public Type type = Type.Simple;
-    public FillDirection fillDirection = FillDirection.Radial360;
-    public bool invert = false;
 
     public UIAtlas atlas
     {

@@ -39,7 +39,6 @@ namespace UnityEngine
         // Android: the back-key branches run (Input reports no key unless a test presses one);
         // AndroidJavaObject calls do nothing.
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isEditor { get { return false; } }
         public static string version { get { return "1.0.0"; } }
 
         // Settable so a test can try another language or a lost connection.

@@ -11,9 +11,7 @@ namespace UnityEngine
         internal static double s_time, s_unscaledTime, s_realtime, s_levelTime;
 
         public static float time { get { return (float)s_time; } }
-        public static float unscaledTime { get { return (float)s_unscaledTime; } }
         public static float realtimeSinceStartup { get { return (float)s_realtime; } }
-        public static float timeSinceLevelLoad { get { return (float)s_levelTime; } }
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
