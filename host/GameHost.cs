@@ -25,14 +25,12 @@ public static class GameHost
         PlaceholderSettings.SetCompanions(typeof(PopupBase), typeof(UIPanel));
         PlaceholderSettings.SetCompanions(typeof(UIWidget), typeof(TweenAlpha));
         PlaceholderSettings.SetCompanions(typeof(DungeonObject), typeof(UISprite));
-        PlaceholderSettings.SetCompanions(typeof(InventoryCell), typeof(UIWidget));
-        PlaceholderSettings.SetCompanions(typeof(UniversalInvenCell), typeof(UIWidget));
-        PlaceholderSettings.SetCompanions(typeof(SkillCell), typeof(UIWidget));
-        foreach (Type cell in new[] { typeof(MagicStoneCell), typeof(ItemCell), typeof(TicketItemCell), typeof(PackageCell), typeof(RuneInvenCell) })
-            PlaceholderSettings.SetCompanions(cell, typeof(UIWidget));
-        foreach (Type cell in new[] { typeof(TownNormalCell), typeof(HeroHouseCell), typeof(JobCell), typeof(JobSelectCell), typeof(CollectItemCell), typeof(LegendItemCell), typeof(RankingCell), typeof(RankingInfoCell) })
-            PlaceholderSettings.SetCompanions(cell, typeof(UIWidget));
-        foreach (Type cell in new[] { typeof(AchievementCell), typeof(DailyMissionCell), typeof(MissionRewardCell), typeof(WorldSelectCell) })
+        // List cells are sized through their widget.
+        foreach (Type cell in new[] { typeof(InventoryCell), typeof(UniversalInvenCell), typeof(SkillCell), typeof(MagicStoneCell),
+            typeof(ItemCell), typeof(TicketItemCell), typeof(PackageCell), typeof(RuneInvenCell), typeof(TownNormalCell),
+            typeof(HeroHouseCell), typeof(JobCell), typeof(JobSelectCell), typeof(CollectItemCell), typeof(LegendItemCell),
+            typeof(RankingCell), typeof(RankingInfoCell), typeof(AchievementCell), typeof(DailyMissionCell),
+            typeof(MissionRewardCell), typeof(WorldSelectCell) })
             PlaceholderSettings.SetCompanions(cell, typeof(UIWidget));
         PlaceholderSettings.SetArrayLength(typeof(AchievementPopup), "vAchievementCell", 7);
         PlaceholderSettings.SetArrayLength(typeof(DailyMissionPopup), "vCellList", 6);
