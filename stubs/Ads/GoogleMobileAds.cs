@@ -9,13 +9,8 @@ namespace GoogleMobileAds.Api
 {
     public static class MobileAds
     {
-        public static bool IsInitialized { get; private set; }
-        public static string AppId { get; private set; }
-
         public static void Initialize(string appId)
         {
-            AppId = appId;
-            IsInitialized = true;
         }
     }
 
@@ -45,24 +40,17 @@ namespace GoogleMobileAds.Api
         public double Amount { get; set; }
     }
 
-    public class InterstitialAd
+    // What both ad kinds share: a load always succeeds on the next frame; a loaded ad is used up
+    // when shown.
+    public abstract class MobileAd
     {
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
-        public event EventHandler<EventArgs> OnAdLeavingApplication;
 
-        readonly string adUnitId;
         bool loaded;
         bool loading;
-
-        public InterstitialAd(string adUnitId)
-        {
-            this.adUnitId = adUnitId;
-        }
-
-        public string AdUnitId { get { return adUnitId; } }
 
         public void LoadAd(AdRequest request)
         {
@@ -83,78 +71,64 @@ namespace GoogleMobileAds.Api
             return loaded;
         }
 
-        public void Show()
+        protected bool TakeLoaded()
         {
-            if (!loaded)
-                return;
-            // A shown interstitial is used up.
+            bool was = loaded;
             loaded = false;
-            AdsFrameQueue.Post(() =>
-            {
-                if (OnAdOpening != null)
-                    OnAdOpening(this, EventArgs.Empty);
-                if (OnAdClosed != null)
-                    OnAdClosed(this, EventArgs.Empty);
-            });
+            return was;
         }
 
-        public void Destroy()
+        protected void Opened()
         {
-            loaded = false;
+            if (OnAdOpening != null)
+                OnAdOpening(this, EventArgs.Empty);
+        }
+
+        protected void Closed()
+        {
+            if (OnAdClosed != null)
+                OnAdClosed(this, EventArgs.Empty);
         }
     }
 
-    public class RewardedAd
+    public class InterstitialAd : MobileAd
     {
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
-        public event EventHandler<Reward> OnUserEarnedReward;
-        public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<EventArgs> OnAdLeavingApplication;
 
-        readonly string adUnitId;
-        bool loaded;
-        bool loading;
-
-        public RewardedAd(string adUnitId)
+        public InterstitialAd(string adUnitId)
         {
-            this.adUnitId = adUnitId;
-        }
-
-        public string AdUnitId { get { return adUnitId; } }
-
-        public void LoadAd(AdRequest request)
-        {
-            if (loading)
-                return;
-            loading = true;
-            AdsFrameQueue.Post(() =>
-            {
-                loading = false;
-                loaded = true;
-                if (OnAdLoaded != null)
-                    OnAdLoaded(this, EventArgs.Empty);
-            });
-        }
-
-        public bool IsLoaded()
-        {
-            return loaded;
         }
 
         public void Show()
         {
-            if (!loaded)
+            if (!TakeLoaded())
                 return;
-            loaded = false;
+            AdsFrameQueue.Post(() =>
+            {
+                Opened();
+                Closed();
+            });
+        }
+    }
+
+    public class RewardedAd : MobileAd
+    {
+        public event EventHandler<Reward> OnUserEarnedReward;
+
+        public RewardedAd(string adUnitId)
+        {
+        }
+
+        public void Show()
+        {
+            if (!TakeLoaded())
+                return;
             AdsFrameQueue.PostAfter(AdsFrameQueue.VideoSeconds, () =>
             {
-                if (OnAdOpening != null)
-                    OnAdOpening(this, EventArgs.Empty);
+                Opened();
                 if (OnUserEarnedReward != null)
                     OnUserEarnedReward(this, new Reward { Type = "reward", Amount = 1 });
-                if (OnAdClosed != null)
-                    OnAdClosed(this, EventArgs.Empty);
+                Closed();
             });
         }
     }
