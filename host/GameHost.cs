@@ -42,6 +42,14 @@ public static class GameHost
         PlaceholderSettings.SetArrayLength(typeof(CollectPopup), "vCollectItemCell", 8);
         PlaceholderSettings.SetArrayLength(typeof(LegendItemCell), "LegendObjects", 4);
         PlaceholderSettings.SetArrayLength(typeof(ShopPopup), "GambleItemLabels", Common.GambleCost.Length);
+        // The shop recycles 8 item and ticket rows and 6 package rows as its lists scroll.
+        PlaceholderSettings.SetArrayLength(typeof(ShopPopup), "vItemCell", 8);
+        PlaceholderSettings.SetArrayLength(typeof(ShopPopup), "vTicketCell", 8);
+        PlaceholderSettings.SetArrayLength(typeof(ShopPopup), "vPackageCell", 6);
+        // Stone cells 0-5 sell stones and cell 6 pays powder for an ad.
+        PlaceholderSettings.SetArrayLength(typeof(ShopPopup), "vMagicStoneCell", 7);
+        PlaceholderSettings.SetArrayLength(typeof(MagicStoneShopPopup), "vMagicStoneCell", 7);
+        PlaceholderSettings.SetArrayLength(typeof(EventPopup), "vDayObjects", 28);
         PlaceholderSettings.SetArrayLength(typeof(GameMain), "vInventoryCell", 6);
         PlaceholderSettings.SetArrayLength(typeof(ReinforcePopup), "vInventoryCell", 6);
         PlaceholderSettings.SetArrayLength(typeof(TranscendPopup), "vInventoryCell", 6);
@@ -152,7 +160,7 @@ public static class GameHost
     }
 
     /// <summary>
-    /// Runs one frame and plays the player's first taps: the title's button once it shows, the
+    /// Runs one frame and plays the player's first taps: the title's button once it shows after sign-in, the
     /// tutorial's skip button once it shows, then the first weapon into the first dungeon's slot.
     /// </summary>
     public static void Step(float deltaTime = FrameTime)
@@ -162,7 +170,7 @@ public static class GameHost
         if (!s_titleTapped)
         {
             TitleScript title = UnityEngine.Object.FindObjectOfType<TitleScript>();
-            if (title != null && title.gameObject.activeInHierarchy && title.TitleButton.activeSelf)
+            if (title != null && title.gameObject.activeInHierarchy && title.mInitFlag && title.TitleButton.activeSelf)
             {
                 title.TouchNextScene();
                 s_titleTapped = true;

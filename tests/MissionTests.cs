@@ -129,6 +129,13 @@ public class MissionTests
             game.DM.mAttend28RewardLastGotDate = HDTime.Time;
             page.Setting();
             Assert.True(page.vDayObjects[1].GetButton.activeSelf);
+
+            // The day after day 5, day 6 is claimed.
+            game.DM.mAttend28RewardGetCount = 5;
+            page.Setting();
+            Assert.Equal(28, page.vDayObjects.Length);
+            page.vDayObjects[5].ClickGetButton();
+            Assert.Equal(6, game.DM.mAttend28RewardGetCount);
             Assert.Equal("", game.Thrown());
         }
     }

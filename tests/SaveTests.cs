@@ -57,34 +57,28 @@ public class SaveTests
     [Fact]
     public void CloudSaveIsKeptByTheServerAndLoadedBackOnRestart()
     {
+        // Signed out before the start: the title's sign-in signs the player in.
+        SocialManager.instance.m_bLoginFlag = false;
         using (Game game = new Game())
         {
-            SocialManager.instance.m_bLoginFlag = true;
-            try
-            {
-                game.DM.sGold.Value = 777;
-                game.DM.SaveDataFile();
-                game.GM.ClickPreference();
-                PreferencePopup popup = PopupManager.instance.GetPopup<PreferencePopup>(PopupType.PreferencePopup);
-                popup.ClickSaveData();
-                Assert.True(game.RunUntil(() => Toast("CloudSaveSuccessText"), 5f), "the cloud save was not confirmed");
-                Assert.Equal(Convert.FromBase64String(PlayerPrefs.GetString("SaveData")), game.Server.GetCloudSave(game.DM.UniqueID));
-                Assert.False(game.DM.mTouchBlockFlag);
+            game.DM.sGold.Value = 777;
+            game.DM.SaveDataFile();
+            game.GM.ClickPreference();
+            PreferencePopup popup = PopupManager.instance.GetPopup<PreferencePopup>(PopupType.PreferencePopup);
+            popup.ClickSaveData();
+            Assert.True(game.RunUntil(() => Toast("CloudSaveSuccessText"), 5f), "the cloud save was not confirmed");
+            Assert.Equal(Convert.FromBase64String(PlayerPrefs.GetString("SaveData")), game.Server.GetCloudSave(game.DM.UniqueID));
+            Assert.False(game.DM.mTouchBlockFlag);
 
-                game.DM.sGold.Value = 1;
-                game.DM.SaveDataFile();
-                popup.ClickLoadData();
-                Assert.True(game.RunUntil(() => PopupManager.instance.IsOpened(PopupType.SelectPopup), 5f), "the cloud load asked for no restart");
-                PopupManager.instance.GetPopup<SelectPopup>(PopupType.SelectPopup).ClickYesButton();
-                Assert.True(EngineLoop.QuitRequested);
+            game.DM.sGold.Value = 1;
+            game.DM.SaveDataFile();
+            popup.ClickLoadData();
+            Assert.True(game.RunUntil(() => PopupManager.instance.IsOpened(PopupType.SelectPopup), 5f), "the cloud load asked for no restart");
+            PopupManager.instance.GetPopup<SelectPopup>(PopupType.SelectPopup).ClickYesButton();
+            Assert.True(EngineLoop.QuitRequested);
 
-                game.Restart();
-                Assert.Equal(777, game.DM.sGold.Value);
-            }
-            finally
-            {
-                SocialManager.instance.m_bLoginFlag = false;
-            }
+            game.Restart();
+            Assert.Equal(777, game.DM.sGold.Value);
         }
     }
 
@@ -93,30 +87,22 @@ public class SaveTests
     {
         using (Game game = new Game())
         {
+            // A player signed out: the first tap signs in and sends nothing, the next one acts.
+            SocialManager.instance.m_bLoginFlag = false;
             game.GM.ClickPreference();
             PreferencePopup popup = PopupManager.instance.GetPopup<PreferencePopup>(PopupType.PreferencePopup);
             popup.ClickSaveData();
-            popup.ClickLoadData();
             game.Run(1f);
             Assert.True(Toast("LoginPleaseText"));
             Assert.Empty(game.Server.ReceivedAt("/cloud/save"));
-            Assert.Empty(game.Server.ReceivedAt("/cloud/load"));
 
-            SocialManager.instance.m_bLoginFlag = true;
-            try
-            {
-                string save = PlayerPrefs.GetString("SaveData");
-                popup.ClickLoadData();
-                Assert.True(game.RunUntil(() => Toast("CloudLoadFailText"), 5f), "a missing cloud save was not refused");
-                Assert.Equal(save, PlayerPrefs.GetString("SaveData"));
-                Assert.False(PopupManager.instance.IsOpened(PopupType.SelectPopup));
-                Assert.False(game.DM.mTouchBlockFlag);
-                Assert.False(game.DM.NotSaveFlag);
-            }
-            finally
-            {
-                SocialManager.instance.m_bLoginFlag = false;
-            }
+            string save = PlayerPrefs.GetString("SaveData");
+            popup.ClickLoadData();
+            Assert.True(game.RunUntil(() => Toast("CloudLoadFailText"), 5f), "a missing cloud save was not refused");
+            Assert.Equal(save, PlayerPrefs.GetString("SaveData"));
+            Assert.False(PopupManager.instance.IsOpened(PopupType.SelectPopup));
+            Assert.False(game.DM.mTouchBlockFlag);
+            Assert.False(game.DM.NotSaveFlag);
         }
     }
 

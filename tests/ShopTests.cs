@@ -1,6 +1,7 @@
 using System.Linq;
 using DormeBex;
 using HDDefine;
+using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -38,6 +39,23 @@ public class ShopTests
             Assert.Equal(tickets + 1, dm.mSpecialTicket.Value);
             game.Run(0.5f);
             Assert.Equal("70", shop.CashLabel.text);
+
+            // Dragged to their ends, the lists show their last rows, and a lower row is bought.
+            shop.ClickTicket();
+            shop.TicketTrans.localPosition = new Vector3(0, shop.TicketGrid.cellHeight * 12, 0);
+            game.Run(0.1f);
+            Assert.Contains(shop.vTicketCell, c => c.mTitleLabel.text == "TicketStore_WorldDungeon3Title");
+            shop.ClickPackage();
+            shop.PackageTrans.localPosition = new Vector3(0, shop.PackageGrid.cellHeight * 12, 0);
+            game.Run(0.1f);
+            shop.ClickItem();
+            shop.ItemTrans.localPosition = new Vector3(0, shop.ItemGrid.cellHeight * 16, 0);
+            game.Run(0.1f);
+            Assert.Contains(shop.vItemCell, c => c.mTitleLabel.text == "ItemStore_AutoBoxTitle");
+            int kits = dm.sAutoRepairTicket.Value;
+            shop.vItemCell.Single(c => c.mTitleLabel.text == "ItemStore_RepairKit1Title").ClickPaymentMagicStone();
+            Assert.Equal(kits + 10, dm.sAutoRepairTicket.Value);
+            Assert.Equal(60, dm.sCash.Value);
             string thrown = game.Thrown();
             Assert.True(thrown == "", thrown);
         }
@@ -68,7 +86,11 @@ public class ShopTests
 
             // The stone shortage offers the stone shop.
             PopupManager.instance.GetPopup<SelectPopup>(PopupType.SelectPopup).ClickYesButton();
-            Assert.NotNull(PopupManager.instance.GetPopup<MagicStoneShopPopup>(PopupType.MagicStoneShopPopup));
+            MagicStoneShopPopup stoneShop = PopupManager.instance.GetPopup<MagicStoneShopPopup>(PopupType.MagicStoneShopPopup);
+            Assert.Equal(7, stoneShop.vMagicStoneCell.Length);
+            // The last cell pays one powder for a finished ad.
+            stoneShop.vMagicStoneCell[6].clickAdView();
+            Assert.True(game.RunUntil(() => dm.sMagicPowderPoint.Value == 51, 30f), "the ad cell paid no powder");
 
             // A stone price confirmed in BuyPopup: refused when short, paid once when enough.
             int paid = 0;

@@ -16,6 +16,11 @@ public class StartTests
             // GameMain.Initialize reports its catch to customer support; a clean start sends none.
             Assert.DoesNotContain(game.Server.Received, r => r.Body.Contains("ERROR Check"));
             Assert.NotEmpty(game.Server.ReceivedAt("/prod/sign/sign"));
+            // The title is tapped once its sign-in has shown the button: the server's switches
+            // reach the game scene.
+            Assert.Single(game.Server.ReceivedAt("/sign"));
+            Assert.True(game.GM.JuniorAttendObject.activeSelf && game.GM.Attend7Object.activeSelf);
+            Assert.True(game.GM.DailyMissionObject.activeSelf && game.GM.AutoSellObject.activeSelf);
             Assert.Equal("", game.Thrown());
         }
     }

@@ -6,8 +6,8 @@ namespace HDSocial
 {
     /// <summary>
     /// Sign-in to the platform's game service (Google Play / Game Center). No service is reachable
-    /// here: a login attempt completes and leaves the user signed out, and the leaderboard and
-    /// achievement screens ask for a login instead of opening.
+    /// here: a login attempt signs the local player in (no account, nothing checked), so what the
+    /// game puts behind sign-in runs; the leaderboard and achievement screens are not rebuilt.
     /// </summary>
     public class SocialManager
     {
@@ -30,15 +30,10 @@ namespace HDSocial
         /// <summary>True once a sign-in attempt has finished, signed in or not.</summary>
         public bool m_bConnectCompleteFlag;
 
-        public SocialType m_eSocialType;
-        public int m_nLoginTryCount;
-
         public void Login(SocialType type)
         {
-            m_eSocialType = type;
-            m_nLoginTryCount++;
-            Debug.Log("SocialManager : " + type + " sign-in is not available; signed out.");
-            m_bLoginFlag = false;
+            Debug.Log("SocialManager : " + type + " signed in as the local player.");
+            m_bLoginFlag = true;
             m_bConnectCompleteFlag = true;
         }
 
