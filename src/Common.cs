@@ -139,7 +139,7 @@ public class Common
     /// Levels a legend weapon gains by transcending above 30 (the legend sheet has one
     /// transcend-experience column per level).
     /// </summary>
-    public const int TranscendMaxLevel = 10;
+    public const int TranscendMaxLevel = 9;
     /// <summary>
     /// Weapon sheet index of the first reinforce item (the hammers); Start + k is the hammer for
     /// grade k + 1, seven in all.

@@ -207,6 +207,8 @@ public class ForgeTests
             int material = game.DM.BuyItemSelect(45);                 // grade 4, fully reinforced
             UniversalObject mat = game.DM.GetInventoryItem(material);
             mat.stat.sReinforcement.Value = mat.stat.sMaxReinforcement.Value;
+            int material2 = game.DM.BuyItemSelect(45);
+            game.DM.GetInventoryItem(material2).stat.sReinforcement.Value = mat.stat.sMaxReinforcement.Value;
             int exp = game.DM.mWeaponData.GetWeaponInfo(45).mTranscendExp;
 
             InventoryItemPopup item = PopupManager.instance.CreatePopup<InventoryItemPopup>(PopupType.InventoryItemPopup);
@@ -231,6 +233,18 @@ public class ForgeTests
             Assert.Equal(30 + tiers.Count(t => t <= exp), uo.stat.sLevel.Value);
             Assert.True(uo.stat.sDPS.Value > dps);
             Assert.Null(game.DM.GetInventoryItem(material));
+
+            // A material that reaches the top tier completes the transcend at Max+9; past it the item popup refuses and charges nothing.
+            uo.stat.sTranscendExp.Value = tiers[8] - exp;
+            popup.SelectItem(popup.vInventoryCell.SelectMany(c => c.EquipmentObjects).First(o => o.mObjectIndex == material2));
+            game.DM.sGold.Value = popup.mNeedGold;
+            popup.ClickTranscend();
+            Assert.Equal(30 + 9, uo.stat.sLevel.Value);
+            Assert.True(PopupManager.instance.IsOpened(PopupType.SelectPopup));
+            game.DM.sGold.Value = 1000000;
+            item.ClickTranscend();
+            Assert.True(Toasted("TranscendMaxLevelText"));
+            Assert.Equal(1000000, game.DM.sGold.Value);
             Assert.Equal("", game.Thrown());
         }
     }
