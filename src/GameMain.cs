@@ -4354,6 +4354,7 @@ public class GameMain : SceneBase
 
         }
         this.DM.WorldTotalClearStarCountRefresh();
+        this.DragonRaidOpenCheck();
     }
 
     public void ClickWorldDifficultyNormal()

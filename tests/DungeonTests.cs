@@ -205,6 +205,14 @@ public class DungeonTests
             int runes = game.DM.vRuneItemList.Count;
             game.GM.JoinWorldMap();
             game.Run(3f);
+            // The raid opens at 30 stars.
+            Assert.True(game.GM.mDragonRaidCloseObject.activeSelf);
+            Assert.False(game.GM.mDragonRaidOpenObject.activeSelf);
+            for (int i = 0; i < 10; i++)
+                game.DM.vWorldDungeonInfo[WorldMapDifficultyType.Normal][0][i].nStar = 3;
+            game.GM.ClickWorldDifficultyNormal();
+            Assert.False(game.GM.mDragonRaidCloseObject.activeSelf);
+            Assert.True(game.GM.mDragonRaidOpenObject.activeSelf);
             game.GM.ClickDragonRaid();
             Popup<SelectDeckPopup>(PopupType.SelectDeckPopup).ClickStart();
 
