@@ -2904,7 +2904,8 @@ public partial class DataManager : MonoBehaviour {
 
     /// <summary>
     /// A dungeon whose best floor passed its recorded floor gets the new floor and party, and is
-    /// sent to the ranking; the total ranking follows when any record changed. Nothing is sent
+    /// sent to the ranking; the total ranking follows when any record changed, and the party info
+    /// too when a rank asked for it (its answer clears mRankingInfoRefresh). Nothing is sent
     /// before the account is registered.
     /// </summary>
     void SendNewRecords(int dungeonCount)
@@ -2936,6 +2937,10 @@ public partial class DataManager : MonoBehaviour {
         if (changed || vTotalRankingScore.Max < 0)
         {
             LanviRex.NetworkManager.instance.Web_Request(new Web_RegistTotalRanking(null), false);
+        }
+        if (changed || mRankingInfoRefresh)
+        {
+            LanviRex.NetworkManager.instance.Web_Request(new Web_RegistInfo(null), false);
         }
     }
 

@@ -111,14 +111,13 @@ public class NetworkTests
             game.Server.SetScore("NormalDungeon1", "rival-b", 5, "Bob");
             game.DM.vDungeonDataList[DungeonType.NormalDungeon1].sDungeonBestLevel.Value = 30;
 
+            int infos = game.Server.ReceivedAt("/rank/dinfo").Count;
+
             game.DM.TotalNewRecord();
-            Assert.True(game.RunUntil(() => game.DM.vRankingList[DungeonType.NormalDungeon1].nNowRanking == 2 && game.DM.vTotalRankingScore.Max == 1, 10f), "no rank came back");
+            // The party info goes with the new record, so others can look at it.
+            Assert.True(game.RunUntil(() => game.DM.vRankingList[DungeonType.NormalDungeon1].nNowRanking == 2 && game.DM.vTotalRankingScore.Max == 1 && game.Server.ReceivedAt("/rank/dinfo").Count > infos, 10f), "no rank came back");
             Assert.Equal(30, game.Server.GetScore("NormalDungeon1", me));
             Assert.Equal(Enumerable.Range(0, 16).Sum(i => game.DM.vRankingList[(DungeonType)i].nFloor.Value), game.Server.GetScore("TotalRanking", me));
-
-            // The party info goes with it, so others can look at it.
-            NetworkManager.instance.Web_Request(new Web_RegistInfo(null));
-            Assert.True(game.RunUntil(() => game.Server.ReceivedAt("/rank/dinfo").Count > 0, 10f));
 
             game.GM.ClickWorldRankingView();
             RankingPopup ranking = PopupManager.instance.GetPopup<RankingPopup>(PopupType.RankingPopup);
@@ -135,6 +134,7 @@ public class NetworkTests
             ranking.vSpecialRankingCell[1].ClickInfoView();
             Assert.True(game.RunUntil(() => PopupManager.instance.IsOpened(PopupType.RankingInfoPopup), 10f), "no ranker info shown");
             Assert.Contains(game.Server.ReceivedAt("/rank/dinfo"), r => r.QueryValue("target") == me);
+            Assert.Equal("30", PopupManager.instance.GetPopup<RankingInfoPopup>(PopupType.RankingInfoPopup).vNormalCellList[0].FloorLabel.text);
             // The weapon in the first dungeon's first slot opens its details.
             PopupManager.instance.GetPopup<RankingInfoPopup>(PopupType.RankingInfoPopup).vNormalCellList[0].WeaponObjects[0].ClickItem();
             Assert.True(PopupManager.instance.IsOpened(PopupType.RankingItemInfoPopup));
