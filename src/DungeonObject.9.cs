@@ -452,6 +452,7 @@ public partial class DungeonObject : MonoBehaviour
     private void SpecialDungeonEnd()
     {
         mDungeonState = DungeonState.Waiting;
+        DM.addDailyMission(DailyMissionType.SpecialDungeon, 1);
         SpecialDungeonResultPopup popup = DormeBex.PopupManager.instance.CreatePopup<SpecialDungeonResultPopup>(PopupType.SpecialDungeonResultPopup);
         popup.Setting();
     }

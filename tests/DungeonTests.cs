@@ -46,6 +46,7 @@ public class DungeonTests
             // NormalDungeon1 keeps fighting meanwhile and may add stones of its own.
             Assert.True(game.DM.vAttributeStone[AttributeType.Fire].Value >= stones + result.mStone);
             Assert.True(result.mStone >= 5);
+            Assert.Equal(1, game.DM.vDailyMissionInfoList[11].nCompleteCount);   // row 11: one special dungeon run
 
             result.ClickOk();
             game.Run(3f);
