@@ -20,6 +20,7 @@ public partial class DungeonObject : MonoBehaviour
             this.mDungeonState = HDDefine.DungeonState.MonsterDeadCeremony;
             this.DeadProcessingFlag = false;
             this.DeadRewardFlag = false;
+            this.mDeadBossFailed = this.mBossFailed;
             this.backupDisplayGold = 0;
             // 던전오브젝트가 보고있는 던전이랑 데미지 들어온 던전이랑 같으면 체력바 채우기
             if (this.DM.mNowViewDungeon == this.mDungeonData.mDungeonType)

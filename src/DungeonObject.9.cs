@@ -20,6 +20,9 @@ public partial class DungeonObject : MonoBehaviour
 
     // Set while a rebirth runs: the dungeon stands still.
     private bool mPauseFlag;
+    // mBossFailed of the monster in its death ceremony, noted when it is slain: a boss retry
+    // tapped meanwhile changes mBossFailed for the next monster.
+    private bool mDeadBossFailed;
 
     public void DungeonPause(bool pause)
     {
@@ -142,7 +145,7 @@ public partial class DungeonObject : MonoBehaviour
                     mDungeonState = DungeonState.Playing;
 
                     // A failed boss leaves the party farming the floor, so the level stays.
-                    if (mBossFailed == false)
+                    if (mDeadBossFailed == false)
                         mDungeonData.sDungeonLevel.Value++;
 
                     if (mDungeonData.sDungeonLevel.Value > mDungeonData.sDungeonBestLevel.Value)
