@@ -46,6 +46,7 @@ public class DungeonTests
             // NormalDungeon1 keeps fighting meanwhile and may add stones of its own.
             Assert.True(game.DM.vAttributeStone[AttributeType.Fire].Value >= stones + result.mStone);
             Assert.True(result.mStone >= 5);
+            Assert.Equal(1, game.DM.vDailyMissionInfoList[11].nCompleteCount);   // row 11: one special dungeon run
 
             result.ClickOk();
             game.Run(3f);
@@ -205,6 +206,14 @@ public class DungeonTests
             int runes = game.DM.vRuneItemList.Count;
             game.GM.JoinWorldMap();
             game.Run(3f);
+            // The raid opens at 30 stars.
+            Assert.True(game.GM.mDragonRaidCloseObject.activeSelf);
+            Assert.False(game.GM.mDragonRaidOpenObject.activeSelf);
+            for (int i = 0; i < 10; i++)
+                game.DM.vWorldDungeonInfo[WorldMapDifficultyType.Normal][0][i].nStar = 3;
+            game.GM.ClickWorldDifficultyNormal();
+            Assert.False(game.GM.mDragonRaidCloseObject.activeSelf);
+            Assert.True(game.GM.mDragonRaidOpenObject.activeSelf);
             game.GM.ClickDragonRaid();
             Popup<SelectDeckPopup>(PopupType.SelectDeckPopup).ClickStart();
 
@@ -234,6 +243,27 @@ public class DungeonTests
             Popup<SelectDeckPopup>(PopupType.SelectDeckPopup).ClickStart();
             game.Run(3f);
             Assert.True(game.DM.mWorldMapView);
+            Assert.Equal("", game.Thrown());
+        }
+    }
+
+    [Fact]
+    public void BossRetryTappedWhileAFarmMonsterDiesStillBringsTheBoss()
+    {
+        using (Game game = new Game())
+        {
+            DungeonObject dungeon = game.Dungeon;
+            dungeon.mDungeonData.sDungeonLevel.Value = 5;             // a boss floor
+            dungeon.MonsterChange();
+            Assert.True(game.RunUntil(() => game.GM.PublicBossReTryButtonObject.activeSelf, 60f), "the boss did not time out");
+            dungeon.mMonsterData.HP = 1;                               // the farm monster falls to the next hit
+            dungeon.mMonsterData.Def = 0;
+            Assert.True(game.RunUntil(() => dungeon.mDungeonState == DungeonState.MonsterDeadCeremony, 10f), "no monster died");
+            game.Run(0.3f);                                            // its reward paid, its death animation playing
+            game.GM.ClickBossChallange();
+            Assert.True(game.RunUntil(() => dungeon.mDungeonState == DungeonState.Playing, 3f));
+            Assert.Equal(5, dungeon.mDungeonData.sDungeonLevel.Value);
+            Assert.True(game.GM.PublicBossTimeSlider.gameObject.activeSelf);
             Assert.Equal("", game.Thrown());
         }
     }
