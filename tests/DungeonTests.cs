@@ -248,27 +248,6 @@ public class DungeonTests
     }
 
     [Fact]
-    public void BossRetryTappedWhileAFarmMonsterDiesStillBringsTheBoss()
-    {
-        using (Game game = new Game())
-        {
-            DungeonObject dungeon = game.Dungeon;
-            dungeon.mDungeonData.sDungeonLevel.Value = 5;             // a boss floor
-            dungeon.MonsterChange();
-            Assert.True(game.RunUntil(() => game.GM.PublicBossReTryButtonObject.activeSelf, 60f), "the boss did not time out");
-            dungeon.mMonsterData.HP = 1;                               // the farm monster falls to the next hit
-            dungeon.mMonsterData.Def = 0;
-            Assert.True(game.RunUntil(() => dungeon.mDungeonState == DungeonState.MonsterDeadCeremony, 10f), "no monster died");
-            game.Run(0.3f);                                            // its reward paid, its death animation playing
-            game.GM.ClickBossChallange();
-            Assert.True(game.RunUntil(() => dungeon.mDungeonState == DungeonState.Playing, 3f));
-            Assert.Equal(5, dungeon.mDungeonData.sDungeonLevel.Value);
-            Assert.True(game.GM.PublicBossTimeSlider.gameObject.activeSelf);
-            Assert.Equal("", game.Thrown());
-        }
-    }
-
-    [Fact]
     public void BoughtBuffRunsOnTheChosenDungeonAddsUpAndEnds()
     {
         using (Game game = new Game())

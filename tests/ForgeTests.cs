@@ -234,7 +234,8 @@ public class ForgeTests
             Assert.True(uo.stat.sDPS.Value > dps);
             Assert.Null(game.DM.GetInventoryItem(material));
 
-            // A material that reaches the top tier completes the transcend at Max+9; past it the item popup refuses and charges nothing.
+            // A material that reaches the top tier completes the transcend at Max+9; past it the
+            // item popup refuses and charges nothing.
             uo.stat.sTranscendExp.Value = tiers[8] - exp;
             popup.SelectItem(popup.vInventoryCell.SelectMany(c => c.EquipmentObjects).First(o => o.mObjectIndex == material2));
             game.DM.sGold.Value = popup.mNeedGold;

@@ -49,8 +49,15 @@ public class StartTests
             game.Run(20f);
             Assert.Equal(floor, game.Dungeon.mDungeonData.sDungeonLevel.Value);
 
+            // Retry tapped while a farm monster plays its death still brings the boss.
+            game.Dungeon.mMonsterData.HP = 1;
+            game.Dungeon.mMonsterData.Def = 0;
+            Assert.True(game.RunUntil(() => game.Dungeon.mDungeonState == HDDefine.DungeonState.MonsterDeadCeremony, 10f), "no monster died");
+            game.Run(0.3f);
             game.GM.ClickBossChallange();
             Assert.False(game.GM.PublicBossReTryButtonObject.activeSelf);
+            Assert.True(game.RunUntil(() => game.Dungeon.mDungeonState == HDDefine.DungeonState.Playing, 3f));
+            Assert.Equal(floor, game.Dungeon.mDungeonData.sDungeonLevel.Value);
             Assert.True(game.GM.PublicBossTimeSlider.gameObject.activeSelf);
         }
     }
