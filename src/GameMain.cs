@@ -1880,6 +1880,10 @@ public class GameMain : SceneBase
                 {
                     return -1;
                 }
+                if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+                {
+                    return 1;
+                }
                 return 0;
             }
             );
@@ -1894,6 +1898,8 @@ public class GameMain : SceneBase
                     return -1;
                 if (u1.stat.sDPS.Value > u2.stat.sDPS.Value)
                     return -1;
+                if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+                    return 1;
                 return 0;
             }
             );
@@ -1923,6 +1929,10 @@ public class GameMain : SceneBase
                 {
                     return -1;
                 }
+                if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+                {
+                    return 1;
+                }
                 return 0;
             }
             );
@@ -1937,6 +1947,8 @@ public class GameMain : SceneBase
                     return -1;
                 if (u1.stat.sDPS.Value > u2.stat.sDPS.Value)
                     return -1;
+                if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+                    return 1;
                 return 0;
             }
             );
@@ -1966,6 +1978,10 @@ public class GameMain : SceneBase
                 {
                     return -1;
                 }
+                if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+                {
+                    return 1;
+                }
                 return 0;
             }
             );
@@ -1980,6 +1996,8 @@ public class GameMain : SceneBase
                     return -1;
                 if (u1.stat.sDPS.Value > u2.stat.sDPS.Value)
                     return -1;
+                if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+                    return 1;
                 return 0;
             }
             );
@@ -2009,6 +2027,10 @@ public class GameMain : SceneBase
                 {
                     return -1;
                 }
+                if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+                {
+                    return 1;
+                }
                 return 0;
             }
             );
@@ -2023,6 +2045,8 @@ public class GameMain : SceneBase
                     return -1;
                 if (u1.stat.sDPS.Value > u2.stat.sDPS.Value)
                     return -1;
+                if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+                    return 1;
                 return 0;
             }
             );

@@ -1086,6 +1086,10 @@ public class ReinforcePopup : PopupBase
 					{
 						return -1;
 					}
+					else if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+					{
+						return 1;
+					}
 					else
 					{
 						return 0;
@@ -1112,6 +1116,10 @@ public class ReinforcePopup : PopupBase
 					if (u1.stat.sDPS.Value > u2.stat.sDPS.Value)
 					{
 						return -1;
+					}
+					else if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+					{
+						return 1;
 					}
 					else
 					{
@@ -1150,6 +1158,10 @@ public class ReinforcePopup : PopupBase
 					{
 						return -1;
 					}
+					else if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+					{
+						return 1;
+					}
 					else
 					{
 						return 0;
@@ -1176,6 +1188,10 @@ public class ReinforcePopup : PopupBase
 					if (u1.stat.sDPS.Value > u2.stat.sDPS.Value)
 					{
 						return -1;
+					}
+					else if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+					{
+						return 1;
 					}
 					else
 					{
@@ -1214,6 +1230,10 @@ public class ReinforcePopup : PopupBase
 					{
 						return -1;
 					}
+					else if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+					{
+						return 1;
+					}
 					else
 					{
 						return 0;
@@ -1240,6 +1260,10 @@ public class ReinforcePopup : PopupBase
 					if (u1.stat.sDPS.Value > u2.stat.sDPS.Value)
 					{
 						return -1;
+					}
+					else if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+					{
+						return 1;
 					}
 					else
 					{
@@ -1278,6 +1302,10 @@ public class ReinforcePopup : PopupBase
 					{
 						return -1;
 					}
+					else if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+					{
+						return 1;
+					}
 					else
 					{
 						return 0;
@@ -1304,6 +1332,10 @@ public class ReinforcePopup : PopupBase
 					if (u1.stat.sDPS.Value > u2.stat.sDPS.Value)
 					{
 						return -1;
+					}
+					else if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+					{
+						return 1;
 					}
 					else
 					{

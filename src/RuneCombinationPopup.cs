@@ -468,8 +468,7 @@ public class RuneCombinationPopup : DormeBex.PopupBase
 
         if (LevelSortFlag)
         {
-            // When types are equal or u1's type is lower, the tie-break returns 0. Because
-            // List.Sort is not stable, the order of those ties can vary.
+            // Ties on reinforce level put the higher type first.
             vInventoryRuneItemList.Sort(delegate (HDStruct.RuneItem u1, HDStruct.RuneItem u2)
             {
 
@@ -485,6 +484,10 @@ public class RuneCombinationPopup : DormeBex.PopupBase
                 if ((int)u1.eRuneType > (int)u2.eRuneType)
                 {
                     return -1;
+                }
+                else if ((int)u1.eRuneType < (int)u2.eRuneType)
+                {
+                    return 1;
                 }
 
                 return 0;
@@ -506,6 +509,10 @@ public class RuneCombinationPopup : DormeBex.PopupBase
                 if ((int)u1.eRuneType > (int)u2.eRuneType)
                 {
                     return -1;
+                }
+                else if ((int)u1.eRuneType < (int)u2.eRuneType)
+                {
+                    return 1;
                 }
 
                 return 0;
@@ -542,6 +549,10 @@ public class RuneCombinationPopup : DormeBex.PopupBase
                 {
                     return -1;
                 }
+                else if (u1.nRuneReinforce.Value < u2.nRuneReinforce.Value)
+                {
+                    return 1;
+                }
 
                 return 0;
             });
@@ -562,6 +573,10 @@ public class RuneCombinationPopup : DormeBex.PopupBase
                 if (u1.nRuneReinforce.Value > u2.nRuneReinforce.Value)
                 {
                     return -1;
+                }
+                else if (u1.nRuneReinforce.Value < u2.nRuneReinforce.Value)
+                {
+                    return 1;
                 }
 
                 return 0;

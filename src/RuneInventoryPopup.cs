@@ -315,6 +315,10 @@ public class RuneInventoryPopup : DormeBex.PopupBase
 					{
 						return -1;
 					}
+					else if(u1.eRuneType < u2.eRuneType)
+					{
+						return 1;
+					}
 				}
 				return 0;
 			});
@@ -336,6 +340,10 @@ public class RuneInventoryPopup : DormeBex.PopupBase
 					if(u1.eRuneType > u2.eRuneType)
 					{
 						return -1;
+					}
+					else if(u1.eRuneType < u2.eRuneType)
+					{
+						return 1;
 					}
 				}
 				return 0;
@@ -366,6 +374,10 @@ public class RuneInventoryPopup : DormeBex.PopupBase
 					{
 						return -1;
 					}
+					else if(u1.nRuneReinforce.Value < u2.nRuneReinforce.Value)
+					{
+						return 1;
+					}
 				}
 				return 0;
 			});
@@ -387,6 +399,10 @@ public class RuneInventoryPopup : DormeBex.PopupBase
 					if(u1.nRuneReinforce.Value > u2.nRuneReinforce.Value)
 					{
 						return -1;
+					}
+					else if(u1.nRuneReinforce.Value < u2.nRuneReinforce.Value)
+					{
+						return 1;
 					}
 				}
 				return 0;

@@ -426,8 +426,7 @@ public class SelectItemPopup : DormeBex.PopupBase
         LevelSortFlag = !LevelSortFlag;
         if (LevelSortFlag)
         {
-            // The descending comparers return -1 when u1 has the higher DPS but never return 1 for
-            // the reverse case. Ties are still left to List.Sort.
+            // Ties on the main key put higher DPS first, in both directions.
             vInventoryItemList.Sort((UniversalObject u1, UniversalObject u2) =>
             {
                 if (u1.stat.sLevel.Value > u2.stat.sLevel.Value)
@@ -441,6 +440,10 @@ public class SelectItemPopup : DormeBex.PopupBase
                 if (u1.stat.sDPS.Value > u2.stat.sDPS.Value)
                 {
                     return -1;
+                }
+                if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+                {
+                    return 1;
                 }
                 return 0;
             });
@@ -461,6 +464,10 @@ public class SelectItemPopup : DormeBex.PopupBase
                 if (u1.stat.sDPS.Value > u2.stat.sDPS.Value)
                 {
                     return -1;
+                }
+                if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+                {
+                    return 1;
                 }
                 return 0;
             });
@@ -491,6 +498,10 @@ public class SelectItemPopup : DormeBex.PopupBase
                 {
                     return -1;
                 }
+                if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+                {
+                    return 1;
+                }
                 return 0;
             });
 
@@ -509,6 +520,10 @@ public class SelectItemPopup : DormeBex.PopupBase
                 if (u1.stat.sDPS.Value > u2.stat.sDPS.Value)
                 {
                     return -1;
+                }
+                if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+                {
+                    return 1;
                 }
                 return 0;
             });
@@ -539,6 +554,10 @@ public class SelectItemPopup : DormeBex.PopupBase
                 {
                     return -1;
                 }
+                if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+                {
+                    return 1;
+                }
                 return 0;
             });
         }
@@ -556,6 +575,10 @@ public class SelectItemPopup : DormeBex.PopupBase
                 if (u1.stat.sDPS.Value > u2.stat.sDPS.Value)
                 {
                     return -1;
+                }
+                if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+                {
+                    return 1;
                 }
                 return 0;
             });
@@ -586,6 +609,10 @@ public class SelectItemPopup : DormeBex.PopupBase
                 {
                     return -1;
                 }
+                if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+                {
+                    return 1;
+                }
                 return 0;
             });
         }
@@ -604,6 +631,10 @@ public class SelectItemPopup : DormeBex.PopupBase
                 if (u1.stat.sDPS.Value > u2.stat.sDPS.Value)
                 {
                     return -1;
+                }
+                if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+                {
+                    return 1;
                 }
                 return 0;
             });

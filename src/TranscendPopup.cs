@@ -608,8 +608,7 @@ public class TranscendPopup : PopupBase
 		LevelSortFlag = !LevelSortFlag;
 		if (LevelSortFlag)
 		{
-			// Every comparator breaks ties by DPS descending. It returns 0 instead of 1 when u1
-			// has the lower DPS, so the order of tied items is not fully defined.
+			// Every comparator breaks ties by DPS descending.
 			vInventoryItemList.Sort(delegate(UniversalObject u1, UniversalObject u2)
 			{
 				if (u1.stat.sLevel.Value > u2.stat.sLevel.Value)
@@ -623,6 +622,10 @@ public class TranscendPopup : PopupBase
 				if (u1.stat.sDPS.Value > u2.stat.sDPS.Value)
 				{
 					return -1;
+				}
+				if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+				{
+					return 1;
 				}
 				return 0;
 			});
@@ -642,6 +645,10 @@ public class TranscendPopup : PopupBase
 				if (u1.stat.sDPS.Value > u2.stat.sDPS.Value)
 				{
 					return -1;
+				}
+				if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+				{
+					return 1;
 				}
 				return 0;
 			});
@@ -670,6 +677,10 @@ public class TranscendPopup : PopupBase
 				{
 					return -1;
 				}
+				if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+				{
+					return 1;
+				}
 				return 0;
 			});
 		}
@@ -688,6 +699,10 @@ public class TranscendPopup : PopupBase
 				if (u1.stat.sDPS.Value > u2.stat.sDPS.Value)
 				{
 					return -1;
+				}
+				if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+				{
+					return 1;
 				}
 				return 0;
 			});
@@ -716,6 +731,10 @@ public class TranscendPopup : PopupBase
 				{
 					return -1;
 				}
+				if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+				{
+					return 1;
+				}
 				return 0;
 			});
 		}
@@ -734,6 +753,10 @@ public class TranscendPopup : PopupBase
 				if (u1.stat.sDPS.Value > u2.stat.sDPS.Value)
 				{
 					return -1;
+				}
+				if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+				{
+					return 1;
 				}
 				return 0;
 			});
@@ -762,6 +785,10 @@ public class TranscendPopup : PopupBase
 				{
 					return -1;
 				}
+				if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+				{
+					return 1;
+				}
 				return 0;
 			});
 		}
@@ -780,6 +807,10 @@ public class TranscendPopup : PopupBase
 				if (u1.stat.sDPS.Value > u2.stat.sDPS.Value)
 				{
 					return -1;
+				}
+				if (u1.stat.sDPS.Value < u2.stat.sDPS.Value)
+				{
+					return 1;
 				}
 				return 0;
 			});

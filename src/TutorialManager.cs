@@ -1643,12 +1643,14 @@ public class TutorialManager : MonoBehaviour
                 break;
 
             case 12:
-                // The crafted result is granted as an item at reinforcement 2. The index then
+                // The crafted result is granted as an item at reinforcement 2 and level 2, as the
+                // resume code rebuilds it, so the level sort shows it first. The index then
                 // moves to 13 before the dialogue starts, because the dialogue for this item is
                 // keyed to 13.
                 int TutorialNormalIndex = DM.BuyItemSelect(0);
                 UniversalObject TutorialNormalItem = DM.GetInventoryItem(TutorialNormalIndex);
                 TutorialNormalItem.stat.sReinforcement.Value = 2;
+                TutorialNormalItem.stat.sLevel.Value = 2;
                 DM.GM.InventoryRefresh();
                 DM.mTutorialMainProgressIndex++;
 

@@ -84,8 +84,12 @@ public class InventoryTests
             int price = rowCost * (rows + 1);
             game.DM.sCash.Value = 0;
 
-            // The equipped weapon can't come back into a full inventory.
+            // The tab sorts by level, highest first; the bought weapons are all level 1, so higher DPS goes first.
             game.GM.ClickInventoryTab();
+            var keys = game.DM.vInventoryItemList.Select(u => (u.stat.sLevel.Value, u.stat.sDPS.Value)).ToList();
+            Assert.Equal(keys.OrderByDescending(k => k.Item1).ThenByDescending(k => k.Item2), keys);
+
+            // The equipped weapon can't come back into a full inventory.
             game.GM.UseInventObjects[0].ClickSelectUseInven1();
             PopupManager.instance.GetPopup<InventoryItemPopup>(PopupType.InventoryItemPopup).ClickUse();
             Assert.True(Toasted("InventoryIsFullText"));

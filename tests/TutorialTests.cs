@@ -96,6 +96,7 @@ public class TutorialTests
 
             // Reinforce the first weapon with the second: paid with exactly the gold given.
             Tap(game.GM.ClickInventoryTab, 15);
+            Assert.Equal(2, game.DM.GetInventoryItem(game.GM.vInventoryCell[0].EquipmentObjects[0].mObjectIndex).stat.sReinforcement.Value);
             Tap(game.GM.vInventoryCell[0].EquipmentObjects[0].ClickItem, 16);
             InventoryItemPopup item = Popup<InventoryItemPopup>(PopupType.InventoryItemPopup);
             Tap(item.ClickReinforcement, 17);
@@ -163,6 +164,7 @@ public class TutorialTests
         {
             WalkToFirstWeapons(game);
             Tap(game.GM.ClickInventoryTab, 15);
+            Assert.Equal(2, game.DM.GetInventoryItem(game.GM.vInventoryCell[0].EquipmentObjects[0].mObjectIndex).stat.sReinforcement.Value);
             Tap(game.GM.vInventoryCell[0].EquipmentObjects[0].ClickItem, 16);
             Tap(Popup<InventoryItemPopup>(PopupType.InventoryItemPopup).ClickReinforcement, 17);
             ReinforcePopup reinforce = Popup<ReinforcePopup>(PopupType.ReinforcePopup);
@@ -183,6 +185,7 @@ public class TutorialTests
 
             // The reinforce steps can be played again to their end.
             Tap(game.GM.ClickInventoryTab, 15);
+            Assert.Equal(2, game.DM.GetInventoryItem(game.GM.vInventoryCell[0].EquipmentObjects[0].mObjectIndex).stat.sReinforcement.Value);
             Tap(game.GM.vInventoryCell[0].EquipmentObjects[0].ClickItem, 16);
             Tap(Popup<InventoryItemPopup>(PopupType.InventoryItemPopup).ClickReinforcement, 17);
             reinforce = Popup<ReinforcePopup>(PopupType.ReinforcePopup);
