@@ -275,13 +275,12 @@ public class TutorialTests
         {
             // Grade 5 reinforcements are confirmed by the server (GET profiles/action) first.
             Func<int> confirmations = () => game.Server.ReceivedAt("/profiles/action").Count(r => r.Method == "GET");
-            int baseIndex = game.DM.BuyItemSelect(50);
-            game.DM.sGold.Value = 10000000;
-            game.DM.IsAbusingUser = true;
-            ReinforcePopup reinforce = PopupManager.instance.CreatePopup<ReinforcePopup>(PopupType.ReinforcePopup);
             Func<long> reinforceOnce = () =>
             {
+                game.DM.sGold.Value = 10000000;
+                int baseIndex = game.DM.BuyItemSelect(50);
                 game.DM.BuyItemSelect(50);
+                ReinforcePopup reinforce = PopupManager.instance.CreatePopup<ReinforcePopup>(PopupType.ReinforcePopup);
                 reinforce.Setting(baseIndex, true);
                 reinforce.SelectItem(reinforce.vInventoryCell[0].EquipmentObjects[0].gameObject);
                 long before = game.DM.sGold.Value;
@@ -291,21 +290,44 @@ public class TutorialTests
                 // Read at once: the idle battle pays gold in the frames after.
                 long paid = before - game.DM.sGold.Value;
                 game.Run(2f);
+                reinforce.ClosePopup();
                 return paid;
             };
 
+            // A normal restart after a save keeps the count in step: no abuse.
+            game.Restart();
+            Assert.Equal(0, game.DM.sAbusingCount.Value);
+            string prefs = System.IO.Path.Combine(game.PrefsDir, "playerprefs.json");
+            game.DM.SaveDataFile();
+            PlayerPrefs.Save();
+            byte[] olderSave = System.IO.File.ReadAllBytes(prefs);
+
+            game.DM.IsAbusingUser = true;
             Assert.True(reinforceOnce() > 0);
             Assert.False(game.DM.IsAbusingUser);
-            Assert.Equal(0, game.DM.sAbusingCount.Value);
-            int serverCount = game.DM.sActionCount.Value;
+            int serverCount = game.Server.GetActionCount(game.DM.UniqueID);
 
-            // An older save's count (a replayed action): refused, counted, the server's count kept.
-            game.DM.sActionCount.Value = serverCount - 1;
-            Assert.Equal(0, reinforceOnce());
+            // The older save put back: the sign-in counts the abuse, tells the webhook, takes the
+            // server's count and still lets the player in.
+            game.DM.SaveDataFile();
+            EngineLoop.Reset();
+            System.IO.File.WriteAllBytes(prefs, olderSave);
+            game.Start();
             Assert.Equal(1, game.DM.sAbusingCount.Value);
             Assert.Equal(serverCount, game.DM.sActionCount.Value);
-            Assert.True(PopupManager.instance.IsOpened(PopupType.SelectPopup));
             Assert.Contains(game.Server.Received, r => r.Body.Contains("AbusingCount"));
+
+            // The next confirmed action on that save is accepted.
+            Assert.True(reinforceOnce() > 0);
+            Assert.Equal(1, game.DM.sAbusingCount.Value);
+
+            // A count behind the server's at the action itself: refused, counted, the server's count kept.
+            serverCount = game.DM.sActionCount.Value;
+            game.DM.sActionCount.Value = serverCount - 1;
+            Assert.Equal(0, reinforceOnce());
+            Assert.Equal(2, game.DM.sAbusingCount.Value);
+            Assert.Equal(serverCount, game.DM.sActionCount.Value);
+            Assert.True(PopupManager.instance.IsOpened(PopupType.SelectPopup));
         }
     }
 }

@@ -350,17 +350,21 @@ namespace GameServer
             return new JsonObject { ["result"] = 0, ["uuid"] = uuid, ["purchased"] = user.Purchased };
         }
 
-        // GET sign/?uuid&action_count&token&...: a new session token and the server's time.
+        // GET sign/?uuid&action_count&token&...: a new session token and the server's time. A
+        // count behind the server's (an older save put back) is answered as abuse (-2) with the
+        // server's count, as profiles/action answers it, unless a test set SignInResult.
         JsonObject SignIn(ReceivedRequest r)
         {
             string uuid = r.QueryValue("uuid");
             if (uuid.Length == 0) return Result(-1);
             User user = GetUser(uuid);
-            user.ActionCount = Math.Max(user.ActionCount, Int(r.QueryValue("action_count")));
+            int sent = Int(r.QueryValue("action_count"));
+            int result = SignInResult != 0 || sent >= user.ActionCount ? SignInResult : -2;
+            user.ActionCount = Math.Max(user.ActionCount, sent);
             user.Token = Guid.NewGuid().ToString("N");
             JsonObject answer = new JsonObject
             {
-                ["result"] = SignInResult,
+                ["result"] = result,
                 ["nick"] = user.Nick,
                 ["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
                 ["token"] = user.Token,
