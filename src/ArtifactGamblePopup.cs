@@ -141,10 +141,10 @@ public class ArtifactGamblePopup : PopupBase
 			DM.GM.InventoryRefresh();
 			mNameLabel.ForceText (TextManager.instance.GetText (DM.GetInventoryItem (mItemIndex).UniversalName));
 			mItemObject.ItemSetting (mItemIndex, false);
-			// The shown discounted price uses Common.GambleCost[1], but ClickMoreButton checks and
-			// charges GambleBestCost. The two only match while those values are equal.
+			// The shown discounted price uses GambleBestCost, the same amount ClickMoreButton
+			// checks and charges.
 			MoreBuySaleLabel.SetText (new string[]{DM.GambleBestCost.Value.ToString (),
-				Mathf.RoundToInt (Common.GambleCost[1] * DM.BestGambleDiscount.Value).ToString ()
+				Mathf.RoundToInt (DM.GambleBestCost.Value * DM.BestGambleDiscount.Value).ToString ()
 			});
 			break;
 
