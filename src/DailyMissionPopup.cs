@@ -258,7 +258,10 @@ public class DailyMissionPopup : DormeBex.PopupBase
 			DM.mDialyMissionTotalGetRewardFlag = true;
 			LastGetRewardMarkObject.SetActive(true);
 			// Slot 4 matches the five-ticket reward named in the comment text.
-			DM.sGambleDefines[4].Value++;
+			if (Common.DailyMissionLastRewardType == HDDefine.RewardType.Define5Ticket)
+			{
+				DM.sGambleDefines[4].Value += Common.DailyMissionLastRewardValue;
+			}
 			Refresh();
 			if (DataManager.instance.GM != null)
 			{
