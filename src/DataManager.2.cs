@@ -79,18 +79,20 @@ public partial class DataManager : MonoBehaviour
 		UniversalObject uO = new UniversalObject();
 		// uO refers to the same object as inventoryItem. The new UniversalObject is discarded.
 		uO = inventoryItem;
+		int slot2 = -1;
 		for (int i = 0; i < vItemList.Count; i++)
 		{
 			if (vItemList[i].UniversalIndex == item2)
 			{
 				vItemList[i] = instance.GetInventoryItem(item1);
+				slot2 = i;
 				vItemList[i].stat.mUseFlag = false;
 				break;
 			}
 		}
 		for (int j = 0; j < vItemList.Count; j++)
 		{
-			if (vItemList[j].UniversalIndex == item1)
+			if (vItemList[j].UniversalIndex == item1 && j != slot2)
 			{
 				vItemList[j] = uO;
 				break;
