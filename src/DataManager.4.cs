@@ -587,7 +587,7 @@ public partial class DataManager : MonoBehaviour
                             // ticket hit the cap; in that case the ternary keeps the full period.
                             sts -= SpecialTicketTime;
                             AddTicket(1, dungeonType);
-                            SpecialTicketTime = mSpecialTicket.Value < HDConfig.Common.SpecialTicketMax ? SpecialTicketTime - sts : HDConfig.Common.SpecialTicketCreateTime;
+                            SpecialTicketTime = mSpecialTicket.Value < HDConfig.Common.SpecialTicketMax ? HDConfig.Common.SpecialTicketCreateTime - sts : HDConfig.Common.SpecialTicketCreateTime;
                         }
                     }
                 }
@@ -625,7 +625,7 @@ public partial class DataManager : MonoBehaviour
                         {
                             gts -= GoldTicketTime;
                             AddTicket(1, dungeonType);
-                            GoldTicketTime = mGoldDungeonTicket.Value < HDConfig.Common.GoldTicketMax ? GoldTicketTime - gts : HDConfig.Common.GoldTicketCreateTime;
+                            GoldTicketTime = mGoldDungeonTicket.Value < HDConfig.Common.GoldTicketMax ? HDConfig.Common.GoldTicketCreateTime - gts : HDConfig.Common.GoldTicketCreateTime;
                         }
                     }
                 }
@@ -660,7 +660,7 @@ public partial class DataManager : MonoBehaviour
                         {
                             tts -= TreasureTicketTime;
                             AddTicket(1, dungeonType);
-                            TreasureTicketTime = mTreasureDungeonTicket.Value < HDConfig.Common.TreasureTicketMax ? TreasureTicketTime - tts : HDConfig.Common.TreasureTicketCreateTime;
+                            TreasureTicketTime = mTreasureDungeonTicket.Value < HDConfig.Common.TreasureTicketMax ? HDConfig.Common.TreasureTicketCreateTime - tts : HDConfig.Common.TreasureTicketCreateTime;
                         }
                     }
                 }
@@ -695,7 +695,7 @@ public partial class DataManager : MonoBehaviour
                         {
                             wts -= WorldTicketTime;
                             AddTicket(1, dungeonType);
-                            WorldTicketTime = mWorldDungeonTicket.Value < HDConfig.Common.WorldTicketMax ? WorldTicketTime - wts : HDConfig.Common.WorldTicketCreateTime;
+                            WorldTicketTime = mWorldDungeonTicket.Value < HDConfig.Common.WorldTicketMax ? HDConfig.Common.WorldTicketCreateTime - wts : HDConfig.Common.WorldTicketCreateTime;
                         }
                     }
                 }
