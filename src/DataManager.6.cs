@@ -22,6 +22,8 @@ public partial class DataManager : MonoBehaviour
 
 		m_bNowSavingFlag = true;
 
+		try
+		{
 		using (var mem = new MemoryStream())
 		{
 			using (var bw = new BinaryWriter(mem))
@@ -591,8 +593,12 @@ public partial class DataManager : MonoBehaviour
 			}
 		}
 
-		// Clears the flag again after the using blocks; this only runs if nothing above threw, so
-		// an exception leaves the flag set and blocks later saves.
+		}
+		finally
+		{
+		// Clears the flag again after the using blocks; this runs even if something above threw, so
+		// an exception does not leave the flag set or block later saves.
 		m_bNowSavingFlag = false;
+		}
 	}
 }
