@@ -818,6 +818,9 @@ public partial class DataManager : MonoBehaviour {
         // The loop walks backwards so that removing the current entry does not shift the entries
         // still to be visited.
         for (int loop = vRuneItemList.Count - 1; loop >= 0; loop--) {
+            if (vRuneItemList[loop].bUseFlag || vRuneItemList[loop].bLockFlag) {
+                continue;
+            }
             int data2 = mRuneData.GetData(vRuneItemList[loop].nRuneIndex).nSellCost.Value;
 
             addGold(data2);
@@ -849,19 +852,20 @@ public partial class DataManager : MonoBehaviour {
         // temp2 points at the same object as temp, so the new RuneItem allocated just above is
         // discarded.
         temp2 = temp;
+        int changedSlot = -1;
         for (int i = 0; i < vRuneItemList.Count; i++) {
             if (vRuneItemList[i].nUniqueIndex == item2) {
-                // This writes item1's object into item2's slot. The second loop then finds item1
-                // at this slot first and writes item2's object back into it, so item2's original
-                // slot is the one most likely left changed.
+                // This writes item1's object into item2's slot. The second loop skips this slot
+                // and writes item2's object into item1's original slot.
                 vRuneItemList[i] = GetRuneInventoryItem(item1);
                 vRuneItemList[i].bUseFlag = false;
+                changedSlot = i;
                 break;
             }
         }
 
         for (int i = 0; i < vRuneItemList.Count; i++) {
-            if (vRuneItemList[i].nUniqueIndex == item1) {
+            if (i != changedSlot && vRuneItemList[i].nUniqueIndex == item1) {
                 vRuneItemList[i] = temp2;
                 break;
             }
