@@ -133,8 +133,8 @@ public class PopupBase : MonoBehaviour
 		// coroutine then removes the popup and lifts the block.
 		mCloseFlag = true;
 		AnimationPlay(false);
-		StartCoroutine(DeletePossible());
     DataManager.instance.TouchBlock(true, false);
+		StartCoroutine(DeletePossible());
 	}
 
 	/// <summary>
@@ -182,12 +182,11 @@ public class PopupBase : MonoBehaviour
 
     // 팝업 닫는 애니메이션 대기
 		float time = 0.0f;
-		// The wait adds fixedDeltaTime once per rendered frame, so it counts frames rather than
-		// real time. At 60 fps with a 0.02 step, a 0.32 s Scale2 close takes about 16 frames, or
-		// about 0.27 s.
+		// The wait adds the unscaled frame time each rendered frame, so it follows real time like
+		// the tween, whatever the frame rate.
 		while(time < AnimationPlayTime())
 		{
-			time += Time.fixedDeltaTime;
+			time += Time.unscaledDeltaTime;
 			yield return null;
 		}
 
@@ -210,7 +209,7 @@ public class PopupBase : MonoBehaviour
 		float time = 0.0f;
 		while(time < AnimationPlayTime())
 		{
-			time += Time.fixedDeltaTime;
+			time += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		
@@ -223,7 +222,7 @@ public class PopupBase : MonoBehaviour
 		float time = 0.0f;
 		while(time < AnimationPlayTime())
 		{
-			time += Time.fixedDeltaTime;
+			time += Time.unscaledDeltaTime;
 			yield return null;
 		}
 
@@ -241,28 +240,28 @@ public class PopupBase : MonoBehaviour
 		case HDDefine.PopupAnimationType.UpDown:
 			while(time < m_TweenPosition.duration)
 			{
-				time += Time.fixedDeltaTime;
+				time += Time.unscaledDeltaTime;
 				yield return null;
 			}
 			break;
 		case HDDefine.PopupAnimationType.DownUp:
 			while(time < m_TweenPosition.duration)
 			{
-				time += Time.fixedDeltaTime;
+				time += Time.unscaledDeltaTime;
 				yield return null;
 			}
 			break;
 		case HDDefine.PopupAnimationType.Scale1:
 			while(time < m_TweenScale.duration)
 			{
-				time += Time.fixedDeltaTime;
+				time += Time.unscaledDeltaTime;
 				yield return null;
 			}
 			break;
 		case HDDefine.PopupAnimationType.Scale2:
 			while(time < m_TweenScale.duration)
 			{
-				time += Time.fixedDeltaTime;
+				time += Time.unscaledDeltaTime;
 				yield return null;
 			}
 			if(OpenAfterDelegate != null)
@@ -273,7 +272,7 @@ public class PopupBase : MonoBehaviour
 		case HDDefine.PopupAnimationType.Left:
 			while(time < m_TweenPosition.duration)
 			{
-				time += Time.fixedDeltaTime;
+				time += Time.unscaledDeltaTime;
 				yield return null;
 			}
 			break;
