@@ -741,10 +741,6 @@ namespace DormeBex {
             }
             PopupUseTouchImpossible = true;
 
-            if(PopupList.Count == 0) {
-                StartCoroutine(BackgroundAction(true));
-            }
-
             switch(type) {
             case PopupType.TextPopup:
                 break;
@@ -754,10 +750,20 @@ namespace DormeBex {
                 break;
             }
 
+            Object prefab = string.IsNullOrEmpty(PopupPath) ? null : Resources.Load(PopupPath);
+            if(prefab == null) {
+                PopupUseTouchImpossible = false;
+                return null;
+            }
+
+            if(PopupList.Count == 0) {
+                StartCoroutine(BackgroundAction(true));
+            }
+
             GameObject tempObject;
             // Instantiated at z 800; the parent and scale are set later when the object is
             // attached.
-            tempObject = Instantiate(Resources.Load(PopupPath), new Vector3(0, 0, 800), transform.rotation) as GameObject;
+            tempObject = Instantiate(prefab, new Vector3(0, 0, 800), transform.rotation) as GameObject;
             var tempObjectBase = tempObject.GetComponent<PopupBase>();
             tempObjectBase.ePopupType = type;
 
