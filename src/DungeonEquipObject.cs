@@ -333,7 +333,10 @@ public class DungeonEquipObject : MonoBehaviour {
         // An index of -1 marks the slot as empty, and ClickItem ignores clicks while it is -1. mUO
         // is not cleared here.
         mObjectIndex = -1;
-        RuneRectBasic.gameObject.SetActive(false);
+        if (RuneRectBasic != null)
+        {
+            RuneRectBasic.gameObject.SetActive(false);
+        }
     }
 
     public void UseDurability(int value)
