@@ -259,6 +259,8 @@ public partial class DungeonObject : MonoBehaviour
 						CommonNormalAttack(i);
 					}
 
+					float bossTimeRatio = 1f;
+
 					if (mBossStageFlag)
 					{
 						mBossMonsterLimitTime -= mCommonDeltaTime;
@@ -278,9 +280,10 @@ public partial class DungeonObject : MonoBehaviour
 						else
 						{
 							// The shared slider is written only while this dungeon is on screen.
-							// The disable thresholds below read that slider.
+							// The disable thresholds below read this dungeon's own ratio.
+							bossTimeRatio = mBossMonsterLimitTime / mMonsterData.BossMonsterLimitTime;
 							if(DM.mNowViewDungeon == mDungeonData.mDungeonType)
-								DM.GM.PublicBossTimeSlider.value = mBossMonsterLimitTime / mMonsterData.BossMonsterLimitTime;
+								DM.GM.PublicBossTimeSlider.value = bossTimeRatio;
 						}
 					}
 
@@ -289,7 +292,7 @@ public partial class DungeonObject : MonoBehaviour
 					// that frame.
 					if (DM.mTodayDragonSkillType[(int)DM.mDifficultyType] == DragonSkillType.ImpossibleAttack)
 					{
-						if(!mInabilityUsedFlag[1] && DM.GM.PublicBossTimeSlider.value <= Common.DragonRaidTimePercent[1])
+						if(!mInabilityUsedFlag[1] && bossTimeRatio <= Common.DragonRaidTimePercent[1])
 						{
 							mInabilityUsedFlag[1] = true;
 
@@ -323,7 +326,7 @@ public partial class DungeonObject : MonoBehaviour
 								}
 							}
 						}
-						else if(!mInabilityUsedFlag[0] && DM.GM.PublicBossTimeSlider.value <= Common.DragonRaidTimePercent[0])
+						else if(!mInabilityUsedFlag[0] && bossTimeRatio <= Common.DragonRaidTimePercent[0])
 						{
 							mInabilityUsedFlag[0] = true;
 
