@@ -66,12 +66,7 @@ public partial class DungeonObject : MonoBehaviour
         // + attribute.
         if (mDungeonEquipObjects[Index].mUO.stat.mAttributeType >= 0 && (int)mDungeonEquipObjects[Index].mUO.stat.mAttributeType < 6)
         {
-            // Below WorldDungeon the job lookup uses the slot Index rather than herouid, unlike
-            // the other job lookups in this method.
-            if (mDungeonType < DungeonType.WorldDungeon)
-                attackUpValue += (int)(DM.GetJobAbilityValue(Index, (HeroJobAbilityType)((int)mDungeonEquipObjects[Index].mUO.stat.mAttributeType + 4), mDungeonType) * 100);
-            else
-                attackUpValue += (int)(DM.GetJobAbilityValue(herouid, (HeroJobAbilityType)((int)mDungeonEquipObjects[Index].mUO.stat.mAttributeType + 4), mDungeonType) * 100);
+            attackUpValue += (int)(DM.GetJobAbilityValue(herouid, (HeroJobAbilityType)((int)mDungeonEquipObjects[Index].mUO.stat.mAttributeType + 4), mDungeonType) * 100);
         }
 
         switch (mDungeonType)
