@@ -253,12 +253,12 @@ public class FreeFactoryPopup : PopupBase {
 				}
 			}else{
 				TimeSpan WaitDate = TimeSpan.FromSeconds ((DataManager.instance.FreeMagicStoneFactoryWaitDate - HDTime.Time).TotalSeconds);
-				// The SecondBackup != 0 test stops the ready state from being reapplied every
-				// frame once the cooldown has run out. Setting SecondBackup to WaitDate.Seconds
-				// right after this ties the next redraw to that value.
-				if(WaitDate.TotalSeconds <= 0 && SecondBackup != 0){
+				// The SecondBackup != -1 test stops the ready state from being reapplied every
+				// frame once the cooldown has run out. Setting SecondBackup to -1, which no
+				// countdown second takes, right after this marks that state.
+				if(WaitDate.TotalSeconds <= 0 && SecondBackup != -1){
 					ReaminTimeLabel.ForceText (TextManager.instance.GetText ("FactoryReward11Text"));
-					SecondBackup = WaitDate.Seconds;
+					SecondBackup = -1;
 					ButtonSprite.color = HDUtil.hexToColor("FFFFFF");
 					buttonObject.defaultColor = ButtonSprite.color;
 					buttonObject.hover = ButtonSprite.color;
@@ -278,9 +278,9 @@ public class FreeFactoryPopup : PopupBase {
 				}
 			}else{
 				TimeSpan WaitDate = TimeSpan.FromSeconds ((DataManager.instance.FreeGambleFactoryWaitDate - HDTime.Time).TotalSeconds);
-				if(WaitDate.TotalSeconds <= 0 && SecondBackup != 0){
+				if(WaitDate.TotalSeconds <= 0 && SecondBackup != -1){
 					ReaminTimeLabel.ForceText (TextManager.instance.GetText ("FactoryReward11Text"));
-					SecondBackup = WaitDate.Seconds;
+					SecondBackup = -1;
 					ButtonSprite.color = HDUtil.hexToColor("FFFFFF");
 					buttonObject.defaultColor = ButtonSprite.color;
 					buttonObject.hover = ButtonSprite.color;
@@ -300,9 +300,9 @@ public class FreeFactoryPopup : PopupBase {
 				}
 			}else{
 				TimeSpan WaitDate = TimeSpan.FromSeconds ((DataManager.instance.FreeGoldADWaitDate - HDTime.Time).TotalSeconds);
-				if(WaitDate.TotalSeconds <= 0 && SecondBackup != 0){
+				if(WaitDate.TotalSeconds <= 0 && SecondBackup != -1){
 					ReaminTimeLabel.ForceText (TextManager.instance.GetText ("FactoryReward11Text"));
-					SecondBackup = WaitDate.Seconds;
+					SecondBackup = -1;
 					ButtonSprite.color = HDUtil.hexToColor("FFFFFF");
 					buttonObject.defaultColor = ButtonSprite.color;
 					buttonObject.hover = ButtonSprite.color;
@@ -322,9 +322,9 @@ public class FreeFactoryPopup : PopupBase {
 				}
 			}else{
 				TimeSpan WaitDate = TimeSpan.FromSeconds ((DataManager.instance.FreeTicketADWaitDate - HDTime.Time).TotalSeconds);
-				if(WaitDate.TotalSeconds <= 0 && SecondBackup != 0){
+				if(WaitDate.TotalSeconds <= 0 && SecondBackup != -1){
 					ReaminTimeLabel.ForceText (TextManager.instance.GetText ("FactoryReward11Text"));
-					SecondBackup = WaitDate.Seconds;
+					SecondBackup = -1;
 					ButtonSprite.color = HDUtil.hexToColor("FFFFFF");
 					buttonObject.defaultColor = ButtonSprite.color;
 					buttonObject.hover = ButtonSprite.color;
@@ -492,7 +492,7 @@ public class FreeFactoryPopup : PopupBase {
 
 		// This runs whether or not a claim went through, so the button greys out after every
 		// click. If the cooldown has already run out, the next UpdatePopup brightens it again only
-		// when SecondBackup is nonzero.
+		// when SecondBackup is not -1.
 		ButtonSprite.color = HDUtil.hexToColor("777777");
 		buttonObject.defaultColor = ButtonSprite.color;
 		buttonObject.hover = ButtonSprite.color;

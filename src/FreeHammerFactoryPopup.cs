@@ -154,20 +154,20 @@ public class FreeHammerFactoryPopup : PopupBase
         else
         {
             System.TimeSpan TS = System.TimeSpan.FromSeconds((DataManager.instance.FreeHammerADWaitDate - HDTime.Time).TotalSeconds);
-            // The check against zero makes the ready state apply once: after it runs, SecondBackup
-            // holds the zero or negative seconds part, and the branch is skipped until a wait
+            // The check against -1, which no countdown second takes, makes the ready state apply
+            // once: after it runs, SecondBackup holds -1 and the branch is skipped until a wait
             // starts again.
-            if (TS.TotalSeconds <= 0.0d && SecondBackup != 0)
+            if (TS.TotalSeconds <= 0.0d && SecondBackup != -1)
             {
                 RemainTimeLabel.ForceText(HDTextLanguage.TextManager.instance.GetText("FactoryReward11Text"));
-                SecondBackup = TS.Seconds;
+                SecondBackup = -1;
 
                 ButtonSprite.color = HDModel.HDUtil.hexToColor("FFFFFF");
                 buttonObject.defaultColor = ButtonSprite.color;
                 buttonObject.hover = ButtonSprite.color;
                 buttonObject.pressed = ButtonSprite.color;
             }
-            else if(SecondBackup != TS.Seconds)
+            else if(TS.TotalSeconds > 0.0d && SecondBackup != TS.Seconds)
             {
                 RemainTimeLabel.ForceText(string.Format(HDTextLanguage.TextManager.instance.GetText("FactoryReward4Text"), TS.Minutes, TS.Seconds));
                 SecondBackup = TS.Seconds;
