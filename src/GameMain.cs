@@ -3238,8 +3238,7 @@ public class GameMain : SceneBase
         if ((int)this.DM.mNowViewDungeon < 5)
         {
             TimeSpan timeSpan = TimeSpan.FromSeconds((DataManager.instance.FreeGoldADWaitDate - HDTime.Time).TotalSeconds);
-            // With no gold ads left, the bonus UI is hidden and the method returns before the day
-            // check below.
+            // With no gold ads left, the bonus UI is hidden and the day check below still runs.
             if (this.DM.sFreeGoldADTodayCount.Value <= 0)
             {
                 this.DM.GM.BonusGetObject.SetActive(false);
@@ -3248,9 +3247,11 @@ public class GameMain : SceneBase
                 this.DM.GM.BonusTitleLabel.SetActive(false);
                 this.DM.GM.BonusWaitTimeLabel.gameObject.SetActive(false);
                 this.DM.mDungeonObjectList[this.DM.mNowViewDungeon].CommonUIRefresh();
-                return;
             }
-            this.DM.mDungeonObjectList[this.DM.mNowViewDungeon].BonusButtonRefresh((float)timeSpan.TotalSeconds);
+            else
+            {
+                this.DM.mDungeonObjectList[this.DM.mNowViewDungeon].BonusButtonRefresh((float)timeSpan.TotalSeconds);
+            }
         }
         else
         {
@@ -3266,9 +3267,8 @@ public class GameMain : SceneBase
                 {
                     this.DM.mDungeonObjectList[this.DM.mNowViewDungeon].CommonUIRefresh();
                 }
-                return;
             }
-            if (DM.mDungeonObjectList.ContainsKey(DungeonType.GoldDungeon))
+            else if (DM.mDungeonObjectList.ContainsKey(DungeonType.GoldDungeon))
             {
                 this.DM.mDungeonObjectList[DungeonType.GoldDungeon].BonusButtonRefresh(Common.WaitADTime - this.ADViewTime);
             }
@@ -3669,8 +3669,8 @@ public class GameMain : SceneBase
     {
         // While mBackgroundCheck is set, this runs each frame in place of the whole game loop.
         // SignTry sends one request and moves to Signing. Signing does nothing until
-        // serverLoginCallback runs. SignGuidePopupWait shows the network error popup, and its
-        // button returns the state to SignTry so the request is retried.
+        // serverLoginCallback runs. SignGuidePopupWait shows the network error popup when none is
+        // open, and its button returns the state to SignTry so the request is retried.
         switch (this.mVerificationState)
         {
             case HDDefine.VerificationState.SignTry:
@@ -3689,11 +3689,6 @@ public class GameMain : SceneBase
             case HDDefine.VerificationState.SignGuidePopupWait:
                 {
                     if (DormeBex.PopupManager.instance.GetPopup<SelectPopup>(HDDefine.PopupType.SelectPopup) == null)
-                    {
-                        SelectPopup selectPopup = DormeBex.PopupManager.instance.CreatePopup<SelectPopup>(HDDefine.PopupType.SelectPopup);
-                        selectPopup.Setting(TextManager.instance.GetText("NetworkErrorTitleText"), TextManager.instance.GetText("NetworkErrorCommentText"), true, new SelectPopup.ButtonDelegate(this.NetworkErrorPopupCallback), null, false);
-                    }
-                    else
                     {
                         SelectPopup selectPopup = DormeBex.PopupManager.instance.CreatePopup<SelectPopup>(HDDefine.PopupType.SelectPopup);
                         selectPopup.Setting(TextManager.instance.GetText("NetworkErrorTitleText"), TextManager.instance.GetText("NetworkErrorCommentText"), true, new SelectPopup.ButtonDelegate(this.NetworkErrorPopupCallback), null, false);
@@ -3818,8 +3813,7 @@ public class GameMain : SceneBase
                             DataManager.instance.SaveDataFile();
                             break;
                         case -1:
-                            SelectPopup selectPopup3 = DormeBex.PopupManager.instance.CreatePopup<SelectPopup>(HDDefine.PopupType.SelectPopup);
-                            selectPopup3.Setting(TextManager.instance.GetText("NetworkErrorTitleText"), TextManager.instance.GetText("NetworkErrorCommentText"), true, new SelectPopup.ButtonDelegate(this.ErrorCallback), null, false);
+                            this.mVerificationState = HDDefine.VerificationState.SignGuidePopupWait;
                             break;
                         case 0:
                             DataManager.instance.mNickName = ((jsonData["nick"] != null) ? jsonData["nick"].ToString() : "empty");
