@@ -163,11 +163,12 @@ public class HDSceneManager : MonoBehaviour {
                 // growing until the next ChangeView.
                 if (moveTime >= 0.5f && mFinishedDelegate != null)
                     {
-                        mFinishedDelegate();
+                        CallbackDelegate finished = mFinishedDelegate;
                         // Cleared so the callback runs once per ChangeView.
                         mFinishedDelegate = null;
                         moveTime = 0;
                         eMoveDungeonState = HDDefine.LoadingState.None;
+                        finished();
                     }
                     break;
         }
