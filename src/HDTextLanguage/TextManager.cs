@@ -49,6 +49,11 @@ namespace HDTextLanguage
             DynamicTextList = new List<DynamicFontData>();
         }
 
+        private void OnDestroy()
+        {
+            Font.textureRebuilt -= OnTextureRebuilt;
+        }
+
         public void TextInitialize()
         {
             if (mTextData == null)
