@@ -35,8 +35,6 @@ namespace LanviRex
 
         #region getNetwork using unity 5.2
 
-        WWW getcurrentHandle = null;
-        static long lastTimeStamp;
         const long timeLimit = 10000;
 
         public void DirectWeb_Request(string getURL, DirectNetworkCallBack del)
@@ -52,12 +50,14 @@ namespace LanviRex
 
         IEnumerator getNetworkProcess(string getURL)
         {
-            lastTimeStamp = HDUtil.GetTickCount();
+            DirectNetworkCallBack requestCallback = callback;
 
             bool failed = false;
             for(int i=0; i < 3; ++i)
             {
-                getcurrentHandle = new WWW(getURL);
+                long lastTimeStamp = HDUtil.GetTickCount();
+                failed = false;
+                WWW getcurrentHandle = new WWW(getURL);
                 while(!getcurrentHandle.isDone)
                 {
                     if(HDUtil.GetTickCount() - lastTimeStamp >= timeLimit)
@@ -67,17 +67,17 @@ namespace LanviRex
                     }
                     yield return null;
                 }
-                if(failed == true)
+                if(failed == true || !string.IsNullOrEmpty(getcurrentHandle.error))
                 {
                     getcurrentHandle.Dispose();
                 }
                 else
                 {
-                    callback(LanviRexCode.NetworkSuccess, getcurrentHandle.text);
+                    requestCallback(LanviRexCode.NetworkSuccess, getcurrentHandle.text);
                     yield break;
                 }
             }
-            callback(LanviRexCode.NetworkPoor, string.Empty);
+            requestCallback(LanviRexCode.NetworkPoor, string.Empty);
             yield break;
         }
         #endregion
