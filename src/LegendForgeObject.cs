@@ -77,7 +77,7 @@ public class LegendForgeObject : MonoBehaviour
     {
         if (index == -1)
         {
-            if (DataManager.instance.mLegendForgeInfoList.Count > mObjectIndex)
+            if (mObjectIndex >= 0 && DataManager.instance.mLegendForgeInfoList.Count > mObjectIndex)
             {
                 
                 mWeaponInfo = DataManager.instance.mWeaponData.GetWeaponInfo(DataManager.instance.mLegendForgeInfoList[mObjectIndex].nWeaponIndex);
