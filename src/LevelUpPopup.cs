@@ -130,6 +130,10 @@ public class LevelUpPopup : PopupBase
         }
         else
         {
+            mWLI = DataManager.instance.mWeaponeLevelData.GetWeaponInfo((Grade)(mUO.stat.sGrade.Value - 1), mUO.stat.sLevel.Value);
+            SPLabel.text = string.Format(Common.numberFormat, mWLI.mNeedGold);
+            MagicStoneLabel.text = string.Format(Common.numberFormat, mWLI.mNeedCash);
+
             NowLevelLabel.text = mUO.stat.sLevel.Value.ToString();
             NextLevelLabel.text = (mUO.stat.sLevel.Value + 1).ToString();
             LeftDPSLabel.text = mUO.stat.sDPS.Value.ToString();
@@ -215,6 +219,21 @@ public class LevelUpPopup : PopupBase
 
             if (mUO.stat.sLevel.Value == mUO.stat.sMaxLevel.Value)
                 mMaxFlag = true;
+
+            if (mUO.stat.mUseFlag == true)
+            {
+                if (DM.mNowViewDungeon == DungeonType.WorldDungeon)
+                    DM.mNowViewDungeon = DungeonType.NormalDungeon1;
+
+                long afterDPS = DM.mDungeonObjectList[DM.mNowViewDungeon].mLongDPS;
+
+                DM.mDungeonObjectList[DM.mNowViewDungeon].DungeonEquipInfoRefresh(false, false, false);
+                long nowDPS = DM.mDungeonObjectList[DM.mNowViewDungeon].mLongDPS;
+
+                DM.GM.PartyDPSLabel.text = DM.mDungeonObjectList[DM.mNowViewDungeon].mDPSLabel.text;
+
+                DM.GM.ShowDPSChange((int)afterDPS, (int)nowDPS, DM.mNowViewDungeon, 0f);
+            }
 
             if (DM.mTutorialCompleteFlag == false)
                 TutorialManager.instance.endTutorial();
