@@ -50,6 +50,28 @@ namespace Model
             // only once per Slack instance; a null key also throws.
             m_param.Add(key, value);
         }
+
+        private static string JsonEscape(string s)
+        {
+            if (s == null) return string.Empty;
+            StringBuilder e = new StringBuilder(s.Length);
+            foreach (char c in s)
+            {
+                switch (c)
+                {
+                    case '"': e.Append("\\\""); break;
+                    case '\\': e.Append("\\\\"); break;
+                    case '\n': e.Append("\\n"); break;
+                    case '\r': e.Append("\\r"); break;
+                    case '\t': e.Append("\\t"); break;
+                    default:
+                        if (c < ' ') e.AppendFormat("\\u{0:x4}", (int)c);
+                        else e.Append(c);
+                        break;
+                }
+            }
+            return e.ToString();
+        }
         
         /// <summary>
         /// Posts a report with the caller's Message as the attachment title to the webhook chosen
@@ -116,8 +138,8 @@ namespace Model
             // The fallback is the plain-text summary shown where the attachment cannot render,
             // here the sender name plus the channel name.
             sb2.AppendFormat("\"{0}\":\"{1} {2}\",", "fallback", "stealerg", channel.ToString());
-            sb2.AppendFormat("\"{0}\":\"{1}\",", "text", pretext);
-            sb2.AppendFormat("\"{0}\":\"{1}\",", "title", Message);
+            sb2.AppendFormat("\"{0}\":\"{1}\",", "text", JsonEscape(pretext));
+            sb2.AppendFormat("\"{0}\":\"{1}\",", "title", JsonEscape(Message));
             sb2.AppendFormat("\"{0}\":{1}", "mrkdwn_in", "[\"text\"]");
             sb2.Append("}]");
 
@@ -204,8 +226,8 @@ namespace Model
             StringBuilder sb2 = new StringBuilder();
             sb2.Append("[{");
             sb2.AppendFormat("\"{0}\":\"{1} {2}\",", "fallback", "stealerg", channel.ToString());
-            sb2.AppendFormat("\"{0}\":\"{1}\",", "text", pretext);
-            sb2.AppendFormat("\"{0}\":\"{1}\",", "title", Message);
+            sb2.AppendFormat("\"{0}\":\"{1}\",", "text", JsonEscape(pretext));
+            sb2.AppendFormat("\"{0}\":\"{1}\",", "title", JsonEscape(Message));
             sb2.AppendFormat("\"{0}\":{1}", "mrkdwn_in", "[\"text\"]");
             sb2.Append("}]");
 
@@ -274,7 +296,7 @@ namespace Model
             StringBuilder sb2 = new StringBuilder();
             sb2.Append("[{");
             sb2.AppendFormat("\"{0}\":\"{1} {2}\",", "fallback", "stealerg", channel.ToString());
-            sb2.AppendFormat("\"{0}\":\"{1}\",", "text", pretext);
+            sb2.AppendFormat("\"{0}\":\"{1}\",", "text", JsonEscape(pretext));
             sb2.AppendFormat("\"{0}\":{1}", "mrkdwn_in", "[\"text\"]");
             // Closes the report attachment and opens a second, empty attachment object, so the
             // array holds two entries.
@@ -358,7 +380,7 @@ namespace Model
             // The label is the fixed word "Gamble"; the channel argument is not used anywhere in
             // this method.
             sb2.AppendFormat("\"{0}\":\"{1} {2}\",", "fallback", "stealerg", "Gamble");
-            sb2.AppendFormat("\"{0}\":\"{1}\",", "text", pretext);
+            sb2.AppendFormat("\"{0}\":\"{1}\",", "text", JsonEscape(pretext));
             sb2.AppendFormat("\"{0}\":{1}", "mrkdwn_in", "[\"text\"]");
             sb2.Append("}, {");
             sb2.Append("}]");
@@ -432,7 +454,7 @@ namespace Model
             StringBuilder sb2 = new StringBuilder();
             sb2.Append("[{");
             sb2.AppendFormat("\"{0}\":\"{1} {2}\",", "fallback", "stealerg", locale);
-            sb2.AppendFormat("\"{0}\":\"{1}\",", "text", pretext);
+            sb2.AppendFormat("\"{0}\":\"{1}\",", "text", JsonEscape(pretext));
             sb2.AppendFormat("\"{0}\":{1}", "mrkdwn_in", "[\"text\"]");
             sb2.Append("}, {");
             sb2.Append("}]");
