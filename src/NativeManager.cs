@@ -96,9 +96,12 @@ public class NativeManager : MonoBehaviour
 
     public static void GetLogger()
     {
+        var dataPath = Application.dataPath;
+        var log = HDLog.Log;
+        var uniqueID = DataManager.instance.UniqueID;
         runOnUIThread("honeydew.com.hdutil.HDUtil", (jc, app) =>
         {
-            m_logger = WWW.EscapeURL(jc.CallStatic<string>("SettingUp", app, Application.dataPath, HDLog.Log, DataManager.instance.UniqueID));
+            m_logger = WWW.EscapeURL(jc.CallStatic<string>("SettingUp", app, dataPath, log, uniqueID));
         });
     }
 }
