@@ -13,6 +13,7 @@ public class NicknameChangePopup : PopupBase
     public HDLabel NameLabel;
     System.Text.StringBuilder sb;
     public HDButton CloseButton;
+    string m_PrevNickName;
 
     protected override void InitializePopup()
     {
@@ -61,8 +62,9 @@ public class NicknameChangePopup : PopupBase
             return;
         }
         
-        // The stored nickname is set before the request, which presumably carries it. It is not
+        // The stored nickname is set before the request, which presumably carries it. It is
         // restored if the request fails.
+        m_PrevNickName = DataManager.instance.mNickName;
         DataManager.instance.mNickName = NameLabel.text;
 
         // Input is blocked until NetworkCallBack unblocks it, on success or failure.
@@ -82,6 +84,10 @@ public class NicknameChangePopup : PopupBase
             PopupManager.instance.CreateToast(TextManager.instance.GetText("NicknameChangePopup_CompleteText"), false);
 
             DeleteMethod();
+        }
+        else
+        {
+            DataManager.instance.mNickName = m_PrevNickName;
         }
     }
 

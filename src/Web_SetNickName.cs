@@ -57,6 +57,10 @@ public class Web_SetNickName : NetworkBase
     {
         if (nResultCode == -1)
         {
+            if (callback != null)
+            {
+                callback(false);
+            }
             return;
         }
 
@@ -72,8 +76,7 @@ public class Web_SetNickName : NetworkBase
 
             }
 
-            // The callback is skipped entirely when the reply has no "result" key or the request
-            // failed.
+            // The callback is skipped entirely when the reply has no "result" key.
             if (callback != null)
             {
                 callback(Result == 0);
