@@ -327,7 +327,7 @@ public class RankingPopup : PopupBase
             // only when the difference between the stored time and now exceeds
             // Common.RankingRefreshLimitTime minutes. If not, the cached list is shown without a
             // request.
-            if (DM.vRankingRefreshLimitTime[(int)type] == 0 || (new DateTime(DM.vRankingRefreshLimitTime[(int)type]) - HDTime.Time).TotalMinutes > Common.RankingRefreshLimitTime)
+            if (DM.vRankingRefreshLimitTime[(int)type] == 0 || (HDTime.Time - new DateTime(DM.vRankingRefreshLimitTime[(int)type])).TotalMinutes > Common.RankingRefreshLimitTime)
             {
                 mRankingRefreshFlag = true;
             }
@@ -338,7 +338,7 @@ public class RankingPopup : PopupBase
         }
         else
         {
-            if (DM.vRankingRefreshLimitTime[(int)type] == 0 || (new DateTime(DM.vRankingRefreshLimitTime[(int)type]) - HDTime.Time).TotalMinutes > Common.RankingRefreshLimitTime)
+            if (DM.vRankingRefreshLimitTime[(int)type] == 0 || (HDTime.Time - new DateTime(DM.vRankingRefreshLimitTime[(int)type])).TotalMinutes > Common.RankingRefreshLimitTime)
             {
                 // The list is cleared before refetching because the callback appends rows. Without
                 // the clear, a refetch would duplicate every entry. Newly created lists are
@@ -816,7 +816,7 @@ public class RankingPopup : PopupBase
         MultiScrollViewObject.SetActive(false);
         SingleScrollViewObject.SetActive(true);
 
-        if (DM.vRankingRefreshLimitTime[(int)DungeonType.Max] == 0 || (new DateTime(DM.vRankingRefreshLimitTime[(int)DungeonType.Max]) - HDTime.Time).TotalMinutes > Common.RankingRefreshLimitTime)
+        if (DM.vRankingRefreshLimitTime[(int)DungeonType.Max] == 0 || (HDTime.Time - new DateTime(DM.vRankingRefreshLimitTime[(int)DungeonType.Max])).TotalMinutes > Common.RankingRefreshLimitTime)
         {
             DM.TouchBlock(true, true);
             vRankingDataList[(int)DungeonType.Max].Clear();
@@ -845,7 +845,7 @@ public class RankingPopup : PopupBase
         MultiScrollViewObject.SetActive(true);
         SingleScrollViewObject.SetActive(false);
 
-        if (DM.vRankingRefreshLimitTime[(int)DungeonType.NormalDungeon1] == 0 || (new DateTime(DM.vRankingRefreshLimitTime[(int)DungeonType.NormalDungeon1]) - HDTime.Time).TotalMinutes > Common.RankingRefreshLimitTime)
+        if (DM.vRankingRefreshLimitTime[(int)DungeonType.NormalDungeon1] == 0 || (HDTime.Time - new DateTime(DM.vRankingRefreshLimitTime[(int)DungeonType.NormalDungeon1])).TotalMinutes > Common.RankingRefreshLimitTime)
         {
             DM.TouchBlock(true, true);
             vRankingDataList[(int)DungeonType.NormalDungeon1].Clear();
@@ -885,7 +885,7 @@ public class RankingPopup : PopupBase
         this.SpecialMenuGrid.Reposition();
         this.SpecialMenuScrollView.ResetPosition();
 
-        if (DM.vRankingRefreshLimitTime[(int)DungeonType.FireDungeon] == 0 || (new DateTime(DM.vRankingRefreshLimitTime[(int)DungeonType.FireDungeon]) - HDTime.Time).TotalMinutes > Common.RankingRefreshLimitTime)
+        if (DM.vRankingRefreshLimitTime[(int)DungeonType.FireDungeon] == 0 || (HDTime.Time - new DateTime(DM.vRankingRefreshLimitTime[(int)DungeonType.FireDungeon])).TotalMinutes > Common.RankingRefreshLimitTime)
         {
             DM.TouchBlock(true, true);
             vRankingDataList[(int)DungeonType.FireDungeon].Clear();
@@ -940,7 +940,7 @@ public class RankingPopup : PopupBase
         MultiScrollViewObject.SetActive(true);
         SingleScrollViewObject.SetActive(false);
 
-        if (DM.vRankingRefreshLimitTime[(int)type] == 0 || (new DateTime(DM.vRankingRefreshLimitTime[(int)type]) - HDTime.Time).TotalMinutes > Common.RankingRefreshLimitTime)
+        if (DM.vRankingRefreshLimitTime[(int)type] == 0 || (HDTime.Time - new DateTime(DM.vRankingRefreshLimitTime[(int)type])).TotalMinutes > Common.RankingRefreshLimitTime)
         {
             DM.TouchBlock(true, true);
             vRankingDataList[(int)type].Clear();
@@ -1010,7 +1010,7 @@ public class RankingPopup : PopupBase
         MultiScrollViewObject.SetActive(true);
         SingleScrollViewObject.SetActive(false);
 
-        if (DM.vRankingRefreshLimitTime[(int)type] == 0 || (new DateTime(DM.vRankingRefreshLimitTime[(int)type]) - HDTime.Time).TotalMinutes > Common.RankingRefreshLimitTime)
+        if (DM.vRankingRefreshLimitTime[(int)type] == 0 || (HDTime.Time - new DateTime(DM.vRankingRefreshLimitTime[(int)type])).TotalMinutes > Common.RankingRefreshLimitTime)
         {
             DM.TouchBlock(true, true);
             vRankingDataList[(int)type].Clear();
@@ -1166,7 +1166,7 @@ public class RankingPopup : PopupBase
         MultiScrollViewObject.SetActive(false);
         SingleScrollViewObject.SetActive(true);
 
-        if (DM.vRankingRefreshLimitTime[(int)DungeonType.GoldDungeon] == 0 || (new DateTime(DM.vRankingRefreshLimitTime[(int)DungeonType.GoldDungeon]) - HDTime.Time).TotalMinutes > Common.RankingRefreshLimitTime)
+        if (DM.vRankingRefreshLimitTime[(int)DungeonType.GoldDungeon] == 0 || (HDTime.Time - new DateTime(DM.vRankingRefreshLimitTime[(int)DungeonType.GoldDungeon])).TotalMinutes > Common.RankingRefreshLimitTime)
         {
             DM.TouchBlock(true, true);
             vRankingDataList[(int)DungeonType.GoldDungeon].Clear();
@@ -1194,7 +1194,7 @@ public class RankingPopup : PopupBase
         MultiScrollViewObject.SetActive(false);
         SingleScrollViewObject.SetActive(true);
 
-        if (DM.vRankingRefreshLimitTime[(int)DungeonType.TreasureDungeon] == 0 || (new DateTime(DM.vRankingRefreshLimitTime[(int)DungeonType.TreasureDungeon]) - HDTime.Time).TotalMinutes > Common.RankingRefreshLimitTime)
+        if (DM.vRankingRefreshLimitTime[(int)DungeonType.TreasureDungeon] == 0 || (HDTime.Time - new DateTime(DM.vRankingRefreshLimitTime[(int)DungeonType.TreasureDungeon])).TotalMinutes > Common.RankingRefreshLimitTime)
         {
             DM.TouchBlock(true, true);
             vRankingDataList[(int)DungeonType.TreasureDungeon].Clear();
@@ -1222,7 +1222,7 @@ public class RankingPopup : PopupBase
         MultiScrollViewObject.SetActive(false);
         SingleScrollViewObject.SetActive(true);
 
-        if (DM.vRankingRefreshLimitTime[(int)DungeonType.WorldDungeon] == 0 || (new DateTime(DM.vRankingRefreshLimitTime[(int)DungeonType.WorldDungeon]) - HDTime.Time).TotalMinutes > Common.RankingRefreshLimitTime)
+        if (DM.vRankingRefreshLimitTime[(int)DungeonType.WorldDungeon] == 0 || (HDTime.Time - new DateTime(DM.vRankingRefreshLimitTime[(int)DungeonType.WorldDungeon])).TotalMinutes > Common.RankingRefreshLimitTime)
         {
             DM.TouchBlock(true, true);
             vRankingDataList[(int)DungeonType.WorldDungeon].Clear();
