@@ -324,6 +324,8 @@ public class RuneCombinationPopup : DormeBex.PopupBase
 
         mScrollGrid.cellWidth = mCellSize.x;
         mScrollGrid.cellHeight = mCellSize.y;
+        mCellNowIndex = 0;
+        mListMaxValue = Mathf.CeilToInt((float)vInventoryRuneItemList.Count / 5) - vCellList.Length;
         for (int i = 0; i < vCellList.Length; i++)
         {
             vCellList[i].GetComponent<UIWidget>().width = (int)mCellSize.x;
