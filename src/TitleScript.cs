@@ -297,7 +297,7 @@ public class TitleScript : SceneBase
                             LoadingLabel.SetActive (false);
 
                             SelectPopup selectPopupError = DormeBex.PopupManager.instance.CreatePopup<SelectPopup> (HDDefine.PopupType.SelectPopup);
-                            selectPopupError.Setting (TextManager.instance.GetText ("NetworkErrorTitleText"), TextManager.instance.GetText ("NetworkErrorCommentText"), true, ErrorCallback);
+                            selectPopupError.Setting (TextManager.instance.GetText ("NetworkErrorTitleText"), TextManager.instance.GetText ("NetworkErrorCommentText"), true, NetworkErrorPopupCallback);
                             break;
                         case -2:
                             // The abuse counter goes up locally, but IsAbusingUser is cleared, so
