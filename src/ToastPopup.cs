@@ -44,6 +44,11 @@ public class ToastPopup : DormeBex.PopupBase
 		{
 			TextLabel.GetUILabel().alpha = BackgroundSprite.alpha = 0f;
 		}
+		else
+		{
+			BackgroundSprite.alpha = 0.733f;
+			TextLabel.GetUILabel().alpha = 1f;
+		}
 		DeleteTime = 0f;
 	}
 
