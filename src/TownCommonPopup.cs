@@ -225,7 +225,7 @@ public class TownCommonPopup : DormeBex.PopupBase
                     vNormalCellList[i].gameObject.SetActive(false);
                 }
             }
-            GoldLabel.text = string.Format(Common.numberFormat, DataManager.instance.sGold.Value);
+            GoldLabel.text = string.Format(Common.numberFormat, DataManager.instance.sRebirthPoint.Value);
 
         }
         MagicStoneLabel.text = string.Format(Common.numberFormat, DataManager.instance.sCash.Value);
