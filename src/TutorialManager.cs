@@ -870,6 +870,8 @@ public class TutorialManager : MonoBehaviour
                 SelectBackgroundRect[2].localPosition = new Vector2(vLocalPos_Right.x, vLocalPos_Right.y + AddPivotRect_Right.y);
                 SelectBackgroundRect[3].localPosition = new Vector2(vLocalPos_Right.x, vLocalPos_Right.y - AddPivotRect_Right.y);
 
+                mNowFocusRectSize = new Vector2(ForcusObject.width, ForcusObject.height);
+
                 SelectArrowTP.from = new Vector3(vLocalPos_Right.x - ForcusObject.width * 0.5f, vLocalPos_Right.y + AddPivotRect_Right.y + 20);
                 SelectArrowTP.to = new Vector3(vLocalPos_Right.x - ForcusObject.width * 0.5f, vLocalPos_Right.y + AddPivotRect_Right.y);
                 SelectArrowTP.PlayForward();
