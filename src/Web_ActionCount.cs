@@ -67,17 +67,29 @@ public class Web_ActionCount : NetworkBase
 
         JsonData jsonResult = JsonMapper.ToObject(strResult);
 
-        // Throws if the reply lacks "result" or it is not an integer; no case calls the callback,
-        // so success is never reported.
+        // Throws if the reply lacks "result" or it is not an integer; every case reports the
+        // outcome to the callback.
         switch (int.Parse(jsonResult["result"].ToString()))
         {
             case 0: //문제없이 넘어가면
+                if (this.callback != null)
+                    this.callback(true);
                 break;
             case -1: //token 모름
+                if (this.callback != null)
+                    this.callback(false);
                 break;
             case -2: //profile 존재 하지 않음
+                if (this.callback != null)
+                    this.callback(false);
                 break;
             case -4: //점수검증값이 이상할 때 리턴
+                if (this.callback != null)
+                    this.callback(false);
+                break;
+            default:
+                if (this.callback != null)
+                    this.callback(false);
                 break;
         }
     }
