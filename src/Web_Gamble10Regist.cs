@@ -247,6 +247,10 @@ public class Web_Gamble10Regist : NetworkBase
                     callback(true);
                 }
             }
+            else if (callback != null)
+            {
+                callback(false);
+            }
 
 
         }

@@ -186,6 +186,10 @@ public class Web_GambleConfirm : NetworkBase
                     callback(true);
                 }
             }
+            else if (callback != null)
+            {
+                callback(false);
+            }
 
 
         }
