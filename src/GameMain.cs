@@ -3901,6 +3901,9 @@ public class GameMain : SceneBase
     //서버로깅 하고나서 재화및 아이템 지급
     private void CommonTimeReward()
     {
+        // The time away is settled here, so a resume parked by mBackgroundCheck runs the game
+        // loop again.
+        this.DM.mBackgroundCheck = false;
         // Music is restored before the tutorial check, so it plays even when the rest of the
         // method returns early.
         if (this.DM.mTownView)
