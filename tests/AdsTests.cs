@@ -104,6 +104,14 @@ public class AdsTests
             game.RunUntil(() => game.Server.ReceivedAt("/prod/offerwall/tapjoy").Count > 1, 10f);
             game.Run(1f);
             Assert.Equal(cash + 30, game.DM.sCash.Value);
+
+            // A new day refills the free counts, also once the day's gold ads are used up.
+            game.DM.sFreeGoldADTodayCount.Value = 0;
+            game.DM.sFreeHammerADTodayCount.Value = 0;
+            HDTime.TimeInitialize(System.DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeSeconds());
+            game.Run(1f);
+            Assert.Equal(Common.FreeGoldADDailyMaxCount, game.DM.sFreeGoldADTodayCount.Value);
+            Assert.Equal(Common.FreeHammerADDailyMaxCount, game.DM.sFreeHammerADTodayCount.Value);
             Assert.Equal("", game.Thrown());
         }
     }

@@ -182,13 +182,18 @@ public class ForgeTests
             popup.ClickSPOkay();                                       // no stones left
             Assert.Equal(2, uo.stat.sLevel.Value);
             Assert.True(Toasted("Common_AttributeStoneLack"));
+            // The next level up costs the next level's stones.
+            game.DM.vAttributeStone[attribute].Value = level2.mNeedGold;
+            popup.ClickSPOkay();
+            Assert.Equal(3, uo.stat.sLevel.Value);
+            Assert.Equal(0, game.DM.vAttributeStone[attribute].Value);
 
             popup.ClickMagicStoneOkay();
-            Assert.Equal(3, uo.stat.sLevel.Value);
+            Assert.Equal(4, uo.stat.sLevel.Value);
             Assert.Equal(0, game.DM.sCash.Value);
 
             popup.ClickMagicStoneOkay();                               // no magic stones: the shop is offered
-            Assert.Equal(3, uo.stat.sLevel.Value);
+            Assert.Equal(4, uo.stat.sLevel.Value);
             Assert.True(PopupManager.instance.IsOpened(PopupType.SelectPopup));
             Assert.Equal("", game.Thrown());
         }

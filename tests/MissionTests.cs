@@ -148,17 +148,24 @@ public class MissionTests
             game.DM.mSpecialTicket.Value = 0;
             UnityEngine.EngineLoop.Pause(true);
             game.DM.mBackgroundModeTime = HDTime.Time.AddMinutes(-61);
+            game.DM.SpecialTicketTime = 20f;
             UnityEngine.EngineLoop.Pause(false);
             Assert.True(game.RunUntil(() => PopupManager.instance.IsOpened(PopupType.OfflineRewardPopup), 30f), "no offline reward was offered");
-            // The special dungeon tickets recharged meanwhile: one each full half hour.
-            Assert.Equal(2, game.DM.mSpecialTicket.Value);
+            // The special dungeon tickets recharged meanwhile: one each full half hour, and one
+            // more as the minute left over outlasts the running timer, which then starts a new
+            // half hour less the rest of that minute.
+            Assert.Equal(3, game.DM.mSpecialTicket.Value);
+            Assert.InRange(game.DM.SpecialTicketTime, 1700f, 1770f);
 
             long gold = game.DM.sGold.Value;
             Popup<OfflineRewardPopup>(PopupType.OfflineRewardPopup).ClickOkay();
             // Two gold a second away (the server's clock counts whole seconds).
             Assert.InRange(game.DM.sGold.Value - gold, 7310, 7330);
+            float timer = game.DM.SpecialTicketTime;
             game.Run(2f);
             Assert.False(PopupManager.instance.IsOpened(PopupType.OfflineRewardPopup));
+            // The game loop runs again after the resume: the recharge timer counts down.
+            Assert.True(game.DM.SpecialTicketTime < timer);
 
             // Five minutes away is not worth a reward; two days away pay the maximum.
             UnityEngine.EngineLoop.Pause(true);

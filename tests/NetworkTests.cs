@@ -129,6 +129,11 @@ public class NetworkTests
             Assert.True(ranking.vSpecialRankingCell[2].gameObject.activeSelf);
             Assert.False(ranking.vSpecialRankingCell[3].gameObject.activeSelf);
             Assert.Equal("ui_history_1", ranking.vSpecialRankingCell[1].mBackgroundSprite.spriteName);
+            // Once the refresh limit has passed, the list is asked for again.
+            int asked = game.Server.ReceivedAt("/rank/rankers").Count;
+            game.DM.vRankingRefreshLimitTime[(int)DungeonType.NormalDungeon1] = HDTime.Time.AddMinutes(-Common.RankingRefreshLimitTime - 1).Ticks;
+            ranking.ClickNormalRanking();
+            Assert.True(game.RunUntil(() => game.Server.ReceivedAt("/rank/rankers").Count > asked, 10f), "the list was not asked for again");
 
             // Tapping a row shows that player's party from the server.
             ranking.vSpecialRankingCell[1].ClickInfoView();
@@ -143,11 +148,13 @@ public class NetworkTests
             ranking.ClickNameChange();
             NicknameChangePopup nick = PopupManager.instance.GetPopup<NicknameChangePopup>(PopupType.NicknameChangePopup);
 
+            string name = game.DM.mNickName;
             nick.NameLabel.text = "";
             nick.ClickYesButton();
             Assert.True(game.RunUntil(() => game.Server.ReceivedAt("/profiles/nick").Count == 1, 10f));
             game.Run(1f);
             Assert.Null(game.Server.GetNickName(me));
+            Assert.Equal(name, game.DM.mNickName);
             Assert.True(PopupManager.instance.IsOpened(PopupType.NicknameChangePopup));
 
             nick.NameLabel.text = "Hero";
@@ -250,6 +257,14 @@ public class NetworkTests
             NetworkManager.instance.Web_Request(new Web_RegistNormalRanking(null));
             game.Run(0.5f);
             Assert.Single(game.Server.ReceivedAt("/rank/dungeon"));
+
+            // Two direct requests in flight at once each answer their own caller.
+            string rankers = null, party = null;
+            NetworkManager.instance.DirectWeb_Request(Common.rURL + "/rankers?type=GoldDungeon", (code, text) => rankers = text);
+            NetworkManager.instance.DirectWeb_Request(Common.rURL + "/dinfo?target=" + game.DM.UniqueID, (code, text) => party = text);
+            Assert.True(game.RunUntil(() => rankers != null && party != null, 10f), "a caller got no answer");
+            Assert.Contains("Rival", rankers);
+            Assert.DoesNotContain("Rival", party);
         }
     }
 }

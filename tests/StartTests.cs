@@ -1,4 +1,6 @@
 using System.Linq;
+using DormeBex;
+using HDDefine;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -22,6 +24,19 @@ public class StartTests
             Assert.True(game.GM.JuniorAttendObject.activeSelf && game.GM.Attend7Object.activeSelf);
             Assert.True(game.GM.DailyMissionObject.activeSelf && game.GM.AutoSellObject.activeSelf);
             Assert.Equal("", game.Thrown());
+
+            // A sign-in the server answers with -1 shows the network error popup; its button signs
+            // in again and the title lets the player through.
+            game.Server.SignInResult = -1;
+            game.DM.SaveDataFile();
+            EngineLoop.Pause(true);
+            EngineLoop.Reset();
+            GameHost.Boot();
+            Assert.True(game.RunUntil(() => game.Server.ReceivedAt("/sign").Count == 2, 30f));
+            game.Run(1f);
+            game.Server.SignInResult = 0;
+            PopupManager.instance.GetPopup<SelectPopup>(PopupType.SelectPopup).ClickYesButton();
+            Assert.True(game.RunUntil(() => game.GM != null && game.GM.mInitFlag, 30f), "the title did not sign in again");
         }
     }
 
