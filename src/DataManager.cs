@@ -14,8 +14,8 @@ using HDSound;
 public partial class DataManager : MonoBehaviour {
 
     #region Game state (fields)
-    // The game's state, saved by SaveDataFile (DataManager.6) and read back by ReadDataFile
-    // (DataManager.7) in the order written there. Each field starts at a new game's value.
+    // The game's state, saved by SaveDataFile (DataManager.Save) and read back by ReadDataFile
+    // (DataManager.Load) in the order written there. Each field starts at a new game's value.
 
     static DataManager _instance = null;
     /// <summary>
@@ -156,7 +156,7 @@ public partial class DataManager : MonoBehaviour {
     public SecValueInt32[] sGradeTierBackup = NewSecInt32Array((int)Grade.Star7 + 1);
 
     // Dungeon tickets: seconds to the next ticket and whether one is charging. The gold, treasure
-    // and world ticket counts are in DataManager.8.
+    // and world ticket counts are in DataManager.VersionData.
     public SecValueInt32 mSpecialTicket = new SecValueInt32(Common.SpecialTicketMax);
     public float SpecialTicketTime = Common.SpecialTicketCreateTime;
     public bool SpecialTicketChargeFlag = false;
@@ -2574,7 +2574,7 @@ public partial class DataManager : MonoBehaviour {
 
     /// <summary>
     /// Sets up a new game's state before the save is read: the data sheets, the lists sized by
-    /// them, and the version-added state of DataManager.8 (decks, special dungeon progress,
+    /// them, and the version-added state of DataManager.VersionData (decks, special dungeon progress,
     /// rankings, dragons, daily missions). ReadDataFile then overwrites whatever the save holds.
     /// </summary>
     public void LocalDataInitialize()
@@ -2617,7 +2617,7 @@ public partial class DataManager : MonoBehaviour {
 
         SheetStateInitialize();
 
-        // Version-added values (DataManager.8).
+        // Version-added values (DataManager.VersionData).
         sRuneInventoryValue = new SecValueInt32();
         sDailyHammer4 = new SecValueInt32();
         sDailyHammer5 = new SecValueInt32();
