@@ -3,7 +3,7 @@ using HDDefine;
 using Xunit;
 
 /// <summary>
-/// Job 22: rewarded video ads, the free factories and the offerwall, all opened from the offerwall
+/// Rewarded video ads, the free factories and the offerwall, all opened from the offerwall
 /// popup.
 /// </summary>
 public class AdsTests

@@ -4,7 +4,7 @@ using HDDefine;
 using Xunit;
 
 /// <summary>
-/// Job 10: item auto-management — time bought, rules chosen, dropped weapons sold or broken down
+/// Item auto-management — time bought, rules chosen, dropped weapons sold or broken down
 /// by them while the time lasts.
 /// </summary>
 public class ItemManageTests

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 23-26, 31 and 32: the game's requests to its server (rankings, nickname, coupon, support
+/// The game's requests to its server (rankings, nickname, coupon, support
 /// message and log, bookkeeping and auto reward, chat announcements), each through the game's own
 /// popup or request class, checked on DataManager and on what the server stand-in received.
 /// </summary>

@@ -4,7 +4,7 @@ using HDDefine;
 using Xunit;
 
 /// <summary>
-/// Jobs 8 and 9: selling and disassembling weapons; combining them, the result's ability change and
+/// Selling and disassembling weapons; combining them, the result's ability change and
 /// raising a skill.
 /// </summary>
 public class SellCombineTests

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 28 (tutorial) and 29 (anti-macro check and abuse detection).
+/// The tutorial, the anti-macro check and abuse detection.
 /// </summary>
 public class TutorialTests
 {
