@@ -80,12 +80,12 @@ public partial class DataManager : MonoBehaviour
     /// Clearing the block always hides the indicator. Setting it shows the indicator only when
     /// asked, and otherwise leaves the indicator as it was.
     /// </summary>
-    public void TouchBlock(bool flag, bool IndecatorFlag = false)
+    public void TouchBlock(bool flag, bool indicatorFlag = false)
     {
         mTouchBlockFlag = flag;
         HDSceneManager.instance.TouchBlockingObject.SetActive(flag);
 
-        if(IndecatorFlag && flag)
+        if(indicatorFlag && flag)
             HDSceneManager.instance.IndicatorBackground.SetActive(true);
 
         if(!flag)
@@ -204,23 +204,23 @@ public partial class DataManager : MonoBehaviour
             itemData = mUO;
         }
 
-        int skilllTier = 0;
+        int skillTier = 0;
 
         // Random.Range with ints excludes the upper bound, so the tier is in 0..sTier-1 and is
         // capped at 0..4. With a tier of 0 the int overload returns 0.
         if (itemData.stat.sTier.Value < 5)
         {
-            skilllTier = UnityEngine.Random.Range(0, itemData.stat.sTier.Value);
+            skillTier = UnityEngine.Random.Range(0, itemData.stat.sTier.Value);
         }
         else
         {
-            skilllTier = UnityEngine.Random.Range(0, 5);
+            skillTier = UnityEngine.Random.Range(0, 5);
         }
 
         // Grade enums are zero-based while sGrade counts from 1, hence the -1. Both lists must be
         // non-empty, because index 0 and random picks are read without any check.
-        List<HDStruct.SkillInfo> mSkillActiveInfo = mSkillData.GetListData((HDDefine.Grade)(itemData.stat.sGrade.Value - 1), skilllTier, HDDefine.SkillUseType.Active);
-        List<HDStruct.SkillInfo> mSkillPassiveInfo = mSkillData.GetListData((HDDefine.Grade)(itemData.stat.sGrade.Value - 1), skilllTier, HDDefine.SkillUseType.Passive);
+        List<HDStruct.SkillInfo> mSkillActiveInfo = mSkillData.GetListData((HDDefine.Grade)(itemData.stat.sGrade.Value - 1), skillTier, HDDefine.SkillUseType.Active);
+        List<HDStruct.SkillInfo> mSkillPassiveInfo = mSkillData.GetListData((HDDefine.Grade)(itemData.stat.sGrade.Value - 1), skillTier, HDDefine.SkillUseType.Passive);
 
         for (int i = 0; i < itemData.vSkill.Count; i++)
         {
@@ -384,19 +384,19 @@ public partial class DataManager : MonoBehaviour
     {
         HDStruct.SkillInfo skillInfo;
 
-        int skilllTier = 0;
+        int skillTier = 0;
 
         if (uo.stat.sTier.Value < 5)
         {
-            skilllTier = UnityEngine.Random.Range(0, uo.stat.sTier.Value);
+            skillTier = UnityEngine.Random.Range(0, uo.stat.sTier.Value);
         }
         else
         {
-            skilllTier = UnityEngine.Random.Range(0, 5);
+            skillTier = UnityEngine.Random.Range(0, 5);
         }
 
-        List<HDStruct.SkillInfo> mSkillActiveInfo = mSkillData.GetListData((HDDefine.Grade)(uo.stat.sGrade.Value - 1), skilllTier, HDDefine.SkillUseType.Active);
-        List<HDStruct.SkillInfo> mSkillPassiveInfo = mSkillData.GetListData((HDDefine.Grade)(uo.stat.sGrade.Value - 1), skilllTier, HDDefine.SkillUseType.Passive);
+        List<HDStruct.SkillInfo> mSkillActiveInfo = mSkillData.GetListData((HDDefine.Grade)(uo.stat.sGrade.Value - 1), skillTier, HDDefine.SkillUseType.Active);
+        List<HDStruct.SkillInfo> mSkillPassiveInfo = mSkillData.GetListData((HDDefine.Grade)(uo.stat.sGrade.Value - 1), skillTier, HDDefine.SkillUseType.Passive);
 
         if (skillOrder == 0)
         {

@@ -436,7 +436,7 @@ public partial class DataManager : MonoBehaviour
 		DormeBex.PopupManager.instance.CreateToast(string.Format(HDTextLanguage.TextManager.instance.GetText("ItemManageAutoSellNotiText"), num), false);
 	}
 
-	private void DiassambleProcess(AttributeType aType, int count)
+	private void DisassembleProcess(AttributeType aType, int count)
 	{
 		addAttributeGoods(AttributeGoodsType.Stone, aType, count);
 		AddAchievementCount(AchievementType.ItemDisassamble, 1);
@@ -523,21 +523,21 @@ public partial class DataManager : MonoBehaviour
 			// The + 1 makes the stone count inclusive of sAttributeStoneMax, since integer
 			// Random.Range excludes its max.
 			int count = UnityEngine.Random.Range(uo.stat.sAttributeStoneMin.Value, uo.stat.sAttributeStoneMax.Value + 1);
-			DiassambleProcess(uo.stat.mAttributeType, count);
+			DisassembleProcess(uo.stat.mAttributeType, count);
 			SynchronizationItem();
 			GM.InventoryRefresh();
 		}
 		else if (ItemManageAttribute2Flag.Value == 1 && uo.stat.sGrade.Value == 2 && !mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
 		{
 			int count = UnityEngine.Random.Range(uo.stat.sAttributeStoneMin.Value, uo.stat.sAttributeStoneMax.Value + 1);
-			DiassambleProcess(uo.stat.mAttributeType, count);
+			DisassembleProcess(uo.stat.mAttributeType, count);
 			SynchronizationItem();
 			GM.InventoryRefresh();
 		}
 		else if (ItemManageAttribute3Flag.Value == 1 && uo.stat.sGrade.Value == 3 && !mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
 		{
 			int count = UnityEngine.Random.Range(uo.stat.sAttributeStoneMin.Value, uo.stat.sAttributeStoneMax.Value + 1);
-			DiassambleProcess(uo.stat.mAttributeType, count);
+			DisassembleProcess(uo.stat.mAttributeType, count);
 			SynchronizationItem();
 			GM.InventoryRefresh();
 		}
@@ -557,7 +557,7 @@ public partial class DataManager : MonoBehaviour
 				if (mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
 				{
 					int count = UnityEngine.Random.Range(uo.stat.sAttributeStoneMin.Value, uo.stat.sAttributeStoneMax.Value + 1);
-					DiassambleProcess(uo.stat.mAttributeType, count);
+					DisassembleProcess(uo.stat.mAttributeType, count);
 					SynchronizationItem();
 					GM.InventoryRefresh();
 				}
@@ -580,7 +580,7 @@ public partial class DataManager : MonoBehaviour
 				if (mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
 				{
 					int count = UnityEngine.Random.Range(uo.stat.sAttributeStoneMin.Value, uo.stat.sAttributeStoneMax.Value + 1);
-					DiassambleProcess(uo.stat.mAttributeType, count);
+					DisassembleProcess(uo.stat.mAttributeType, count);
 					SynchronizationItem();
 					GM.InventoryRefresh();
 				}
@@ -608,7 +608,7 @@ public partial class DataManager : MonoBehaviour
 				if (mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
 				{
 					int count = UnityEngine.Random.Range(uo.stat.sAttributeStoneMin.Value, uo.stat.sAttributeStoneMax.Value + 1);
-					DiassambleProcess(uo.stat.mAttributeType, count);
+					DisassembleProcess(uo.stat.mAttributeType, count);
 					SynchronizationItem();
 					GM.InventoryRefresh();
 				}

@@ -484,7 +484,7 @@ public partial class DataManager : MonoBehaviour
                     }
 
                     //Version Up 07
-                    VersionUpInitailize();
+                    VersionUpInitialize();
 
 
                     //UV35_ACHIEVE_ADD
@@ -576,9 +576,9 @@ public partial class DataManager : MonoBehaviour
 
                     for (int i = 0; i < dungeonListCount; ++i)
                     {
-                        int dungeonCoundInfoCount = binaryReader.ReadInt32();
+                        int dungeonCountInfoCount = binaryReader.ReadInt32();
 
-                        for (int j = 0; j < dungeonCoundInfoCount; ++j)
+                        for (int j = 0; j < dungeonCountInfoCount; ++j)
                         {
                             // Weekly dungeon entries start at DungeonType offset 6.
                             vWeeklyDungeonInfo[(HDDefine.DungeonType)i + 6][j].bClearFlag = binaryReader.ReadBoolean();

@@ -103,7 +103,7 @@ public partial class DataManager : MonoBehaviour {
 
 	public bool InfiniteAutoRepairFlag;
 
-	private void VersionUpInitailize()
+	private void VersionUpInitialize()
 	{
         sGetTotalMagicStone.Value = 0;
         sUseTotalMagicStone.Value = 0;

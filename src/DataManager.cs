@@ -2743,7 +2743,7 @@ public partial class DataManager : MonoBehaviour {
         mDragonRaidClearFlag = new bool[3];
 
         // New-game values of everything above, the daily missions among them.
-        VersionUpInitailize();
+        VersionUpInitialize();
 
         LoadDataFileCompleteFlag = false;
     }

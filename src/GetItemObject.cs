@@ -79,7 +79,7 @@ public class GetItemObject : MonoBehaviour
     /// Breaks an item into count attribute stones of aType, deletes it and shows a toast naming the
     /// stone.
     /// </summary>
-    private void DiassambleProcess(int index, HDDefine.AttributeType aType, int count)
+    private void DisassembleProcess(int index, HDDefine.AttributeType aType, int count)
     {
         DM.addAttributeGoods(HDDefine.AttributeGoodsType.Stone, aType, count);
         DM.AddAchievementCount(HDDefine.AchievementType.ItemDisassamble, 1);
