@@ -410,30 +410,31 @@ public partial class DataManager : MonoBehaviour
 
 	private void sellProcess(UniversalObject uo)
 	{
-		int num = uo.stat.sSellCost.Value;
+		int gold = uo.stat.sSellCost.Value;
 		// Ability types are looked up by offset: the attribute type is added to one base, and
 		// sGrade - 1 to another. The ability enum must keep these blocks in the same order as
 		// AttributeType and as grades.
-		float num2 = GetBuildingAbilityValue((VillageAbilityType)(37 + (int)uo.stat.mAttributeType)) * 100f;
-		num2 += GetBuildingAbilityValue((VillageAbilityType)(44 + (uo.stat.sGrade.Value - 1))) * 100f;
+		float sellBonus = GetBuildingAbilityValue((VillageAbilityType)(37 + (int)uo.stat.mAttributeType)) * 100f;
+		sellBonus += GetBuildingAbilityValue((VillageAbilityType)(44 + (uo.stat.sGrade.Value - 1))) * 100f;
 		// Skill values are refreshed before being read so the sell bonus reflects the current
 		// skills.
 		uo.SkillAbilityRefresh();
 		if (uo.vSkillAbilityValue[SkillType.Passive_SellCostUp].mSingle != 0f || uo.vSkillAbilityValue[SkillType.Passive_SellCostUp].mMulti != 0f)
 		{
-			num2 += uo.vSkillAbilityValue[SkillType.Passive_SellCostUp].mSingle + uo.vSkillAbilityValue[SkillType.Passive_SellCostUp].mMulti;
+			sellBonus += uo.vSkillAbilityValue[SkillType.Passive_SellCostUp].mSingle + uo.vSkillAbilityValue[SkillType.Passive_SellCostUp].mMulti;
 		}
-		// The bonus scales the base cost by num2 * 0.0001, rounded up. For example, a cost of 1000
-		// with num2 = 50 gives ceil(5.0) = 5, for 1005 gold. Any positive bonus adds at least 1.
-		num += Mathf.CeilToInt((float)num * 0.0001f * num2);
-		addGold(num);
+		// The bonus scales the base cost by sellBonus * 0.0001, rounded up. For example, a cost
+		// of 1000 with sellBonus = 50 gives ceil(5.0) = 5, for 1005 gold. Any positive bonus
+		// adds at least 1.
+		gold += Mathf.CeilToInt((float)gold * 0.0001f * sellBonus);
+		addGold(gold);
 		vWeaponUseInfo[instance.mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mGroup].nSellCount++;
 		// Market exp uses the final gold amount including bonuses.
-		BuidingExpUp(BuildingType.Market, Common.WeaponSellPerExp * num);
+		BuidingExpUp(BuildingType.Market, Common.WeaponSellPerExp * gold);
 		AddAchievementCount(AchievementType.ItemSell, 1);
 		AddGuideCount(GuideMissionType.ItemSell, 0);
 		addDailyMission(DailyMissionType.Sell, 1);
-		DormeBex.PopupManager.instance.CreateToast(string.Format(HDTextLanguage.TextManager.instance.GetText("ItemManageAutoSellNotiText"), num), false);
+		DormeBex.PopupManager.instance.CreateToast(string.Format(HDTextLanguage.TextManager.instance.GetText("ItemManageAutoSellNotiText"), gold), false);
 	}
 
 	private void DisassembleProcess(AttributeType aType, int count)
@@ -677,33 +678,33 @@ public partial class DataManager : MonoBehaviour
 		{
 		case RuneType.Triangle:
 		{
-			int num4 = UnityEngine.Random.Range(0, 4);
-			return (RuneAbilityType)num4;
+			int offset = UnityEngine.Random.Range(0, 4);
+			return (RuneAbilityType)offset;
 		}
 		case RuneType.Rectangle:
 		{
-			int num3 = UnityEngine.Random.Range(0, 7);
-			return (RuneAbilityType)(4 + num3);
+			int offset = UnityEngine.Random.Range(0, 7);
+			return (RuneAbilityType)(4 + offset);
 		}
 		case RuneType.Pentagon:
 		{
-			int num2 = UnityEngine.Random.Range(0, 4);
-			return (RuneAbilityType)(11 + num2);
+			int offset = UnityEngine.Random.Range(0, 4);
+			return (RuneAbilityType)(11 + offset);
 		}
 		case RuneType.Hexagon:
 		{
-			int num = UnityEngine.Random.Range(0, 7);
-			return (RuneAbilityType)(15 + num);
+			int offset = UnityEngine.Random.Range(0, 7);
+			return (RuneAbilityType)(15 + offset);
 		}
 		case RuneType.Circle:
 		{
-			int max = UnityEngine.Random.Range(0, 4);
-			return (RuneAbilityType)(22 + max);
+			int offset = UnityEngine.Random.Range(0, 4);
+			return (RuneAbilityType)(22 + offset);
 		}
 		case RuneType.Star:
 		{
-			int num5 = UnityEngine.Random.Range(0, 7);
-			return (RuneAbilityType)(26 + num5);
+			int offset = UnityEngine.Random.Range(0, 7);
+			return (RuneAbilityType)(26 + offset);
 		}
 		// Unknown rune types fall back to the first Triangle ability.
 		default:

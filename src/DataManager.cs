@@ -590,12 +590,12 @@ public partial class DataManager : MonoBehaviour {
                 ItemStoreData data = mItemStoreData.GetDataToProduct(9);
                 // The price grows linearly with expansions already bought: base cost * (1 +
                 // count). A base of 100 with 3 bought gives 400, capped below at InventoryMaxCost.
-                int data2 = data.nCost + (data.nCost * sItemInventoryValue.Value);
-                if (Common.InventoryMaxCost <= data2) {
-                    data2 = Common.InventoryMaxCost;
+                int expandCost = data.nCost + (data.nCost * sItemInventoryValue.Value);
+                if (Common.InventoryMaxCost <= expandCost) {
+                    expandCost = Common.InventoryMaxCost;
                 }
                 SelectPopup pop = PopupManager.instance.CreatePopup<SelectPopup>(PopupType.SelectPopup);
-                pop.Setting(TextManager.instance.GetText("InventoryExtendTitleText"), string.Format(TextManager.instance.GetText("InventoryExtendCommentText"), data2), false, InventoryBuyCallback);
+                pop.Setting(TextManager.instance.GetText("InventoryExtendTitleText"), string.Format(TextManager.instance.GetText("InventoryExtendCommentText"), expandCost), false, InventoryBuyCallback);
                 return true;
             } else {
                 PopupManager.instance.CreateToast(TextManager.instance.GetText("InventoryIsFullText"), false);
@@ -613,18 +613,18 @@ public partial class DataManager : MonoBehaviour {
         // The full toast is raised before the cash check, so it shows whether or not the purchase
         // goes ahead.
         PopupManager.instance.CreateToast(TextManager.instance.GetText("InventoryIsFullText"), false);
-        int data2 = data.nCost + (data.nCost * instance.sItemInventoryValue.Value);
+        int expandCost = data.nCost + (data.nCost * instance.sItemInventoryValue.Value);
 
-        if (Common.InventoryMaxCost <= data2) {
-            data2 = Common.InventoryMaxCost;
+        if (Common.InventoryMaxCost <= expandCost) {
+            expandCost = Common.InventoryMaxCost;
         }
 
-        if (data2 <= sCash.Value)    //보유 중인 마법석이 상품 가격보다 같거나 많을 경우
+        if (expandCost <= sCash.Value)    //보유 중인 마법석이 상품 가격보다 같거나 많을 경우
         {
             // The select popup is closed before charging so that the result text popup is not
             // stacked under it.
             PopupManager.instance.CloseSelectPopup(PopupType.SelectPopup);
-            instance.useCash(data2);
+            instance.useCash(expandCost);
             instance.GM.ClickBuyInventory();
             PopupManager.instance.CreateTextPopup(TextManager.instance.GetText("IneventoryPlusText"), false, PopupAddType.Overlap);
         } else {
@@ -641,14 +641,14 @@ public partial class DataManager : MonoBehaviour {
     public void InventoryPlus() {
         if (sItemInventoryValue.Value <= Common.InventoryPlusMax) {
             ItemStoreData data = mItemStoreData.GetDataToProduct(9);
-            int data2 = data.nCost + (data.nCost * sItemInventoryValue.Value);
+            int expandCost = data.nCost + (data.nCost * sItemInventoryValue.Value);
 
-            if (Common.InventoryMaxCost <= data2) {
-                data2 = Common.InventoryMaxCost;
+            if (Common.InventoryMaxCost <= expandCost) {
+                expandCost = Common.InventoryMaxCost;
             }
 
             SelectPopup pop = PopupManager.instance.CreatePopup<SelectPopup>(PopupType.SelectPopup);
-            pop.Setting(TextManager.instance.GetText("InventoryExtendTitleText"), string.Format(TextManager.instance.GetText("InventoryExtendComment2Text"), data2), false, InventoryPlusCallback);
+            pop.Setting(TextManager.instance.GetText("InventoryExtendTitleText"), string.Format(TextManager.instance.GetText("InventoryExtendComment2Text"), expandCost), false, InventoryPlusCallback);
         } else {
             PopupManager.instance.CreateToast(TextManager.instance.GetText("InventoryIsFullText"), false);
         }
@@ -659,16 +659,16 @@ public partial class DataManager : MonoBehaviour {
     /// </summary>
     void InventoryPlusCallback() {
         ItemStoreData data = mItemStoreData.GetDataToProduct(9);
-        int data2 = data.nCost + (data.nCost * sItemInventoryValue.Value);
+        int expandCost = data.nCost + (data.nCost * sItemInventoryValue.Value);
 
-        if (Common.InventoryMaxCost <= data2) {
-            data2 = Common.InventoryMaxCost;
+        if (Common.InventoryMaxCost <= expandCost) {
+            expandCost = Common.InventoryMaxCost;
         }
 
-        if (data2 <= sCash.Value)    //보유 중인 마법석이 상품 가격보다 같거나 많을 경우
+        if (expandCost <= sCash.Value)    //보유 중인 마법석이 상품 가격보다 같거나 많을 경우
         {
             PopupManager.instance.CloseSelectPopup(PopupType.SelectPopup);
-            useCash(data2);
+            useCash(expandCost);
             GM.ClickBuyInventory();
             GM.InventoryRefresh();
             PopupManager.instance.CreateTextPopup(TextManager.instance.GetText("IneventoryPlusText"), false, PopupAddType.Overlap);
@@ -686,15 +686,15 @@ public partial class DataManager : MonoBehaviour {
             if (sRuneInventoryValue.Value <= Common.RuneInventoryPlusMax) {
                 // Rune expansions are priced from a fixed base constant rather than store data:
                 // RuneBasicCost * (1 + expansions bought), capped at RuneInventoryMaxCost.
-                int data2 = Common.RuneBasicCost;
-                data2 += (data2 * sRuneInventoryValue.Value);
+                int runeExpandCost = Common.RuneBasicCost;
+                runeExpandCost += (runeExpandCost * sRuneInventoryValue.Value);
 
-                if (Common.RuneInventoryMaxCost <= data2) {
-                    data2 = Common.RuneInventoryMaxCost;
+                if (Common.RuneInventoryMaxCost <= runeExpandCost) {
+                    runeExpandCost = Common.RuneInventoryMaxCost;
                 }
 
                 SelectPopup pop = PopupManager.instance.CreatePopup<SelectPopup>(PopupType.SelectPopup);
-                pop.Setting(TextManager.instance.GetText("RuneInventoryExtendTitleText"), string.Format(TextManager.instance.GetText("RuneInventoryExtendCommentText"), data2), false, RuneInventoryBuyCallback);
+                pop.Setting(TextManager.instance.GetText("RuneInventoryExtendTitleText"), string.Format(TextManager.instance.GetText("RuneInventoryExtendCommentText"), runeExpandCost), false, RuneInventoryBuyCallback);
                 return true;
             } else {
                 PopupManager.instance.CreateToast(TextManager.instance.GetText("InventoryIsFullText"), false);
@@ -706,17 +706,17 @@ public partial class DataManager : MonoBehaviour {
     void RuneInventoryBuyCallback() {
         // The base here is the literal 50, whereas the prompt uses Common.RuneBasicCost. The
         // charge matches the shown price only while the two are equal.
-        int data2 = 50;
-        data2 += (data2 * sRuneInventoryValue.Value);
+        int runeExpandCost = 50;
+        runeExpandCost += (runeExpandCost * sRuneInventoryValue.Value);
 
-        if (Common.RuneInventoryMaxCost <= data2) {
-            data2 = Common.RuneInventoryMaxCost;
+        if (Common.RuneInventoryMaxCost <= runeExpandCost) {
+            runeExpandCost = Common.RuneInventoryMaxCost;
         }
 
-        if (data2 <= sCash.Value)    //보유 중인 마법석이 상품 가격보다 같거나 많을 경우
+        if (runeExpandCost <= sCash.Value)    //보유 중인 마법석이 상품 가격보다 같거나 많을 경우
         {
             PopupManager.instance.CloseSelectPopup(PopupType.SelectPopup);
-            instance.useCash(data2);
+            instance.useCash(runeExpandCost);
             // Rune expansion is recorded directly on the counter here, while weapon expansion goes
             // through GM.ClickBuyInventory.
             sRuneInventoryValue.Value++;
@@ -733,9 +733,9 @@ public partial class DataManager : MonoBehaviour {
     /// </summary>
     public void MagicStoneLackGotoShop() {
         PopupManager.instance.CloseSelectPopup(PopupType.SelectPopup);
-        MagicStoneShopPopup spop = PopupManager.instance.GetPopup<MagicStoneShopPopup>(PopupType.MagicStoneShopPopup);
-        if (spop != null) {
-            spop.MagicStoneInitialize();
+        MagicStoneShopPopup stoneShopPopup = PopupManager.instance.GetPopup<MagicStoneShopPopup>(PopupType.MagicStoneShopPopup);
+        if (stoneShopPopup != null) {
+            stoneShopPopup.MagicStoneInitialize();
         } else {
             MagicStoneShopPopup pop = PopupManager.instance.CreatePopup<MagicStoneShopPopup>(PopupType.MagicStoneShopPopup);
             pop.Setting();
@@ -821,10 +821,10 @@ public partial class DataManager : MonoBehaviour {
             if (vRuneItemList[loop].bUseFlag || vRuneItemList[loop].bLockFlag) {
                 continue;
             }
-            int data2 = mRuneData.GetData(vRuneItemList[loop].nRuneIndex).nSellCost.Value;
+            int sellCost = mRuneData.GetData(vRuneItemList[loop].nRuneIndex).nSellCost.Value;
 
-            addGold(data2);
-            allGetGold += data2;
+            addGold(sellCost);
+            allGetGold += sellCost;
             // As in DeleteRuneItem, the rune is removed from the inventory list first, while it
             // can still be found in the master list.
             DeleteRuneInventoryItem(vRuneItemList[loop].nUniqueIndex);
@@ -847,11 +847,11 @@ public partial class DataManager : MonoBehaviour {
     }
 
     public void ChangeRuneItem(int item1, int item2) {
-        RuneItem temp = GetRuneInventoryItem(item2);
+        RuneItem inventoryRune = GetRuneInventoryItem(item2);
         RuneItem temp2 = new RuneItem();
-        // temp2 points at the same object as temp, so the new RuneItem allocated just above is
+        // temp2 points at the same object as inventoryRune, so the new RuneItem allocated just above is
         // discarded.
-        temp2 = temp;
+        temp2 = inventoryRune;
         int changedSlot = -1;
         for (int i = 0; i < vRuneItemList.Count; i++) {
             if (vRuneItemList[i].nUniqueIndex == item2) {
@@ -1270,23 +1270,23 @@ public partial class DataManager : MonoBehaviour {
         UniversalObject item = GetInventoryItem(itemIndex);
 
         int grade = item.stat.sGrade.Value;
-        int[] testCount = new int[(int)AttributeType.Max];
+        int[] stonesByAttribute = new int[(int)AttributeType.Max];
         for (int loop = vItemList.Count - 1; loop >= 0; loop--) {
             if (vItemList[loop].stat.mUseFlag == false && vItemList[loop].stat.mLock == false && vItemList[loop].stat.sGrade.Value == grade && mWeaponData.GetWeaponInfo(vItemList[loop].ItemInfoIndex).mDisassembleFlag == true) {
 
                 // Random.Range with ints excludes the upper bound, hence the + 1 so that the
                 // maximum can be rolled. The result is then scaled by acc.
-                int test = UnityEngine.Random.Range(vItemList[loop].stat.sAttributeStoneMin.Value, vItemList[loop].stat.sAttributeStoneMax.Value + 1);
-                test *= acc;
+                int stones = UnityEngine.Random.Range(vItemList[loop].stat.sAttributeStoneMin.Value, vItemList[loop].stat.sAttributeStoneMax.Value + 1);
+                stones *= acc;
                 
-                addAttributeGoods(AttributeGoodsType.Stone, vItemList[loop].stat.mAttributeType, test);
+                addAttributeGoods(AttributeGoodsType.Stone, vItemList[loop].stat.mAttributeType, stones);
                 AddAchievementCount(AchievementType.ItemDisassamble, 1);
                 addDailyMission(DailyMissionType.Disassamble, 1);
                 AddGuideCount(GuideMissionType.ItemDisassamble, 0);
 
                 // Totals are kept per attribute so the summary shows one line for each stone type
                 // gained.
-                testCount[(int)vItemList[loop].stat.mAttributeType] += test;
+                stonesByAttribute[(int)vItemList[loop].stat.mAttributeType] += stones;
                 DeleteInventoryItem(vItemList[loop].UniversalIndex);
                 // Again the weapon is removed from the inventory list first while the lookup can
                 // still find it. The backward loop keeps removal safe.
@@ -1297,40 +1297,40 @@ public partial class DataManager : MonoBehaviour {
         StringBuilder sb = new StringBuilder();
 
         for (int i = 0; i < (int)AttributeType.Max; i++) {
-            if (testCount[i] != 0) {
+            if (stonesByAttribute[i] != 0) {
                 switch (i) {
                     case (int)AttributeType.Fire: {
-                            sb.Append(string.Format(TextManager.instance.GetText("Coupon_FireAttStoneText"), testCount[i]));
+                            sb.Append(string.Format(TextManager.instance.GetText("Coupon_FireAttStoneText"), stonesByAttribute[i]));
                             sb.Append("\n");
                         }
                         break;
                     case (int)AttributeType.Water: {
-                            sb.Append(string.Format(TextManager.instance.GetText("Coupon_WaterAttStoneText"), testCount[i]));
+                            sb.Append(string.Format(TextManager.instance.GetText("Coupon_WaterAttStoneText"), stonesByAttribute[i]));
                             sb.Append("\n");
                         }
                         break;
                     case (int)AttributeType.Thunder: {
-                            sb.Append(string.Format(TextManager.instance.GetText("Coupon_ThunderAttStoneText"), testCount[i]));
+                            sb.Append(string.Format(TextManager.instance.GetText("Coupon_ThunderAttStoneText"), stonesByAttribute[i]));
                             sb.Append("\n");
                         }
                         break;
                     case (int)AttributeType.Earth: {
-                            sb.Append(string.Format(TextManager.instance.GetText("Coupon_EarthAttStoneText"), testCount[i]));
+                            sb.Append(string.Format(TextManager.instance.GetText("Coupon_EarthAttStoneText"), stonesByAttribute[i]));
                             sb.Append("\n");
                         }
                         break;
                     case (int)AttributeType.Dark: {
-                            sb.Append(string.Format(TextManager.instance.GetText("Coupon_DarkAttStoneText"), testCount[i]));
+                            sb.Append(string.Format(TextManager.instance.GetText("Coupon_DarkAttStoneText"), stonesByAttribute[i]));
                             sb.Append("\n");
                         }
                         break;
                     case (int)AttributeType.Light: {
-                            sb.Append(string.Format(TextManager.instance.GetText("Coupon_LightAttStoneText"), testCount[i]));
+                            sb.Append(string.Format(TextManager.instance.GetText("Coupon_LightAttStoneText"), stonesByAttribute[i]));
                             sb.Append("\n");
                         }
                         break;
                     case (int)AttributeType.Neutral: {
-                            sb.Append(string.Format(TextManager.instance.GetText("Coupon_NeutralAttStoneText"), testCount[i]));
+                            sb.Append(string.Format(TextManager.instance.GetText("Coupon_NeutralAttStoneText"), stonesByAttribute[i]));
                             sb.Append("\n");
                         }
                         break;
