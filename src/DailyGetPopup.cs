@@ -51,12 +51,12 @@ public class DailyGetPopup : DormeBex.PopupBase
 	public void Setting()
 	{
 		sb.Remove(0, sb.Length);
-		int num = 0;
+		int magicStones = 0;
 		// Only the day-of-month is compared, so a claim exactly one month later on the same day
 		// number is skipped; the pack count must still be positive.
 		if (DM.mLastDateMagicStoneDaily30.Day != HDTime.Time.Day && DM.sMagicStoneDaily30.Value > 0)
 		{
-			num += 30;
+			magicStones += 30;
 			DM.sMagicStoneDaily30.Value--;
 			sb.Append(string.Format(HDTextLanguage.TextManager.instance.GetText("DailyMagicLeftCommentText"), 1, 30, DM.sMagicStoneDaily30.Value));
 			// Stamping the date after the decrement keeps a second Setting call on the same day
@@ -65,20 +65,20 @@ public class DailyGetPopup : DormeBex.PopupBase
 		}
 		if (DM.mLastDateMagicStoneDaily150.Day != HDTime.Time.Day && DM.sMagicStoneDaily150.Value > 0)
 		{
-			if (num != 0)
+			if (magicStones != 0)
 			{
 				// Newline only between entries, so a single grant shows no blank line.
 				sb.Append("\n");
 			}
-			num += 150;
+			magicStones += 150;
 			DM.sMagicStoneDaily150.Value--;
 			sb.Append(string.Format(HDTextLanguage.TextManager.instance.GetText("DailyMagicLeftCommentText"), 2, 150, DM.sMagicStoneDaily150.Value));
 			DM.mLastDateMagicStoneDaily150 = HDTime.Time;
 		}
 		DailyComment2.ForceText(sb.ToString());
-		DailyComment1.SetText(num.ToString());
+		DailyComment1.SetText(magicStones.ToString());
 		// Credits the total, e.g. 30 + 150 = 180 when both packs are due, or 0 when neither is.
-		DM.addCash(num);
+		DM.addCash(magicStones);
 		DM.SaveDataFile();
 	}
 }

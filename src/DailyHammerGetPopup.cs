@@ -51,7 +51,7 @@ public class DailyHammerGetPopup : DormeBex.PopupBase
 	public void Setting()
 	{
 		sb.Remove(0, sb.Length);
-		int num = 0;
+		int grantCount = 0;
 		// Same day-of-month check as the currency popup: a different day number and remaining
 		// charges are both required.
 		if (DM.mLastDatesDailyHammer4.Day != HDTime.Time.Day && DM.sDailyHammer4.Value > 0)
@@ -61,13 +61,13 @@ public class DailyHammerGetPopup : DormeBex.PopupBase
 			sb.Append(string.Format(HDTextLanguage.TextManager.instance.GetText("DailyHammerPossibleCommentText"), 4, DM.sDailyHammer4.Value));
 			DM.mLastDatesDailyHammer4 = HDTime.Time;
 			DataManager.instance.sReinforceHammer4.Value++;
-			// num only tracks whether an earlier line was written, so the next entry gets a
-			// leading newline; the last tier needs no increment.
-			num++;
+			// grantCount only tracks whether an earlier line was written, so the next entry gets
+			// a leading newline; the last tier needs no increment.
+			grantCount++;
 		}
 		if (DM.mLastDatesDailyHammer5.Day != HDTime.Time.Day && DM.sDailyHammer5.Value > 0)
 		{
-			if (num != 0)
+			if (grantCount != 0)
 			{
 				sb.Append("\n");
 			}
@@ -75,11 +75,11 @@ public class DailyHammerGetPopup : DormeBex.PopupBase
 			sb.Append(string.Format(HDTextLanguage.TextManager.instance.GetText("DailyHammerPossibleCommentText"), 5, DM.sDailyHammer5.Value));
 			DM.mLastDatesDailyHammer5 = HDTime.Time;
 			DataManager.instance.sReinforceHammer5.Value++;
-			num++;
+			grantCount++;
 		}
 		if (DM.mLastDatesDailyHammer6.Day != HDTime.Time.Day && DM.sDailyHammer6.Value > 0)
 		{
-			if (num != 0)
+			if (grantCount != 0)
 			{
 				sb.Append("\n");
 			}

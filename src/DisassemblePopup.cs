@@ -85,7 +85,7 @@ public class DisassemblePopup : DormeBex.PopupBase
 	public void ClickSPOkay()
 	{
 		// Random.Range with ints excludes the maximum, so +1 makes the stone maximum reachable.
-		int num = Random.Range(mUO.stat.sAttributeStoneMin.Value, mUO.stat.sAttributeStoneMax.Value + 1);
+		int stones = Random.Range(mUO.stat.sAttributeStoneMin.Value, mUO.stat.sAttributeStoneMax.Value + 1);
 		if (AllCheck)
 		{
 			// Unique items need confirmation before breaking all copies; the rest proceed without
@@ -105,7 +105,7 @@ public class DisassemblePopup : DormeBex.PopupBase
 		else
 		{
 			SoundManager.instance.SoundPlay(eSound.Disassamble, 1f);
-			DataManager.instance.DissassembleItem(mUO.UniversalIndex, mUO.stat.mAttributeType, num);
+			DataManager.instance.DissassembleItem(mUO.UniversalIndex, mUO.stat.mAttributeType, stones);
 			DeleteMethod();
 		}
 	}
@@ -118,9 +118,9 @@ public class DisassemblePopup : DormeBex.PopupBase
 
 	private void DisassembleOneNotiCallback()
 	{
-		int num = Random.Range(mUO.stat.sAttributeStoneMin.Value, mUO.stat.sAttributeStoneMax.Value + 1);
+		int stones = Random.Range(mUO.stat.sAttributeStoneMin.Value, mUO.stat.sAttributeStoneMax.Value + 1);
 		SoundManager.instance.SoundPlay(eSound.Disassamble, 1f);
-		DataManager.instance.DissassembleItem(mUO.UniversalIndex, mUO.stat.mAttributeType, num * 2);
+		DataManager.instance.DissassembleItem(mUO.UniversalIndex, mUO.stat.mAttributeType, stones * 2);
 		DataManager.instance.useCash(Common.Disassemble2XCost);
 		DataManager.instance.SaveDataFile();
 		DeleteMethod();
@@ -128,7 +128,7 @@ public class DisassemblePopup : DormeBex.PopupBase
 
 	public void ClickMagicStoneOkay()
 	{
-		int num = Random.Range(mUO.stat.sAttributeStoneMin.Value, mUO.stat.sAttributeStoneMax.Value + 1);
+		int stones = Random.Range(mUO.stat.sAttributeStoneMin.Value, mUO.stat.sAttributeStoneMax.Value + 1);
 		if (AllCheck)
 		{
 			// Doubling cannot be combined with breaking all copies, so the option is switched off
@@ -139,7 +139,7 @@ public class DisassemblePopup : DormeBex.PopupBase
 		else if (Common.Disassemble2XCost <= DataManager.instance.sCash.Value)
 		{
 			SoundManager.instance.SoundPlay(eSound.Disassamble, 1f);
-			DataManager.instance.DissassembleItem(mUO.UniversalIndex, mUO.stat.mAttributeType, num * 2);
+			DataManager.instance.DissassembleItem(mUO.UniversalIndex, mUO.stat.mAttributeType, stones * 2);
 			// Stones are granted before the cost is deducted, and both are saved together.
 			DataManager.instance.useCash(Common.Disassemble2XCost);
 			DataManager.instance.SaveDataFile();

@@ -59,10 +59,10 @@ public class SellPopup : DormeBex.PopupBase {
         gold = mUO.stat.sSellCost.Value;
         // The weapon ability type is found by offsetting from SellAdjust_Weapon by the item's
         // attribute type, so the enum must keep one entry per attribute in the same order.
-        float gvalue = DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.FireAttributeSellCostUp + ((int)mUO.stat.mAttributeType)))*100f;
+        float sellBonus = DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.FireAttributeSellCostUp + ((int)mUO.stat.mAttributeType)))*100f;
         // The grade ability is offset from SellAdjust_Grade1 by grade minus one, so grade 1 maps
         // to SellAdjust_Grade1 itself. A grade of 0 would point one entry before it.
-        gvalue += DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.Star1SellCostUp + ((int)mUO.stat.sGrade.Value - 1)))*100f;
+        sellBonus += DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.Star1SellCostUp + ((int)mUO.stat.sGrade.Value - 1)))*100f;
 
         // Refresh the skill values before reading Passive_SellCostUp so the bonus matches the
         // item's current skills.
@@ -71,13 +71,13 @@ public class SellPopup : DormeBex.PopupBase {
         {
             // Skill values are added as they are, without the *100 scaling used for the building
             // values.
-            gvalue += mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_SellCostUp].mSingle + mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_SellCostUp].mMulti;
+            sellBonus += mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_SellCostUp].mSingle + mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_SellCostUp].mMulti;
         }
-        // gvalue is in hundredths of a percent once the building values are scaled by 100, so
+        // sellBonus is in hundredths of a percent once the building values are scaled by 100, so
         // 0.0001 turns it into a fraction. For example, a 0.05 building bonus gives 5 here, and a
         // 1000 base price becomes 1000 + ceil(1000 * 0.0001 * 5) = 1001. Rounding up means any
         // positive bonus adds at least one gold.
-        gold += Mathf.CeilToInt (gold * 0.0001f * gvalue);
+        gold += Mathf.CeilToInt (gold * 0.0001f * sellBonus);
 
         GoldCountLabel.text = string.Format(Common.numberFormat, gold);
 
@@ -188,15 +188,15 @@ public class SellPopup : DormeBex.PopupBase {
             // The single-item price is recalculated from the base cost the same way as in Setting.
             // Any change to the bonus formula must be made in both places.
             gold = mUO.stat.sSellCost.Value;
-            float gvalue = DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.FireAttributeSellCostUp + ((int)mUO.stat.mAttributeType))) * 100f;
-            gvalue += DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.Star1SellCostUp + ((int)mUO.stat.sGrade.Value - 1))) * 100f;
+            float sellBonus = DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.FireAttributeSellCostUp + ((int)mUO.stat.mAttributeType))) * 100f;
+            sellBonus += DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.Star1SellCostUp + ((int)mUO.stat.sGrade.Value - 1))) * 100f;
 
             mUO.SkillAbilityRefresh();
             if (mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_SellCostUp].mSingle != 0 || mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_SellCostUp].mMulti != 0)
             {
-                gvalue += mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_SellCostUp].mSingle + mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_SellCostUp].mMulti;
+                sellBonus += mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_SellCostUp].mSingle + mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_SellCostUp].mMulti;
             }
-            gold += Mathf.CeilToInt(gold * 0.0001f * gvalue);
+            gold += Mathf.CeilToInt(gold * 0.0001f * sellBonus);
 
             GoldCountLabel.text = string.Format(Common.numberFormat, gold);
         }
