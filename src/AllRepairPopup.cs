@@ -87,7 +87,7 @@ public class AllRepairPopup : PopupBase
 					repairPercent *= 10.0f;
 
 					// Grades start at 1, so grade 1 reads the first entry of WeaponRepairCost.
-					gold += Mathf.CeilToInt( repairPercent ) * Common.WeaponRepairCost[( int )DM.mDungeonObjectList[(HDDefine.DungeonType)i].mDungeonEquipObjects[j].mUO.stat.sGrade.Value - 1];
+					gold += Mathf.CeilToInt( repairPercent ) * Common.WeaponRepairCost[DM.mDungeonObjectList[(HDDefine.DungeonType)i].mDungeonEquipObjects[j].mUO.stat.sGrade.Value - 1];
 				}
 			}
 		}
@@ -118,7 +118,7 @@ public class AllRepairPopup : PopupBase
 					
 					repairPercent *= 10.0f;
 					
-					gold += Mathf.CeilToInt( repairPercent ) * Common.WeaponRepairCost[( int )DM.mDungeonObjectList[(HDDefine.DungeonType)i].mDungeonEquipObjects[j].mUO.stat.sGrade.Value - 1];
+					gold += Mathf.CeilToInt( repairPercent ) * Common.WeaponRepairCost[DM.mDungeonObjectList[(HDDefine.DungeonType)i].mDungeonEquipObjects[j].mUO.stat.sGrade.Value - 1];
 				}
 			}
 		}		

@@ -305,21 +305,21 @@ public partial class DataManager : MonoBehaviour
 			// to items that can only be disassembled.
 			if (ItemManageGoldSwordFlag.Value == 1 && uo.stat.sGrade.Value == 1)
 			{
-				if ((bool)mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && !(bool)mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
+				if (mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && !mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
 				{
 					return true;
 				}
 			}
 			if (ItemManageGoldSword2Flag.Value == 1 && uo.stat.sGrade.Value == 2)
 			{
-				if ((bool)mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && !(bool)mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
+				if (mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && !mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
 				{
 					return true;
 				}
 			}
 			if (ItemManageGoldSword3Flag.Value == 1 && uo.stat.sGrade.Value == 3)
 			{
-				if ((bool)mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && !(bool)mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
+				if (mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && !mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
 				{
 					return true;
 				}
@@ -355,13 +355,13 @@ public partial class DataManager : MonoBehaviour
 				// Any other flag value leaves the switch and reaches the final false, since the
 				// later grade checks cannot match.
 				case 1:
-					if ((bool)mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && (bool)mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
+					if (mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
 					{
 						return true;
 					}
 					return false;
 				case 2:
-					if ((bool)mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && (bool)mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
+					if (mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
 					{
 						return true;
 					}
@@ -373,13 +373,13 @@ public partial class DataManager : MonoBehaviour
 				switch (ItemManageStar2Flag.Value)
 				{
 				case 1:
-					if ((bool)mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && (bool)mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
+					if (mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
 					{
 						return true;
 					}
 					return false;
 				case 2:
-					if ((bool)mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && (bool)mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
+					if (mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
 					{
 						return true;
 					}
@@ -391,13 +391,13 @@ public partial class DataManager : MonoBehaviour
 				switch (ItemManageStar3Flag.Value)
 				{
 				case 1:
-					if ((bool)mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && (bool)mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
+					if (mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
 					{
 						return true;
 					}
 					return false;
 				case 2:
-					if ((bool)mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && (bool)mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
+					if (mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mSellFlag && mWeaponData.GetWeaponInfo(uo.ItemInfoIndex).mDisassembleFlag)
 					{
 						return true;
 					}

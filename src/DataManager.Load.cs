@@ -166,10 +166,10 @@ public partial class DataManager : MonoBehaviour
 
                         // Grade is 1-based while these tables are 0-based; grade 1 uses index 0. A
                         // grade of 0 or above the table size throws.
-                        universalObject.stat.sMaxReinforcement.Value = (int)Common.MaxReinforceValue[((int)universalObject.stat.sGrade.Value - 1)];
+                        universalObject.stat.sMaxReinforcement.Value = Common.MaxReinforceValue[universalObject.stat.sGrade.Value - 1];
                         // Accumulated reinforce percent is derived: for example a per-step value
                         // of 2 at reinforcement 5 gives 10.
-                        universalObject.stat.sReinforceAccPercent.Value = (float)Common.ReinforceAbilityValue[((int)universalObject.stat.sGrade.Value - 1)] * universalObject.stat.sReinforcement.Value;
+                        universalObject.stat.sReinforceAccPercent.Value = Common.ReinforceAbilityValue[universalObject.stat.sGrade.Value - 1] * universalObject.stat.sReinforcement.Value;
 
                         universalObject.stat.sAttributeStoneMin.Value = weaponInfo.mAttributeStone.Min;
                         universalObject.stat.sAttributeStoneMax.Value = weaponInfo.mAttributeStone.Max;

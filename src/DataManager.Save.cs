@@ -208,7 +208,7 @@ public partial class DataManager : MonoBehaviour
 					bw.Write(OpenWeaponSlotState[w]);
 				}
 
-				bw.Write((int)vAchievementList.Count);
+				bw.Write(vAchievementList.Count);
 				for(int a=0; a<vAchievementList.Count; a++)
 				{
 					bw.Write(vAchievementList[(AchievementType)a].nOrder);
@@ -528,9 +528,9 @@ public partial class DataManager : MonoBehaviour
 				bw.Write(sDailyHammer5.Value);
 				bw.Write(sDailyHammer6.Value);
 
-				bw.Write((long)mLastDatesDailyHammer4.Ticks);
-				bw.Write((long)mLastDatesDailyHammer5.Ticks);
-				bw.Write((long)mLastDatesDailyHammer6.Ticks);
+				bw.Write(mLastDatesDailyHammer4.Ticks);
+				bw.Write(mLastDatesDailyHammer5.Ticks);
+				bw.Write(mLastDatesDailyHammer6.Ticks);
 
 				// Transcend exp is written once per item with no count before it; a reader has to
 				// reuse the item count read earlier, so the item list must not change while

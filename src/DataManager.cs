@@ -1355,10 +1355,10 @@ public partial class DataManager : MonoBehaviour {
                 int getGold = vItemList[loop].stat.sSellCost.Value;
                 // Building bonuses are per attribute (offset from Fire) and per grade (offset from
                 // Common, grade 1 maps to Common). Both are stored as fractions and scaled here.
-                float percent = instance.GetBuildingAbilityValue((VillageAbilityType)(VillageAbilityType.FireAttributeSellCostUp + (int)vItemList[loop].stat.mAttributeType)) * 100.0f;
+                float percent = instance.GetBuildingAbilityValue(VillageAbilityType.FireAttributeSellCostUp + (int)vItemList[loop].stat.mAttributeType) * 100.0f;
                 // This preview truncates the grade bonus to an int while SellAllItem does not, so
                 // the preview can fall below the gold actually paid.
-                percent += (int)(instance.GetBuildingAbilityValue((VillageAbilityType)(VillageAbilityType.Star1SellCostUp + (vItemList[loop].stat.sGrade.Value - 1))) * 100.0f);
+                percent += (int)(instance.GetBuildingAbilityValue(VillageAbilityType.Star1SellCostUp + (vItemList[loop].stat.sGrade.Value - 1)) * 100.0f);
 
                 vItemList[loop].SkillAbilityRefresh();
                 if (vItemList[loop].vSkillAbilityValue[SkillType.Passive_SellCostUp].mSingle != 0 || vItemList[loop].vSkillAbilityValue[SkillType.Passive_SellCostUp].mMulti != 0) {
@@ -1383,8 +1383,8 @@ public partial class DataManager : MonoBehaviour {
             if (vItemList[loop].stat.mUseFlag == false && vItemList[loop].stat.mLock == false && vItemList[loop].stat.sGrade.Value == grade && mWeaponData.GetWeaponInfo(vItemList[loop].ItemInfoIndex).mSellFlag == true) {
 
                 int getGold = vItemList[loop].stat.sSellCost.Value;
-                float percent = instance.GetBuildingAbilityValue((VillageAbilityType)(VillageAbilityType.FireAttributeSellCostUp + (int)vItemList[loop].stat.mAttributeType)) * 100.0f;
-                percent += instance.GetBuildingAbilityValue((VillageAbilityType)(VillageAbilityType.Star1SellCostUp + (vItemList[loop].stat.sGrade.Value - 1))) * 100.0f;
+                float percent = instance.GetBuildingAbilityValue(VillageAbilityType.FireAttributeSellCostUp + (int)vItemList[loop].stat.mAttributeType) * 100.0f;
+                percent += instance.GetBuildingAbilityValue(VillageAbilityType.Star1SellCostUp + (vItemList[loop].stat.sGrade.Value - 1)) * 100.0f;
 
                 vItemList[loop].SkillAbilityRefresh();
                 if (vItemList[loop].vSkillAbilityValue[SkillType.Passive_SellCostUp].mSingle != 0 || vItemList[loop].vSkillAbilityValue[SkillType.Passive_SellCostUp].mMulti != 0) {

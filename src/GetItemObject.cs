@@ -54,7 +54,7 @@ public class GetItemObject : MonoBehaviour
         float abilityCash = DM.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.FireAttributeSellCostUp + (int)uo.stat.mAttributeType));
         abilityCash *= 100f;
         // The grade bonus is found the same way, and grades start at 1.
-        abilityCash += DM.GetBuildingAbilityValue(((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.Star1SellCostUp + ((int)uo.stat.sGrade.Value - 1)))) * 100f;
+        abilityCash += DM.GetBuildingAbilityValue(((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.Star1SellCostUp + (uo.stat.sGrade.Value - 1)))) * 100f;
 
         uo.SkillAbilityRefresh();
         if (uo.vSkillAbilityValue[HDDefine.SkillType.Passive_SellCostUp].mSingle != 0 || uo.vSkillAbilityValue[HDDefine.SkillType.Passive_SellCostUp].mMulti != 0)

@@ -62,7 +62,7 @@ public class SellPopup : DormeBex.PopupBase {
         float sellBonus = DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.FireAttributeSellCostUp + ((int)mUO.stat.mAttributeType)))*100f;
         // The grade ability is offset from SellAdjust_Grade1 by grade minus one, so grade 1 maps
         // to SellAdjust_Grade1 itself. A grade of 0 would point one entry before it.
-        sellBonus += DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.Star1SellCostUp + ((int)mUO.stat.sGrade.Value - 1)))*100f;
+        sellBonus += DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.Star1SellCostUp + (mUO.stat.sGrade.Value - 1)))*100f;
 
         // Refresh the skill values before reading Passive_SellCostUp so the bonus matches the
         // item's current skills.
@@ -189,7 +189,7 @@ public class SellPopup : DormeBex.PopupBase {
             // Any change to the bonus formula must be made in both places.
             gold = mUO.stat.sSellCost.Value;
             float sellBonus = DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.FireAttributeSellCostUp + ((int)mUO.stat.mAttributeType))) * 100f;
-            sellBonus += DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.Star1SellCostUp + ((int)mUO.stat.sGrade.Value - 1))) * 100f;
+            sellBonus += DataManager.instance.GetBuildingAbilityValue((HDDefine.VillageAbilityType)((int)HDDefine.VillageAbilityType.Star1SellCostUp + (mUO.stat.sGrade.Value - 1))) * 100f;
 
             mUO.SkillAbilityRefresh();
             if (mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_SellCostUp].mSingle != 0 || mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_SellCostUp].mMulti != 0)
