@@ -76,9 +76,6 @@ public partial class DataManager : MonoBehaviour
 	public void ChangeItem(int item1, int item2)
 	{
 		UniversalObject inventoryItem = instance.GetInventoryItem(item2);
-		UniversalObject uO = new UniversalObject();
-		// uO refers to the same object as inventoryItem. The new UniversalObject is discarded.
-		uO = inventoryItem;
 		int slot2 = -1;
 		for (int i = 0; i < vItemList.Count; i++)
 		{
@@ -94,7 +91,7 @@ public partial class DataManager : MonoBehaviour
 		{
 			if (vItemList[j].UniversalIndex == item1 && j != slot2)
 			{
-				vItemList[j] = uO;
+				vItemList[j] = inventoryItem;
 				break;
 			}
 		}
@@ -182,10 +179,9 @@ public partial class DataManager : MonoBehaviour
 		universalObject.stat.sAttSpeed.Value = UnityEngine.Random.Range(weaponInfo.mAttSpeed.Min, weaponInfo.mAttSpeed.Max);
 		universalObject.stat.sCriticalDamage.Value = UnityEngine.Random.Range(weaponInfo.mCritical.Min, weaponInfo.mCritical.Max);
 		universalObject.stat.sCriticalPercent.Value = UnityEngine.Random.Range(weaponInfo.mCriticalPercent.Min, weaponInfo.mCriticalPercent.Max);
-		SecValueInt32 sDurabilityMax = universalObject.stat.sDurabilityMax;
 		// Durability and max durability start equal, from one roll.
-		int num = (universalObject.stat.sDurability.Value = UnityEngine.Random.Range(weaponInfo.mDurability.Min, weaponInfo.mDurability.Max));
-		sDurabilityMax.Value = num;
+		universalObject.stat.sDurability.Value = UnityEngine.Random.Range(weaponInfo.mDurability.Min, weaponInfo.mDurability.Max);
+		universalObject.stat.sDurabilityMax.Value = universalObject.stat.sDurability.Value;
 		universalObject.stat.sLevel.Value = 1;
 		universalObject.stat.sMaxLevel.Value = Common.MaxLevel[universalObject.stat.sGrade.Value - 1];
 		universalObject.stat.sExp.Value = 0;
@@ -243,9 +239,8 @@ public partial class DataManager : MonoBehaviour
 		universalObject.stat.sAttSpeed.Value = UnityEngine.Random.Range(weaponInfo.mAttSpeed.Min, weaponInfo.mAttSpeed.Max);
 		universalObject.stat.sCriticalDamage.Value = UnityEngine.Random.Range(weaponInfo.mCritical.Min, weaponInfo.mCritical.Max);
 		universalObject.stat.sCriticalPercent.Value = UnityEngine.Random.Range(weaponInfo.mCriticalPercent.Min, weaponInfo.mCriticalPercent.Max);
-		SecValueInt32 sDurabilityMax = universalObject.stat.sDurabilityMax;
-		int num = (universalObject.stat.sDurability.Value = UnityEngine.Random.Range(weaponInfo.mDurability.Min, weaponInfo.mDurability.Max));
-		sDurabilityMax.Value = num;
+		universalObject.stat.sDurability.Value = UnityEngine.Random.Range(weaponInfo.mDurability.Min, weaponInfo.mDurability.Max);
+		universalObject.stat.sDurabilityMax.Value = universalObject.stat.sDurability.Value;
 		universalObject.stat.sLevel.Value = 1;
 		universalObject.stat.sMaxLevel.Value = Common.MaxLevel[universalObject.stat.sGrade.Value - 1];
 		universalObject.stat.sExp.Value = 0;

@@ -848,10 +848,6 @@ public partial class DataManager : MonoBehaviour {
 
     public void ChangeRuneItem(int item1, int item2) {
         RuneItem inventoryRune = GetRuneInventoryItem(item2);
-        RuneItem temp2 = new RuneItem();
-        // temp2 points at the same object as inventoryRune, so the new RuneItem allocated just above is
-        // discarded.
-        temp2 = inventoryRune;
         int changedSlot = -1;
         for (int i = 0; i < vRuneItemList.Count; i++) {
             if (vRuneItemList[i].nUniqueIndex == item2) {
@@ -866,7 +862,7 @@ public partial class DataManager : MonoBehaviour {
 
         for (int i = 0; i < vRuneItemList.Count; i++) {
             if (i != changedSlot && vRuneItemList[i].nUniqueIndex == item1) {
-                vRuneItemList[i] = temp2;
+                vRuneItemList[i] = inventoryRune;
                 break;
             }
         }

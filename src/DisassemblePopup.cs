@@ -76,7 +76,7 @@ public class DisassemblePopup : DormeBex.PopupBase
 		DisassembleMinLabel.text = string.Format(Common.numberFormat, mUO.stat.sAttributeStoneMin.Value);
 		DisassembleMaxLabel.text = string.Format(Common.numberFormat, mUO.stat.sAttributeStoneMax.Value);
 		// Attribute types are zero-based, while sprite names start at 1.
-		string text = (RightAttributeSprite.spriteName = LeftAttributeSprite.spriteName = "ui_attributestone" + ((int)mUO.stat.mAttributeType + 1));
+		RightAttributeSprite.spriteName = LeftAttributeSprite.spriteName = "ui_attributestone" + ((int)mUO.stat.mAttributeType + 1);
 		// The all-items option starts off each time a new item is set.
 		AllCheck = false;
 		CheckSprite.gameObject.SetActive(AllCheck);
