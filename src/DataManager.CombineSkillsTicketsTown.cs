@@ -1002,7 +1002,7 @@ public partial class DataManager : MonoBehaviour
 
         // This only ever sets the construction flag. It is never cleared here, even when no
         // building is still under construction.
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < (int)HDDefine.BuildingType.Max; i++)
         {
             if (vVillageDataList[(HDDefine.BuildingType)i].BuildingFlag)
             {

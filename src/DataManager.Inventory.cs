@@ -409,8 +409,8 @@ public partial class DataManager : MonoBehaviour
 		// Ability types are looked up by offset: the attribute type is added to one base, and
 		// sGrade - 1 to another. The ability enum must keep these blocks in the same order as
 		// AttributeType and as grades.
-		float sellBonus = GetBuildingAbilityValue((VillageAbilityType)(37 + (int)uo.stat.mAttributeType)) * 100f;
-		sellBonus += GetBuildingAbilityValue((VillageAbilityType)(44 + (uo.stat.sGrade.Value - 1))) * 100f;
+		float sellBonus = GetBuildingAbilityValue((VillageAbilityType)((int)VillageAbilityType.FireAttributeSellCostUp + (int)uo.stat.mAttributeType)) * 100f;
+		sellBonus += GetBuildingAbilityValue((VillageAbilityType)((int)VillageAbilityType.Star1SellCostUp + (uo.stat.sGrade.Value - 1))) * 100f;
 		// Skill values are refreshed before being read so the sell bonus reflects the current
 		// skills.
 		uo.SkillAbilityRefresh();
@@ -679,27 +679,27 @@ public partial class DataManager : MonoBehaviour
 		case RuneType.Rectangle:
 		{
 			int offset = UnityEngine.Random.Range(0, 7);
-			return (RuneAbilityType)(4 + offset);
+			return RuneAbilityType.Rectangle_FireAttackUp + offset;
 		}
 		case RuneType.Pentagon:
 		{
 			int offset = UnityEngine.Random.Range(0, 4);
-			return (RuneAbilityType)(11 + offset);
+			return RuneAbilityType.Pentagon_4CriticalUp + offset;
 		}
 		case RuneType.Hexagon:
 		{
 			int offset = UnityEngine.Random.Range(0, 7);
-			return (RuneAbilityType)(15 + offset);
+			return RuneAbilityType.Hexagon_FireCriticalUp + offset;
 		}
 		case RuneType.Circle:
 		{
 			int offset = UnityEngine.Random.Range(0, 4);
-			return (RuneAbilityType)(22 + offset);
+			return RuneAbilityType.Circle_4MaxAttackUp + offset;
 		}
 		case RuneType.Star:
 		{
 			int offset = UnityEngine.Random.Range(0, 7);
-			return (RuneAbilityType)(26 + offset);
+			return RuneAbilityType.Star_FireMaxAttackUp + offset;
 		}
 		// Unknown rune types fall back to the first Triangle ability.
 		default:

@@ -10,7 +10,7 @@ public partial class DataManager : MonoBehaviour
     {
         // Walks 16 dungeon types by 5 slots each; any type with no case below keeps whatever
         // ranking entry it already had.
-        for (int i = 0; i < 16; i++)
+        for (int i = 0; i < (int)DungeonType.Max; i++)
             for (int j = 0; j < 5; j++)
                 switch ((DungeonType) i)
                 {
@@ -266,11 +266,11 @@ public partial class DataManager : MonoBehaviour
                             // 12) reading deck 7. Reordering DungeonType or DeckType breaks this
                             // pairing.
                             vRankingList[(DungeonType) i].vHeroInfo[j].nUseJobIndex =
-                                vDeckStorage[(DeckType) (1 + (i - 6))].HeroIndexs[j];
+                                vDeckStorage[DeckType.Week_Fire + (i - (int)DungeonType.FireDungeon)].HeroIndexs[j];
                             vRankingList[(DungeonType) i].vHeroInfo[j].nLevel = -1;
                             vRankingList[(DungeonType) i].vHeroInfo[j].nReinforce =
-                                vHeroJobList[vDeckStorage[(DeckType) (1 + (i - 6))].HeroIndexs[j]].nReinforce;
-                            var inItem = GetInventoryItem(vDeckStorage[(DeckType) (1 + (i - 6))].ItemIndexs[j]);
+                                vHeroJobList[vDeckStorage[DeckType.Week_Fire + (i - (int)DungeonType.FireDungeon)].HeroIndexs[j]].nReinforce;
+                            var inItem = GetInventoryItem(vDeckStorage[DeckType.Week_Fire + (i - (int)DungeonType.FireDungeon)].ItemIndexs[j]);
                             if (inItem == null)
                             {
                                 vRankingList[(DungeonType) i].vUOs[j].UniversalIndex = -1;

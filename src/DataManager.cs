@@ -704,9 +704,9 @@ public partial class DataManager : MonoBehaviour {
         return false;
     }
     void RuneInventoryBuyCallback() {
-        // The base here is the literal 50, whereas the prompt uses Common.RuneBasicCost. The
-        // charge matches the shown price only while the two are equal.
-        int runeExpandCost = 50;
+        // The price is recomputed from the same base and cap as the prompt in
+        // isRuneInventoryFullAndAdvice, so the charge matches the price shown.
+        int runeExpandCost = Common.RuneBasicCost;
         runeExpandCost += (runeExpandCost * sRuneInventoryValue.Value);
 
         if (Common.RuneInventoryMaxCost <= runeExpandCost) {
@@ -2657,7 +2657,7 @@ public partial class DataManager : MonoBehaviour {
         vWeeklyDungeonInfo = new Dictionary<DungeonType, List<DungeonClearInfo>>();
         for (int i = 0; i < 7; i++)
         {
-            DungeonType dType = (DungeonType)(i + 6);
+            DungeonType dType = DungeonType.FireDungeon + i;
             List<DungeonClearInfo> floors = new List<DungeonClearInfo>();
             int floorCount = mWeeklyDungeonData.isHave(dType) ? mWeeklyDungeonData.GetFloorCount(dType) : 0;
             for (int f = 0; f < floorCount; f++)
@@ -2700,7 +2700,7 @@ public partial class DataManager : MonoBehaviour {
 
         // Rankings of the 16 dungeon types, none sent yet.
         vRankingList = new Dictionary<DungeonType, RankingData>();
-        for (int i = 0; i < 16; i++)
+        for (int i = 0; i < (int)DungeonType.Max; i++)
         {
             RankingData data = new RankingData();
             data.nFloor = new SecValueInt32(-1);
