@@ -593,7 +593,7 @@ public partial class DungeonObject : MonoBehaviour
                 localCriticalPercentUp += this.DM.GetJobAbilityValue(localCharacterVillageIndex, HDDefine.HeroJobAbilityType.CriticalPercentUp, this.mDungeonType) * 100;
                 localCriticalPercent += localCriticalPercent * localCriticalPercentUp * 0.01f * 0.01f;
                 // The crit chance is rounded up to a whole number after the bonus is applied.
-                this.CiritcalPercent[i] = Mathf.CeilToInt(localCriticalPercent);
+                this.CriticalPercent[i] = Mathf.CeilToInt(localCriticalPercent);
 
                 localCriticalPercentUp_ += this.GetRuneAbilityValue(HDDefine.RuneGetAbilityType.CriticalUp, this.mDungeonEquipObjects[i].mUO);
                 localCriticalPercent_ += localCriticalPercent_ * localCriticalPercentUp_ * 0.01f * 0.01f;

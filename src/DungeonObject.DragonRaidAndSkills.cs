@@ -490,9 +490,9 @@ public partial class DungeonObject : MonoBehaviour
 				AttackCoolTime[i] = 0f;
 				mDungeonEquipObjects[i].AttackCoolTimeSlider.value = 0f;
 
-				// A critical hit happens when CiritcalPercent is greater than a roll from 0 to 99.
+				// A critical hit happens when CriticalPercent is greater than a roll from 0 to 99.
 				// A value of 100 or more always crits, and 0 never does.
-				Attack(i, (CiritcalPercent[i] > UnityEngine.Random.Range(0, 100)), SkillType.None);
+				Attack(i, (CriticalPercent[i] > UnityEngine.Random.Range(0, 100)), SkillType.None);
 			}
 		}
 		// 장착한 무기가 이미 부셔진 무기일 경우

@@ -598,7 +598,7 @@ public partial class DungeonObject : MonoBehaviour
                         case SkillType.Active_MonsterAttSpecial3_2:
                         case SkillType.Active_MonsterAttSpecial3_3:
                             if (mDungeonState == DungeonState.Playing)
-                                Attack(i, CiritcalPercent[i] > UnityEngine.Random.Range(0, 100), info.mSkillType);
+                                Attack(i, CriticalPercent[i] > UnityEngine.Random.Range(0, 100), info.mSkillType);
                             break;
                     }
                     SkillEffectCheck();

@@ -607,7 +607,7 @@ public partial class DungeonObject : MonoBehaviour
 
     #region 크리티컬 확률 관련
 
-    private int[] CiritcalPercent = new int[5];
+    private int[] CriticalPercent = new int[5];
     private float[] CriticalValue = new float[5];
     private int[] SpecialCriCount = new int[5];
     private bool[] SpecialAttackFlag = new bool[5];
