@@ -168,13 +168,13 @@ public class GameMain : SceneBase
     private float dragSpeed = 1f;
 
     /// <summary>
-    /// Only x and width are read, in Initialize, to derive mBoundraryFix.
+    /// Only x and width are read, in Initialize, to derive mBoundaryFix.
     /// </summary>
     private UnityEngine.Rect m_BoundaryRect = new Rect(0f, -20f, 3.864f, 2.65625f);
 
-    private Vector2 mBoundraryFix;
+    private Vector2 mBoundaryFix;
 
-    private Vector2 mWorldMapBoundraryFix;
+    private Vector2 mWorldMapBoundaryFix;
 
     private Vector3 mMomentum = Vector3.zero;
 
@@ -656,10 +656,10 @@ public class GameMain : SceneBase
             // This is the half-width of town camera travel: the rect centre 1.932 minus half the
             // screen width in world units (pixels / 640). A 720-wide screen gives 1.932 - 0.5625 =
             // 1.3695. Vertical travel is ±0.328125 around -20.
-            this.mBoundraryFix = new Vector2((this.m_BoundaryRect.x + this.m_BoundaryRect.size.x) * 0.5f - DataManager.instance.ScreenSize.x * 0.5f / 640f, 0.328125f);
+            this.mBoundaryFix = new Vector2((this.m_BoundaryRect.x + this.m_BoundaryRect.size.x) * 0.5f - DataManager.instance.ScreenSize.x * 0.5f / 640f, 0.328125f);
             // The world map allows no horizontal travel, only ±0.40625 vertically around
             // Common.WorldMapBoundaryY.
-            this.mWorldMapBoundraryFix = new Vector2(0f, 0.40625f);
+            this.mWorldMapBoundaryFix = new Vector2(0f, 0.40625f);
             for (int k = 0; k < Common.TownUpgradeStructureCount; k++)
             {
                 this.DM.SettingTownStructure(k, true);
@@ -2100,23 +2100,23 @@ public class GameMain : SceneBase
             Vector3 vector31 = new Vector3(-vector3.x * this.dragSpeed, -vector3.y * this.dragSpeed * 2f, 0f);
             this.dragOrigin = Input.mousePosition;
             Vector3 position = this.mCameraTrans.position;
-            // Each step is shortened so the camera stays within ±mBoundraryFix.x horizontally and
-            // -20 ± mBoundraryFix.y vertically.
-            if (position.x + vector31.x > this.mBoundraryFix.x)
+            // Each step is shortened so the camera stays within ±mBoundaryFix.x horizontally and
+            // -20 ± mBoundaryFix.y vertically.
+            if (position.x + vector31.x > this.mBoundaryFix.x)
             {
-                vector31.x = this.mBoundraryFix.x - position.x;
+                vector31.x = this.mBoundaryFix.x - position.x;
             }
-            else if (position.x + vector31.x < -this.mBoundraryFix.x)
+            else if (position.x + vector31.x < -this.mBoundaryFix.x)
             {
-                vector31.x = -(this.mBoundraryFix.x + position.x);
+                vector31.x = -(this.mBoundaryFix.x + position.x);
             }
-            if (position.y + vector31.y > -20f + this.mBoundraryFix.y)
+            if (position.y + vector31.y > -20f + this.mBoundaryFix.y)
             {
-                vector31.y = -20f + this.mBoundraryFix.y - position.y;
+                vector31.y = -20f + this.mBoundaryFix.y - position.y;
             }
-            else if (position.y + vector31.y < -20f - this.mBoundraryFix.y)
+            else if (position.y + vector31.y < -20f - this.mBoundaryFix.y)
             {
-                vector31.y = -20f - this.mBoundraryFix.y - position.y;
+                vector31.y = -20f - this.mBoundaryFix.y - position.y;
             }
             this.mCameraTrans.Translate(vector31, Space.World);
             Vector3 motionDelta = vector31;
@@ -2140,21 +2140,21 @@ public class GameMain : SceneBase
                 // bounds.
                 vector32 += NGUIMath.SpringDampen(ref this.mMomentum, 4f, Time.deltaTime);
                 Vector3 vector33 = this.mCameraTrans.position;
-                if (vector33.x + vector32.x > this.mBoundraryFix.x)
+                if (vector33.x + vector32.x > this.mBoundaryFix.x)
                 {
-                    vector32.x = this.mBoundraryFix.x - vector33.x;
+                    vector32.x = this.mBoundaryFix.x - vector33.x;
                 }
-                else if (vector33.x + vector32.x < -this.mBoundraryFix.x)
+                else if (vector33.x + vector32.x < -this.mBoundaryFix.x)
                 {
-                    vector32.x = -(this.mBoundraryFix.x + vector33.x);
+                    vector32.x = -(this.mBoundaryFix.x + vector33.x);
                 }
-                if (vector33.y + vector32.y > -20f + this.mBoundraryFix.y)
+                if (vector33.y + vector32.y > -20f + this.mBoundaryFix.y)
                 {
-                    vector32.y = -20f + this.mBoundraryFix.y - vector33.y;
+                    vector32.y = -20f + this.mBoundaryFix.y - vector33.y;
                 }
-                else if (vector33.y + vector32.y < -20f - this.mBoundraryFix.y)
+                else if (vector33.y + vector32.y < -20f - this.mBoundaryFix.y)
                 {
-                    vector32.y = -20f - this.mBoundraryFix.y - vector33.y;
+                    vector32.y = -20f - this.mBoundaryFix.y - vector33.y;
                 }
                 Transform cameraTrans = this.mCameraTrans;
                 Space space = Space.World;
@@ -4071,21 +4071,21 @@ public class GameMain : SceneBase
             this.dragOrigin = Input.mousePosition;
             Vector3 position = this.mCameraTrans.position;
             // Same clamped drag and momentum as the town, but using the world map bounds.
-            if (position.x + vector31.x > this.mWorldMapBoundraryFix.x)
+            if (position.x + vector31.x > this.mWorldMapBoundaryFix.x)
             {
-                vector31.x = this.mWorldMapBoundraryFix.x - position.x;
+                vector31.x = this.mWorldMapBoundaryFix.x - position.x;
             }
-            else if (position.x + vector31.x < -this.mWorldMapBoundraryFix.x)
+            else if (position.x + vector31.x < -this.mWorldMapBoundaryFix.x)
             {
-                vector31.x = -(this.mWorldMapBoundraryFix.x + position.x);
+                vector31.x = -(this.mWorldMapBoundaryFix.x + position.x);
             }
-            if (position.y + vector31.y > Common.WorldMapBoundaryY + this.mWorldMapBoundraryFix.y)
+            if (position.y + vector31.y > Common.WorldMapBoundaryY + this.mWorldMapBoundaryFix.y)
             {
-                vector31.y = Common.WorldMapBoundaryY + this.mWorldMapBoundraryFix.y - position.y;
+                vector31.y = Common.WorldMapBoundaryY + this.mWorldMapBoundaryFix.y - position.y;
             }
-            else if (position.y + vector31.y < Common.WorldMapBoundaryY - this.mWorldMapBoundraryFix.y)
+            else if (position.y + vector31.y < Common.WorldMapBoundaryY - this.mWorldMapBoundaryFix.y)
             {
-                vector31.y = Common.WorldMapBoundaryY - this.mWorldMapBoundraryFix.y - position.y;
+                vector31.y = Common.WorldMapBoundaryY - this.mWorldMapBoundaryFix.y - position.y;
             }
             this.mCameraTrans.Translate(vector31, Space.World);
             Vector3 motionDelta = vector31;
@@ -4104,21 +4104,21 @@ public class GameMain : SceneBase
             {
                 vector32 += NGUIMath.SpringDampen(ref this.mMomentum, 4f, Time.deltaTime);
                 Vector3 vector33 = this.mCameraTrans.position;
-                if (vector33.x + vector32.x > this.mWorldMapBoundraryFix.x)
+                if (vector33.x + vector32.x > this.mWorldMapBoundaryFix.x)
                 {
-                    vector32.x = this.mWorldMapBoundraryFix.x - vector33.x;
+                    vector32.x = this.mWorldMapBoundaryFix.x - vector33.x;
                 }
-                else if (vector33.x + vector32.x < -this.mWorldMapBoundraryFix.x)
+                else if (vector33.x + vector32.x < -this.mWorldMapBoundaryFix.x)
                 {
-                    vector32.x = -(this.mWorldMapBoundraryFix.x + vector33.x);
+                    vector32.x = -(this.mWorldMapBoundaryFix.x + vector33.x);
                 }
-                if (vector33.y + vector32.y > Common.WorldMapBoundaryY + this.mWorldMapBoundraryFix.y)
+                if (vector33.y + vector32.y > Common.WorldMapBoundaryY + this.mWorldMapBoundaryFix.y)
                 {
-                    vector32.y = Common.WorldMapBoundaryY + this.mWorldMapBoundraryFix.y - vector33.y;
+                    vector32.y = Common.WorldMapBoundaryY + this.mWorldMapBoundaryFix.y - vector33.y;
                 }
-                else if (vector33.y + vector32.y < Common.WorldMapBoundaryY - this.mWorldMapBoundraryFix.y)
+                else if (vector33.y + vector32.y < Common.WorldMapBoundaryY - this.mWorldMapBoundaryFix.y)
                 {
-                    vector32.y = Common.WorldMapBoundaryY - this.mWorldMapBoundraryFix.y - vector33.y;
+                    vector32.y = Common.WorldMapBoundaryY - this.mWorldMapBoundaryFix.y - vector33.y;
                 }
                 Transform cameraTrans = this.mCameraTrans;
                 Space space = Space.World;
