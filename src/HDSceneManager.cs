@@ -244,11 +244,11 @@ public class HDSceneManager : MonoBehaviour {
     /// 로딩이 다 뜨면 LoadDelegate가, 끝난후(화면이 사라진뒤) FinishedDelegate가
     /// </summary>
     /// <param name="loadMethod"></param>
-    /// <param name="finishedMetod"></param>
-    public void ChangeView(CallbackDelegate loadMethod = null, CallbackDelegate finishedMetod = null)
+    /// <param name="finishedMethod"></param>
+    public void ChangeView(CallbackDelegate loadMethod = null, CallbackDelegate finishedMethod = null)
     {
         mLoadDelegate = loadMethod;
-        mFinishedDelegate = finishedMetod;
+        mFinishedDelegate = finishedMethod;
 
 
         // 팝업으로 로딩창을 뜸   

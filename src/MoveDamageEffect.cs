@@ -13,7 +13,7 @@ public class MoveDamageEffect : MonoBehaviour {
 	private float StartTime;
 	private float Y;
 	private float RandomX;
-	private float defualtPositionX;
+	private float defaultPositionX;
 	private bool mStartFlag = false;
 
 	void Start () {
@@ -22,7 +22,7 @@ public class MoveDamageEffect : MonoBehaviour {
 		if(mTrans != null)
 			Y = mTrans.localPosition.y;
 		if(mTrans != null)
-			defualtPositionX = mTrans.localPosition.x;
+			defaultPositionX = mTrans.localPosition.x;
 	}
 	void LateUpdate () {
 		if(mTrans != null && mStartFlag) {
@@ -33,7 +33,7 @@ public class MoveDamageEffect : MonoBehaviour {
 			// RandomX -100 the label sits 50 units right of its start.
 			float timeValue = (Time.realtimeSinceStartup - StartTime) / 0.6f;
 			Vector3 vector = mTrans.localPosition;
-			vector.x = defualtPositionX - RandomX * timeValue;
+			vector.x = defaultPositionX - RandomX * timeValue;
 			vector.y = Y + (float)Value;
 			mTrans.localPosition = vector;
 			if(timeValue >= 1) {
@@ -42,8 +42,8 @@ public class MoveDamageEffect : MonoBehaviour {
 			}
 		}
 	}
-	public void Play(Transform parent, string imsi, Color color, bool isLeft) {
-		mDamageLabel.text = imsi;
+	public void Play(Transform parent, string text, Color color, bool isLeft) {
+		mDamageLabel.text = text;
 		mDamageLabel.gameObject.SetActive (true);
 		mDamageLabel.color = color;
 		mDamageLabelTA.Play (true);
@@ -63,6 +63,6 @@ public class MoveDamageEffect : MonoBehaviour {
 		// The start X is re-read after the reposition, so the drift begins from the new local
 		// origin of 0.
 		if(mTrans != null)
-			defualtPositionX = mTrans.localPosition.x;
+			defaultPositionX = mTrans.localPosition.x;
 	}
 }

@@ -34,7 +34,7 @@ public class NormalDamageEffect : MonoBehaviour {
 		mTrans.localScale = Vector3.one * 1.5f;
 		mTrans.localPosition = new Vector3 (0, 120, 0);
 	}
-	public void IMSIEffectPlay(Transform parent, string imsi, Color color, bool move = true) {
+	public void IMSIEffectPlay(Transform parent, string text, Color color, bool move = true) {
 		if(move == true) {
 			mDamageLabelTA.Play(true);
 			mDamageLabelTA.ResetToBeginning();
@@ -48,7 +48,7 @@ public class NormalDamageEffect : MonoBehaviour {
 			// Disabling the position tween keeps the text where it is placed below.
 			mDamageLabelTP.enabled = false;
 		}
-		mDamageLabel.text = imsi;
+		mDamageLabel.text = text;
 		mDamageLabel.gameObject.SetActive (true);
 		mDamageLabel.color = color;
 		mTrans.parent = parent;
