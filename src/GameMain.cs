@@ -626,13 +626,13 @@ public class GameMain : SceneBase
             this.OfflineButtonObject.SetActive(false);
             // Layout scales from a 720-wide reference. A 1080-wide screen gives 1.5 and cells of
             // 990 × 247.5. InventoryInitialize recomputes the cell size later.
-            float num = DM.ScreenSize.x / 720f;
-            InventoryCellSize = new Vector2(660f * num, 165f * num);
+            float scale = DM.ScreenSize.x / 720f;
+            InventoryCellSize = new Vector2(660f * scale, 165f * scale);
             this.InitializeDungeon();
             this.errorCode = 4;
             // One grid cell is the scaled screen width by the panel's view height, so each dungeon
             // fills exactly one page of the scroll.
-            this.uiGrid.cellWidth = num * 720f;
+            this.uiGrid.cellWidth = scale * 720f;
             this.uiGrid.cellHeight = (this.mDungeonScrollPanel.GetViewSize()).y;
             for (int i = 0; i < DataManager.instance.mDungeonObjectList.Count; i++)
             {
@@ -766,12 +766,12 @@ public class GameMain : SceneBase
             TutorialManager.instance.TownTutorialCheck();
             // The result of HeroJobTutorialCheck decides below whether the polling coroutine
             // starts.
-            bool flag = TutorialManager.instance.HeroJobTutorialCheck();
+            bool heroJobTutorialShown = TutorialManager.instance.HeroJobTutorialCheck();
             if (!this.DM.mTutorialCompleteFlag)
             {
                 TutorialManager.instance.startTutorial(0);
             }
-            if (!this.DM.mTutorialJobCompleteFlag && !flag)
+            if (!this.DM.mTutorialJobCompleteFlag && !heroJobTutorialShown)
             {
                 base.StartCoroutine(this.HeroHouseTutorial());
             }
@@ -779,10 +779,10 @@ public class GameMain : SceneBase
             this.ADRewardTypeReset();
             this.errorCode = 14;
             // The random choice between two dungeon tracks only plays after tutorial index 5.
-            int num2 = UnityEngine.Random.Range(0, 2);
+            int pick = UnityEngine.Random.Range(0, 2);
             if (this.DM.mTutorialMainProgressIndex > 5)
             {
-                if (num2 == 0)
+                if (pick == 0)
                 {
                     SoundManager.instance.PlayBGM(eSound.DungeonBGM, 1f);
                 }
@@ -840,24 +840,24 @@ public class GameMain : SceneBase
             // otherwise it is scaled to screen width instead. Example: a 720 × 1280 screen and a
             // 1024 × 1024 sprite give 1.25, which is wider than 720, so the sprite becomes 1280 ×
             // 1280.
-            float num5 = DM.ScreenSize.y / (float)mWorldMapBackgroundSprite.height;
-            if (DM.ScreenSize.x < (float)mWorldMapBackgroundSprite.width * num5)
+            float backgroundScale = DM.ScreenSize.y / (float)mWorldMapBackgroundSprite.height;
+            if (DM.ScreenSize.x < (float)mWorldMapBackgroundSprite.width * backgroundScale)
             {
-                mWorldMapBackgroundSprite.width = (int)((float)mWorldMapBackgroundSprite.width * num5);
+                mWorldMapBackgroundSprite.width = (int)((float)mWorldMapBackgroundSprite.width * backgroundScale);
                 mWorldMapBackgroundSprite.height = (int)DM.ScreenSize.y;
             }
             else
             {
-                num5 = DM.ScreenSize.x / (float)mWorldMapBackgroundSprite.width;
+                backgroundScale = DM.ScreenSize.x / (float)mWorldMapBackgroundSprite.width;
                 mWorldMapBackgroundSprite.width = (int)DM.ScreenSize.x;
-                mWorldMapBackgroundSprite.height = (int)((float)mWorldMapBackgroundSprite.height * num5);
+                mWorldMapBackgroundSprite.height = (int)((float)mWorldMapBackgroundSprite.height * backgroundScale);
             }
             // Screens narrower than 9:16 (0.5625) shrink the world map. For example, 720 × 1600
             // gives 0.45 / 0.5625 = 0.8.
-            float num3 = DM.ScreenSize.x / DM.ScreenSize.y;
-            if (0.5625f > num3)
+            float aspect = DM.ScreenSize.x / DM.ScreenSize.y;
+            if (0.5625f > aspect)
             {
-                mWorldMapParent.localScale = new Vector2(num3 / 0.5625f, num3 / 0.5625f);
+                mWorldMapParent.localScale = new Vector2(aspect / 0.5625f, aspect / 0.5625f);
             }
             // Attendance entries stay locked until NormalDungeon1's best stage reaches
             // Common.AttendOpenStage. Entry 1 is unlocked straight after.
@@ -967,20 +967,20 @@ public class GameMain : SceneBase
                 }
             }
             this.errorCode = 24;
-            // The loop sets flag2 only when the claim count is between 0 and 27 and the last claim
+            // The loop sets canClaim only when the claim count is between 0 and 27 and the last claim
             // date is not after today. The event popup also needs the main tutorial done and the
             // weekly switch on.
-            DateTime dateTime2 = new DateTime(this.DM.mAttend28RewardLastGotDate.Year, this.DM.mAttend28RewardLastGotDate.Month, this.DM.mAttend28RewardLastGotDate.Day);
-            DateTime dateTime3 = new DateTime(HDTime.Time.Year, HDTime.Time.Month, HDTime.Time.Day);
-            bool flag2 = false;
-            for (int num4 = 0; num4 < 28; num4++)
+            DateTime lastClaimDay = new DateTime(this.DM.mAttend28RewardLastGotDate.Year, this.DM.mAttend28RewardLastGotDate.Month, this.DM.mAttend28RewardLastGotDate.Day);
+            DateTime today = new DateTime(HDTime.Time.Year, HDTime.Time.Month, HDTime.Time.Day);
+            bool canClaim = false;
+            for (int claimIndex = 0; claimIndex < 28; claimIndex++)
             {
-                if (dateTime2.Ticks <= dateTime3.Ticks && this.DM.mAttend28RewardGetCount == num4)
+                if (lastClaimDay.Ticks <= today.Ticks && this.DM.mAttend28RewardGetCount == claimIndex)
                 {
-                    flag2 = true;
+                    canClaim = true;
                 }
             }
-            if ((bool)this.DM.mTutorialCompleteFlag && (bool)flag2 && (bool)DataManager.instance.ServerUseWeekFlag)
+            if ((bool)this.DM.mTutorialCompleteFlag && (bool)canClaim && (bool)DataManager.instance.ServerUseWeekFlag)
             {
                 EventPopup eventPopup = DormeBex.PopupManager.instance.CreatePopup<EventPopup>(HDDefine.PopupType.EventPopup);
                 eventPopup.Setting();
@@ -1151,8 +1151,8 @@ public class GameMain : SceneBase
                 {
                     return;
                 }
-                bool flag = DormeBex.PopupManager.instance.AndroidBackKeyPopupCheck();
-                if (!flag)
+                bool backKeyHandled = DormeBex.PopupManager.instance.AndroidBackKeyPopupCheck();
+                if (!backKeyHandled)
                 {
                     if (this.InventoryViewFlag)
                     {
@@ -1392,14 +1392,14 @@ public class GameMain : SceneBase
         // screen width over 720 is used instead and the panel shrinks too. Example with a 720-wide
         // panel: a 1080 screen gives 1.0 and cells of 660 × 165; a 540 screen gives 0.75 and cells
         // of 495 × 123.75.
-        float num = (float)this.InventoryParent.width / 720f;
+        float scale = (float)this.InventoryParent.width / 720f;
         if (DM.ScreenSize.x < (float)this.InventoryParent.width)
         {
-            num = DM.ScreenSize.x / 720f;
-            this.InventoryParent.width = (int)((float)this.InventoryParent.width * num);
-            this.InventoryParent.height = (int)((float)this.InventoryParent.height * num);
+            scale = DM.ScreenSize.x / 720f;
+            this.InventoryParent.width = (int)((float)this.InventoryParent.width * scale);
+            this.InventoryParent.height = (int)((float)this.InventoryParent.height * scale);
         }
-        this.InventoryCellSize = new Vector2(660f * num, 165f * num);
+        this.InventoryCellSize = new Vector2(660f * scale, 165f * scale);
         this.InventoryGrid.cellWidth = this.InventoryCellSize.x;
         this.InventoryGrid.cellHeight = this.InventoryCellSize.y;
         for (int i = 0; i < this.vInventoryCell.Length; i++)
@@ -1721,9 +1721,9 @@ public class GameMain : SceneBase
         // DPS is read before and after the equipment refresh to drive the change animation.
         long preDps = this.DM.mDungeonObjectList[this.DM.mNowViewDungeon].mLongDPS;
         this.DM.mDungeonObjectList[this.DM.mNowViewDungeon].DungeonEquipInfoRefresh(false, false, false);
-        long num = this.DM.mDungeonObjectList[this.DM.mNowViewDungeon].mLongDPS;
+        long newDps = this.DM.mDungeonObjectList[this.DM.mNowViewDungeon].mLongDPS;
         this.PartyDPSLabel.text = this.DM.mDungeonObjectList[this.DM.mNowViewDungeon].mDPSLabel.text;
-        this.ShowDPSChange((int)preDps, (int)num, this.DM.mNowViewDungeon, 0f);
+        this.ShowDPSChange((int)preDps, (int)newDps, this.DM.mNowViewDungeon, 0f);
         this.DM.mDungeonObjectList[this.DM.mNowViewDungeon].UseWeaponSkillReset(Index);
         // -1 means no inventory item is selected.
         this.DM.mSelectInventoryItemIndex = -1;
@@ -2096,30 +2096,30 @@ public class GameMain : SceneBase
             }
             // The drag delta is in viewport units, and vertical movement is twice as fast as
             // horizontal.
-            Vector3 vector3 = this.mCamera.ScreenToViewportPoint(Input.mousePosition - this.dragOrigin);
-            Vector3 vector31 = new Vector3(-vector3.x * this.dragSpeed, -vector3.y * this.dragSpeed * 2f, 0f);
+            Vector3 viewportDelta = this.mCamera.ScreenToViewportPoint(Input.mousePosition - this.dragOrigin);
+            Vector3 cameraStep = new Vector3(-viewportDelta.x * this.dragSpeed, -viewportDelta.y * this.dragSpeed * 2f, 0f);
             this.dragOrigin = Input.mousePosition;
             Vector3 position = this.mCameraTrans.position;
             // Each step is shortened so the camera stays within ±mBoundaryFix.x horizontally and
             // -20 ± mBoundaryFix.y vertically.
-            if (position.x + vector31.x > this.mBoundaryFix.x)
+            if (position.x + cameraStep.x > this.mBoundaryFix.x)
             {
-                vector31.x = this.mBoundaryFix.x - position.x;
+                cameraStep.x = this.mBoundaryFix.x - position.x;
             }
-            else if (position.x + vector31.x < -this.mBoundaryFix.x)
+            else if (position.x + cameraStep.x < -this.mBoundaryFix.x)
             {
-                vector31.x = -(this.mBoundaryFix.x + position.x);
+                cameraStep.x = -(this.mBoundaryFix.x + position.x);
             }
-            if (position.y + vector31.y > -20f + this.mBoundaryFix.y)
+            if (position.y + cameraStep.y > -20f + this.mBoundaryFix.y)
             {
-                vector31.y = -20f + this.mBoundaryFix.y - position.y;
+                cameraStep.y = -20f + this.mBoundaryFix.y - position.y;
             }
-            else if (position.y + vector31.y < -20f - this.mBoundaryFix.y)
+            else if (position.y + cameraStep.y < -20f - this.mBoundaryFix.y)
             {
-                vector31.y = -20f - this.mBoundaryFix.y - position.y;
+                cameraStep.y = -20f - this.mBoundaryFix.y - position.y;
             }
-            this.mCameraTrans.Translate(vector31, Space.World);
-            Vector3 motionDelta = vector31;
+            this.mCameraTrans.Translate(cameraStep, Space.World);
+            Vector3 motionDelta = cameraStep;
             // Momentum builds up on every dragged frame.
             this.mMomentum = Vector3.Lerp(this.mMomentum, this.mMomentum + motionDelta * (0.01f * this.momentumAmount), 0.67f);
         }
@@ -2133,32 +2133,32 @@ public class GameMain : SceneBase
                 float time = (0.5f - (Time.realtimeSinceStartup - this.clicktime)) * 1f > 0f ? 0.5f - (Time.realtimeSinceStartup - this.clicktime) : 0f;
                 this.mMomentum *= time;
             }
-            Vector3 vector32 = Vector3.zero;
+            Vector3 coastStep = Vector3.zero;
             if (this.mMomentum.magnitude > 0.0001f)
             {
                 // Coasting decays through SpringDampen with strength 4 and is clipped to the same
                 // bounds.
-                vector32 += NGUIMath.SpringDampen(ref this.mMomentum, 4f, Time.deltaTime);
-                Vector3 vector33 = this.mCameraTrans.position;
-                if (vector33.x + vector32.x > this.mBoundaryFix.x)
+                coastStep += NGUIMath.SpringDampen(ref this.mMomentum, 4f, Time.deltaTime);
+                Vector3 cameraPosition = this.mCameraTrans.position;
+                if (cameraPosition.x + coastStep.x > this.mBoundaryFix.x)
                 {
-                    vector32.x = this.mBoundaryFix.x - vector33.x;
+                    coastStep.x = this.mBoundaryFix.x - cameraPosition.x;
                 }
-                else if (vector33.x + vector32.x < -this.mBoundaryFix.x)
+                else if (cameraPosition.x + coastStep.x < -this.mBoundaryFix.x)
                 {
-                    vector32.x = -(this.mBoundaryFix.x + vector33.x);
+                    coastStep.x = -(this.mBoundaryFix.x + cameraPosition.x);
                 }
-                if (vector33.y + vector32.y > -20f + this.mBoundaryFix.y)
+                if (cameraPosition.y + coastStep.y > -20f + this.mBoundaryFix.y)
                 {
-                    vector32.y = -20f + this.mBoundaryFix.y - vector33.y;
+                    coastStep.y = -20f + this.mBoundaryFix.y - cameraPosition.y;
                 }
-                else if (vector33.y + vector32.y < -20f - this.mBoundaryFix.y)
+                else if (cameraPosition.y + coastStep.y < -20f - this.mBoundaryFix.y)
                 {
-                    vector32.y = -20f - this.mBoundaryFix.y - vector33.y;
+                    coastStep.y = -20f - this.mBoundaryFix.y - cameraPosition.y;
                 }
                 Transform cameraTrans = this.mCameraTrans;
                 Space space = Space.World;
-                cameraTrans.Translate(vector32, space);
+                cameraTrans.Translate(coastStep, space);
             }
         }
     }
@@ -2514,23 +2514,23 @@ public class GameMain : SceneBase
         // BuildingUpgradeCompleteAnimation runs through Util.Complete when the 1 s camera move
         // ends, and it reads buildIndex, which is set below.
         Util.instance.Complete += new Util.CompleteDelegate(this.BuildingUpgradeCompleteAnimation);
-        Vector3 vector3 = new Vector3(this.TownUpgradeStructures[index].transform.localPosition.x, this.TownUpgradeStructures[index].transform.localPosition.y - 12800f, 0f);
-        base.StartCoroutine(Util.instance.MoveToPosition(this.mCamera.gameObject, (UnityEngine.Vector2)this.mCamera.transform.localPosition, vector3, 1f));
+        Vector3 target = new Vector3(this.TownUpgradeStructures[index].transform.localPosition.x, this.TownUpgradeStructures[index].transform.localPosition.y - 12800f, 0f);
+        base.StartCoroutine(Util.instance.MoveToPosition(this.mCamera.gameObject, (UnityEngine.Vector2)this.mCamera.transform.localPosition, target, 1f));
         this.buildIndex = index;
     }
 
     public void TutorialCameraMoveStart()
     {
         Util.instance.Complete += new Util.CompleteDelegate(TutorialManager.instance.CameraMoveComplete);
-        Vector3 vector3 = new Vector3(-577f, -12590f, 0f);
-        base.StartCoroutine(Util.instance.MoveToPosition(this.mCamera.gameObject, (UnityEngine.Vector2)this.mCamera.transform.localPosition, vector3, 1f));
+        Vector3 target = new Vector3(-577f, -12590f, 0f);
+        base.StartCoroutine(Util.instance.MoveToPosition(this.mCamera.gameObject, (UnityEngine.Vector2)this.mCamera.transform.localPosition, target, 1f));
     }
 
     public void TutorialCameraMoveStart2()
     {
         Util.instance.Complete += new Util.CompleteDelegate(TutorialManager.instance.CameraMoveComplete);
-        Vector3 vector3 = new Vector3(0f, -12590f, 0f);
-        base.StartCoroutine(Util.instance.MoveToPosition(this.mCamera.gameObject, (UnityEngine.Vector2)this.mCamera.transform.localPosition, vector3, 1f));
+        Vector3 target = new Vector3(0f, -12590f, 0f);
+        base.StartCoroutine(Util.instance.MoveToPosition(this.mCamera.gameObject, (UnityEngine.Vector2)this.mCamera.transform.localPosition, target, 1f));
     }
 
     private void BuildingUpgradeCompleteAnimation()
@@ -2556,9 +2556,9 @@ public class GameMain : SceneBase
         this.TownUpgradeStructures[buildIndex].MakePixelPerfect();
         // The sprite is resized to 142 units wide, keeping its aspect ratio. For example, 284 ×
         // 200 becomes 142 × 100.
-        float num = 142f / (float)this.TownUpgradeStructures[buildIndex].width;
-        this.TownUpgradeStructures[buildIndex].width = (int)((float)this.TownUpgradeStructures[buildIndex].width * num);
-        this.TownUpgradeStructures[buildIndex].height = (int)((float)this.TownUpgradeStructures[buildIndex].height * num);
+        float scale = 142f / (float)this.TownUpgradeStructures[buildIndex].width;
+        this.TownUpgradeStructures[buildIndex].width = (int)((float)this.TownUpgradeStructures[buildIndex].width * scale);
+        this.TownUpgradeStructures[buildIndex].height = (int)((float)this.TownUpgradeStructures[buildIndex].height * scale);
         this.TownUpgradeStructures[buildIndex].gameObject.SetActive(true);
         TweenScale component = this.TownUpgradeStructures[buildIndex].GetComponent<TweenScale>();
         component.Play(true);
@@ -2912,27 +2912,27 @@ public class GameMain : SceneBase
             case HDDefine.DPSAnimationType.Numbering:
                 {
                     this.DPSAniTime += Time.deltaTime;
-                    // The count runs while num = t / 0.7 stays at or below 0.7, which is until t =
+                    // The count runs while progress = t / 0.7 stays at or below 0.7, which is until t =
                     // 0.49 s. After that the final value is shown. Example from 1000 to 1600 at t
-                    // = 0.35: num is 0.5, so the label shows 1300.
-                    float num = this.DPSAniTime / 0.7f;
-                    if (num <= 0.7f)
+                    // = 0.35: progress is 0.5, so the label shows 1300.
+                    float progress = this.DPSAniTime / 0.7f;
+                    if (progress <= 0.7f)
                     {
                         if (this.mNowDPSScore - this.mPrevDPSScore >= 0)
                         {
-                            int num1 = this.mPrevDPSScore + Mathf.FloorToInt((float)this.mDistance * num);
-                            if (this.mNowScreenScore != num1)
+                            int shownScore = this.mPrevDPSScore + Mathf.FloorToInt((float)this.mDistance * progress);
+                            if (this.mNowScreenScore != shownScore)
                             {
-                                this.mNowScreenScore = num1;
+                                this.mNowScreenScore = shownScore;
                                 this.mDPSChangeLabel.text = string.Format(Common.DPSUpFormat, this.mNowScreenScore, this.mDistance);
                             }
                         }
                         else
                         {
-                            int num2 = this.mPrevDPSScore - Mathf.FloorToInt((float)this.mDistance * num);
-                            if (this.mNowScreenScore != num2)
+                            int shownScore = this.mPrevDPSScore - Mathf.FloorToInt((float)this.mDistance * progress);
+                            if (this.mNowScreenScore != shownScore)
                             {
-                                this.mNowScreenScore = num2;
+                                this.mNowScreenScore = shownScore;
                                 this.mDPSChangeLabel.text = string.Format(Common.DPSDownFormat, this.mNowScreenScore, this.mDistance);
                             }
                         }
@@ -2962,8 +2962,8 @@ public class GameMain : SceneBase
                 {
                     this.DPSAniTime += Time.deltaTime;
                     // Alpha falls from 1 to 0 over 0.2 s.
-                    float num = 1f - (this.DPSAniTime / 0.2f);
-                    this.mDPSChangeParentWidget.color = new Color(1f, 1f, 1f, num);
+                    float alpha = 1f - (this.DPSAniTime / 0.2f);
+                    this.mDPSChangeParentWidget.color = new Color(1f, 1f, 1f, alpha);
                     if (this.DPSAniTime >= 0.2f)
                     {
                         this.mDPSChangeParentWidget.color = new Color(1f, 1f, 1f, 0f);
@@ -3056,8 +3056,8 @@ public class GameMain : SceneBase
                 }
                 // A general reminder fires after 86400 s (24 h). One of two texts is picked at
                 // random, using id 0 or 1.
-                int num = UnityEngine.Random.Range(0, 2);
-                if (num == 0)
+                int pick = UnityEngine.Random.Range(0, 2);
+                if (pick == 0)
                 {
                     HDNative.LocalNotificationSet(0, TextManager.instance.GetText("LocalPushTitleText"), TextManager.instance.GetText("LocalPushText1"), 86400, "#B7883B");
                 }
@@ -3184,16 +3184,16 @@ public class GameMain : SceneBase
         this.MainTabNotiSprites[6].SetActive(false);
         this.MainTabNotiSprites[7].SetActive(false);
         this.MainTabNotiSprites[8].SetActive(false);
-        int num = 0;
+        int gambleTicketCount = 0;
         for (int i = 0; i < 6; i++)
         {
-            num += this.DM.sGambleDefines[i].Value;
+            gambleTicketCount += this.DM.sGambleDefines[i].Value;
         }
-        num += this.DM.sGambleNormal.Value;
-        num += this.DM.sGambleBest.Value;
-        this.MainTabNotiSprites[9].SetActive(!(num == 0));
-        this.MainTabNotiSprites[10].SetActive(!(num == 0));
-        this.MainTabNotiSprites[11].SetActive(!(num == 0));
+        gambleTicketCount += this.DM.sGambleNormal.Value;
+        gambleTicketCount += this.DM.sGambleBest.Value;
+        this.MainTabNotiSprites[9].SetActive(!(gambleTicketCount == 0));
+        this.MainTabNotiSprites[10].SetActive(!(gambleTicketCount == 0));
+        this.MainTabNotiSprites[11].SetActive(!(gambleTicketCount == 0));
     }
 
     /// <summary>
@@ -4066,29 +4066,29 @@ public class GameMain : SceneBase
                 this.dragOrigin = Input.mousePosition;
                 clicktime = Time.realtimeSinceStartup;
             }
-            Vector3 vector3 = this.mCamera.ScreenToViewportPoint(Input.mousePosition - this.dragOrigin);
-            Vector3 vector31 = new Vector3(-vector3.x * this.dragSpeed, -vector3.y * this.dragSpeed * 2f, 0f);
+            Vector3 viewportDelta = this.mCamera.ScreenToViewportPoint(Input.mousePosition - this.dragOrigin);
+            Vector3 cameraStep = new Vector3(-viewportDelta.x * this.dragSpeed, -viewportDelta.y * this.dragSpeed * 2f, 0f);
             this.dragOrigin = Input.mousePosition;
             Vector3 position = this.mCameraTrans.position;
             // Same clamped drag and momentum as the town, but using the world map bounds.
-            if (position.x + vector31.x > this.mWorldMapBoundaryFix.x)
+            if (position.x + cameraStep.x > this.mWorldMapBoundaryFix.x)
             {
-                vector31.x = this.mWorldMapBoundaryFix.x - position.x;
+                cameraStep.x = this.mWorldMapBoundaryFix.x - position.x;
             }
-            else if (position.x + vector31.x < -this.mWorldMapBoundaryFix.x)
+            else if (position.x + cameraStep.x < -this.mWorldMapBoundaryFix.x)
             {
-                vector31.x = -(this.mWorldMapBoundaryFix.x + position.x);
+                cameraStep.x = -(this.mWorldMapBoundaryFix.x + position.x);
             }
-            if (position.y + vector31.y > Common.WorldMapBoundaryY + this.mWorldMapBoundaryFix.y)
+            if (position.y + cameraStep.y > Common.WorldMapBoundaryY + this.mWorldMapBoundaryFix.y)
             {
-                vector31.y = Common.WorldMapBoundaryY + this.mWorldMapBoundaryFix.y - position.y;
+                cameraStep.y = Common.WorldMapBoundaryY + this.mWorldMapBoundaryFix.y - position.y;
             }
-            else if (position.y + vector31.y < Common.WorldMapBoundaryY - this.mWorldMapBoundaryFix.y)
+            else if (position.y + cameraStep.y < Common.WorldMapBoundaryY - this.mWorldMapBoundaryFix.y)
             {
-                vector31.y = Common.WorldMapBoundaryY - this.mWorldMapBoundaryFix.y - position.y;
+                cameraStep.y = Common.WorldMapBoundaryY - this.mWorldMapBoundaryFix.y - position.y;
             }
-            this.mCameraTrans.Translate(vector31, Space.World);
-            Vector3 motionDelta = vector31;
+            this.mCameraTrans.Translate(cameraStep, Space.World);
+            Vector3 motionDelta = cameraStep;
             this.mMomentum = Vector3.Lerp(this.mMomentum, this.mMomentum + motionDelta * (0.01f * this.momentumAmount), 0.67f);
         }
         else
@@ -4099,30 +4099,30 @@ public class GameMain : SceneBase
                 float time = (0.5f - (Time.realtimeSinceStartup - this.clicktime)) * 1f > 0f ? 0.5f - (Time.realtimeSinceStartup - this.clicktime) : 0f;
                 this.mMomentum *= time;
             }
-            Vector3 vector32 = Vector3.zero;
+            Vector3 coastStep = Vector3.zero;
             if (this.mMomentum.magnitude > 0.0001f)
             {
-                vector32 += NGUIMath.SpringDampen(ref this.mMomentum, 4f, Time.deltaTime);
-                Vector3 vector33 = this.mCameraTrans.position;
-                if (vector33.x + vector32.x > this.mWorldMapBoundaryFix.x)
+                coastStep += NGUIMath.SpringDampen(ref this.mMomentum, 4f, Time.deltaTime);
+                Vector3 cameraPosition = this.mCameraTrans.position;
+                if (cameraPosition.x + coastStep.x > this.mWorldMapBoundaryFix.x)
                 {
-                    vector32.x = this.mWorldMapBoundaryFix.x - vector33.x;
+                    coastStep.x = this.mWorldMapBoundaryFix.x - cameraPosition.x;
                 }
-                else if (vector33.x + vector32.x < -this.mWorldMapBoundaryFix.x)
+                else if (cameraPosition.x + coastStep.x < -this.mWorldMapBoundaryFix.x)
                 {
-                    vector32.x = -(this.mWorldMapBoundaryFix.x + vector33.x);
+                    coastStep.x = -(this.mWorldMapBoundaryFix.x + cameraPosition.x);
                 }
-                if (vector33.y + vector32.y > Common.WorldMapBoundaryY + this.mWorldMapBoundaryFix.y)
+                if (cameraPosition.y + coastStep.y > Common.WorldMapBoundaryY + this.mWorldMapBoundaryFix.y)
                 {
-                    vector32.y = Common.WorldMapBoundaryY + this.mWorldMapBoundaryFix.y - vector33.y;
+                    coastStep.y = Common.WorldMapBoundaryY + this.mWorldMapBoundaryFix.y - cameraPosition.y;
                 }
-                else if (vector33.y + vector32.y < Common.WorldMapBoundaryY - this.mWorldMapBoundaryFix.y)
+                else if (cameraPosition.y + coastStep.y < Common.WorldMapBoundaryY - this.mWorldMapBoundaryFix.y)
                 {
-                    vector32.y = Common.WorldMapBoundaryY - this.mWorldMapBoundaryFix.y - vector33.y;
+                    coastStep.y = Common.WorldMapBoundaryY - this.mWorldMapBoundaryFix.y - cameraPosition.y;
                 }
                 Transform cameraTrans = this.mCameraTrans;
                 Space space = Space.World;
-                cameraTrans.Translate(vector32, space);
+                cameraTrans.Translate(coastStep, space);
             }
         }
         if (this.bDragonTimeCheckFlag)
@@ -4621,8 +4621,8 @@ public class GameMain : SceneBase
         // Skipping before index 14 grants a starter item at level 2 with reinforcement 2.
         if (this.DM.mTutorialMainProgressIndex < 14)
         {
-            int num = DataManager.instance.BuyItemSelect(0);
-            UniversalObject inventoryItem = this.DM.GetInventoryItem(num);
+            int uniqueIndex = DataManager.instance.BuyItemSelect(0);
+            UniversalObject inventoryItem = this.DM.GetInventoryItem(uniqueIndex);
             inventoryItem.stat.sReinforcement.Value = 2;
             inventoryItem.stat.sLevel.Value = 2;
             this.DM.GM.InventoryRefresh();
