@@ -980,7 +980,7 @@ public class GameMain : SceneBase
                     canClaim = true;
                 }
             }
-            if ((bool)this.DM.mTutorialCompleteFlag && (bool)canClaim && (bool)DataManager.instance.ServerUseWeekFlag)
+            if (this.DM.mTutorialCompleteFlag && canClaim && DataManager.instance.ServerUseWeekFlag)
             {
                 EventPopup eventPopup = DormeBex.PopupManager.instance.CreatePopup<EventPopup>(HDDefine.PopupType.EventPopup);
                 eventPopup.Setting();
@@ -2119,9 +2119,8 @@ public class GameMain : SceneBase
                 cameraStep.y = -20f - this.mBoundaryFix.y - position.y;
             }
             this.mCameraTrans.Translate(cameraStep, Space.World);
-            Vector3 motionDelta = cameraStep;
             // Momentum builds up on every dragged frame.
-            this.mMomentum = Vector3.Lerp(this.mMomentum, this.mMomentum + motionDelta * (0.01f * this.momentumAmount), 0.67f);
+            this.mMomentum = Vector3.Lerp(this.mMomentum, this.mMomentum + cameraStep * (0.01f * this.momentumAmount), 0.67f);
         }
         else
         {
@@ -2156,9 +2155,7 @@ public class GameMain : SceneBase
                 {
                     coastStep.y = -20f - this.mBoundaryFix.y - cameraPosition.y;
                 }
-                Transform cameraTrans = this.mCameraTrans;
-                Space space = Space.World;
-                cameraTrans.Translate(coastStep, space);
+                this.mCameraTrans.Translate(coastStep, Space.World);
             }
         }
     }
@@ -4088,8 +4085,7 @@ public class GameMain : SceneBase
                 cameraStep.y = Common.WorldMapBoundaryY - this.mWorldMapBoundaryFix.y - position.y;
             }
             this.mCameraTrans.Translate(cameraStep, Space.World);
-            Vector3 motionDelta = cameraStep;
-            this.mMomentum = Vector3.Lerp(this.mMomentum, this.mMomentum + motionDelta * (0.01f * this.momentumAmount), 0.67f);
+            this.mMomentum = Vector3.Lerp(this.mMomentum, this.mMomentum + cameraStep * (0.01f * this.momentumAmount), 0.67f);
         }
         else
         {
@@ -4120,9 +4116,7 @@ public class GameMain : SceneBase
                 {
                     coastStep.y = Common.WorldMapBoundaryY - this.mWorldMapBoundaryFix.y - cameraPosition.y;
                 }
-                Transform cameraTrans = this.mCameraTrans;
-                Space space = Space.World;
-                cameraTrans.Translate(coastStep, space);
+                this.mCameraTrans.Translate(coastStep, Space.World);
             }
         }
         if (this.bDragonTimeCheckFlag)
