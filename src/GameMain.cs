@@ -877,7 +877,7 @@ public class GameMain : SceneBase
             this.AutoSellTimeLabel.gameObject.SetActive(false);
             this.WorldAutoSellTimeLabel.gameObject.SetActive(false);
             // -1 forces the first label write for each building countdown in BuildingTimeProcess.
-            this.BuildingConstTime = new int[7];
+            this.BuildingConstTime = new int[(int)HDDefine.BuildingType.Max];
             for (int i = 0; i < this.BuildingConstTime.Length; i++)
             {
                 this.BuildingConstTime[i] = -1;
@@ -3159,7 +3159,7 @@ public class GameMain : SceneBase
     /// </summary>
     public void MainTabNotiCheck()
     {
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < (int)HDDefine.BuildingType.Max; i++)
         {
             if (this.DM.vVillageDataList[(HDDefine.BuildingType)i].mBuildNowTime == 0f)
             {
@@ -3554,7 +3554,7 @@ public class GameMain : SceneBase
         TimeSpan timeSpan = TimeSpan.FromSeconds((DataManager.instance.FreeGoldADWaitDate - HDTime.Time).TotalSeconds);
         if (timeSpan.TotalSeconds <= 0)
         {
-            if ((int)this.DM.mBonusRewardType == 0)
+            if (this.DM.mBonusRewardType == HDDefine.RewardType.Gold)
             {
                 SelectPopup selectPopup = DormeBex.PopupManager.instance.CreatePopup<SelectPopup>(HDDefine.PopupType.SelectPopup);
                 selectPopup.Setting(TextManager.instance.GetText("BonusGetText"), TextManager.instance.GetText("LittleADGoldRewardText"), false, new SelectPopup.ButtonDelegate(this.BonusYes), new SelectPopup.ButtonDelegate(this.BonusNo), true);
@@ -3590,7 +3590,7 @@ public class GameMain : SceneBase
         Debug.Log("Syvezogames OnAdsShowResultCallBack : " + finished);
         if (finished)
         {
-            if ((int)this.DM.mBonusRewardType == 0)
+            if (this.DM.mBonusRewardType == HDDefine.RewardType.Gold)
             {
                 // A gold ad uses one daily count, restarts the WaitADTime wait and gives 50000
                 // gold. The other reward type gives 5 magic stones without using a daily count.
