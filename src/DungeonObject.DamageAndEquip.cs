@@ -541,7 +541,7 @@ public partial class DungeonObject : MonoBehaviour
     /// </summary>
     private void DPSRefresh()
     {
-        var temp_DPS = 0L;
+        var totalDps = 0L;
         for (int i = 0; i < 5; i++)
         {
             if (this.mDungeonEquipObjects[i].mUO != null && this.mDungeonEquipObjects[i].mObjectIndex != -1)
@@ -555,14 +555,14 @@ public partial class DungeonObject : MonoBehaviour
                 var localCriticalPercentUp = this.mSkillBuffCriticalPerUp + this.mDungeonEquipObjects[i].mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_CriticalPerUp].mSingle;
 
                 // 치피
-                float localCriticalPercent_ = this.mDungeonEquipObjects[i].mUO.stat.sCriticalDamage.Value;
-                var localCriticalPercentUp_ = this.mSkillBuffCriticalUp + this.mDungeonEquipObjects[i].mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_CriticalUp].mSingle;
+                float localCriticalDamage = this.mDungeonEquipObjects[i].mUO.stat.sCriticalDamage.Value;
+                var localCriticalDamageUp = this.mSkillBuffCriticalUp + this.mDungeonEquipObjects[i].mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_CriticalUp].mSingle;
 
                 if (this.mSkillUseState[i] == HDDefine.SkillUseState.Using)
                 {
                     localAttackSpeedPercent += this.mDungeonEquipObjects[i].mUO.vSkillAbilityValue[HDDefine.SkillType.Active_AttSpeedUp].mSingle;
                     localCriticalPercentUp += this.mDungeonEquipObjects[i].mUO.vSkillAbilityValue[HDDefine.SkillType.Active_CriticalPerUp].mSingle;
-                    localCriticalPercentUp_ += this.mDungeonEquipObjects[i].mUO.vSkillAbilityValue[HDDefine.SkillType.Active_CriticalUp].mSingle;
+                    localCriticalDamageUp += this.mDungeonEquipObjects[i].mUO.vSkillAbilityValue[HDDefine.SkillType.Active_CriticalUp].mSingle;
                 }
 
                 var localCharacterVillageIndex = 0;
@@ -576,7 +576,7 @@ public partial class DungeonObject : MonoBehaviour
                 }
 
                 localAttackSpeedPercent += this.DM.GetJobAbilityValue(localCharacterVillageIndex, HDDefine.HeroJobAbilityType.AttackSpeedUp, this.mDungeonType) * 100;
-                localCriticalPercentUp_ += this.DM.GetJobAbilityValue(localCharacterVillageIndex, HDDefine.HeroJobAbilityType.CriticalUp, this.mDungeonType) * 100;
+                localCriticalDamageUp += this.DM.GetJobAbilityValue(localCharacterVillageIndex, HDDefine.HeroJobAbilityType.CriticalUp, this.mDungeonType) * 100;
 
                 // Bonus sums are in hundredths of a percent and are divided by 10,000 when
                 // applied. For example, a 1.0 s interval with a sum of 2,000 becomes 0.8 s.
@@ -595,9 +595,9 @@ public partial class DungeonObject : MonoBehaviour
                 // The crit chance is rounded up to a whole number after the bonus is applied.
                 this.CriticalPercent[i] = Mathf.CeilToInt(localCriticalPercent);
 
-                localCriticalPercentUp_ += this.GetRuneAbilityValue(HDDefine.RuneGetAbilityType.CriticalUp, this.mDungeonEquipObjects[i].mUO);
-                localCriticalPercent_ += localCriticalPercent_ * localCriticalPercentUp_ * 0.01f * 0.01f;
-                this.CriticalValue[i] = localCriticalPercent_;
+                localCriticalDamageUp += this.GetRuneAbilityValue(HDDefine.RuneGetAbilityType.CriticalUp, this.mDungeonEquipObjects[i].mUO);
+                localCriticalDamage += localCriticalDamage * localCriticalDamageUp * 0.01f * 0.01f;
+                this.CriticalValue[i] = localCriticalDamage;
 
                 // 공격력
                 var localAttackValueMin = this.mDungeonEquipObjects[i].mUO.mFixAttack.Min.Value;
@@ -682,15 +682,15 @@ public partial class DungeonObject : MonoBehaviour
 
                 // Average hit divided by the attack interval. For example, with a min of 150, a
                 // max of 400 and a 0.8 s interval, this slot adds 343.
-                temp_DPS += (long)((localAttackValueMin + localAttackValueMax) * 0.5f / localAttackSpeedTime);
+                totalDps += (long)((localAttackValueMin + localAttackValueMax) * 0.5f / localAttackSpeedTime);
             }
         }
 
-        this.mDPSLabel.text = string.Format(Common.numberFormat, temp_DPS);
+        this.mDPSLabel.text = string.Format(Common.numberFormat, totalDps);
         if (this.mDungeonType == DM.mNowViewDungeon)
         {
-            this.DM.GM.mBottomDPSLabel.text = string.Format(Common.numberFormat, temp_DPS);
+            this.DM.GM.mBottomDPSLabel.text = string.Format(Common.numberFormat, totalDps);
         }
-        this.mLongDPS = temp_DPS;
+        this.mLongDPS = totalDps;
     }
 }

@@ -93,22 +93,22 @@ public partial class DungeonObject : MonoBehaviour
 							case MonsterDeadAnimationState.DieEffect:
 								// The debris effect lasts 0.03 seconds, from 0.60 to 0.63, before
 								// the item effect starts.
-								float tempa = (DeadWaitTime - 0.6f) / 0.03f;
+								float debrisProgress = (DeadWaitTime - 0.6f) / 0.03f;
 
-								if (tempa >= 1f)
+								if (debrisProgress >= 1f)
 									mMonDeadAniState = MonsterDeadAnimationState.ItemEffect;
 								break;
 							case MonsterDeadAnimationState.ItemEffect:
 								// The sprite fades over 0.15 seconds, from 0.63 to 0.78. For
-								// example, at DeadWaitTime 0.705, tempb is 0.5 and alpha is 0.5.
-								float tempb = (DeadWaitTime - 0.63f) / 0.15f;
+								// example, at DeadWaitTime 0.705, fadeProgress is 0.5 and alpha is 0.5.
+								float fadeProgress = (DeadWaitTime - 0.63f) / 0.15f;
 
-								mMonsterSprite.alpha = 1f - tempb;
+								mMonsterSprite.alpha = 1f - fadeProgress;
 
-								if (tempb >= 1f)
+								if (fadeProgress >= 1f)
 								{
 									mMonDeadAniState = MonsterDeadAnimationState.Disappear;
-									// Alpha is forced to exactly 0, because tempb usually
+									// Alpha is forced to exactly 0, because fadeProgress usually
 									// overshoots 1 on the last frame and would make alpha
 									// negative.
 									mMonsterSprite.alpha = 0f;

@@ -42,8 +42,8 @@ public partial class DungeonObject : MonoBehaviour
                     DeadProcessingFlag = true;
 
                     // 스킬용 변수
-                    float tempPartyExpUp = mSkillBuffPartyExpUp;
-                    float tempGoldUp = mSkillBuffGoldUp;
+                    float partyExpUp = mSkillBuffPartyExpUp;
+                    float goldUp = mSkillBuffGoldUp;
 
                     // 아직 보물던전에서는 '파티 경험치 증가'에 대한 고려를 하지 않아도 된다.
 
@@ -52,21 +52,21 @@ public partial class DungeonObject : MonoBehaviour
                     {
                         if ( mDungeonEquipObjects[i].mUO != null && mDungeonEquipObjects[i].mObjectIndex != -1 )
                         {
-                            tempPartyExpUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_PartyExpUp].mSingle;
-                            tempGoldUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_GoldUp].mSingle;
+                            partyExpUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_PartyExpUp].mSingle;
+                            goldUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_GoldUp].mSingle;
 
                             if ( mSkillUseState[i] == HDDefine.SkillUseState.Using )
                             {
-                                tempPartyExpUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[HDDefine.SkillType.Active_PartyExpUp].mSingle;
-                                tempGoldUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[HDDefine.SkillType.Active_GoldUp].mSingle;
+                                partyExpUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[HDDefine.SkillType.Active_PartyExpUp].mSingle;
+                                goldUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[HDDefine.SkillType.Active_GoldUp].mSingle;
                             }
                             // The job ability value is scaled by 100 into the same 0.01% units as
                             // the skill values. The gold bonus keeps its fraction, while the party
                             // exp value below is truncated to int first. For example, 0.125 adds
                             // 12.5 to gold but 12 to exp.
-                            tempGoldUp += DM.GetJobAbilityValue( DM.vDeckStorage[DM.mDeckType].HeroIndexs[i],
+                            goldUp += DM.GetJobAbilityValue( DM.vDeckStorage[DM.mDeckType].HeroIndexs[i],
                                 HDDefine.HeroJobAbilityType.GoldUp, mDungeonType ) * 100.0f;
-                            tempPartyExpUp += ( int )( DM.GetJobAbilityValue( DM.vDeckStorage[DM.mDeckType].HeroIndexs[i],
+                            partyExpUp += ( int )( DM.GetJobAbilityValue( DM.vDeckStorage[DM.mDeckType].HeroIndexs[i],
                                 HDDefine.HeroJobAbilityType.PartyExpUp, mDungeonType ) * 100.0f );
                         }
                     }
@@ -79,19 +79,19 @@ public partial class DungeonObject : MonoBehaviour
 
                     if ( temprewardType == HDDefine.RewardType.Gold )
                     {
-                        int tempint = ( int )mMonsterData.mRewardValue;
+                        int gold = ( int )mMonsterData.mRewardValue;
                         // The zero check skips the per-level gold bonus when GoldLevelPerAcc is 0,
                         // since that value is the divisor.
                         if ( mMonsterData.GoldLevelPerAcc != 0 )
                         {
-                            tempGoldUp += mDungeonData.sDungeonLevel.Value / mMonsterData.GoldLevelPerAcc * Common.DungeonFloorGold;
+                            goldUp += mDungeonData.sDungeonLevel.Value / mMonsterData.GoldLevelPerAcc * Common.DungeonFloorGold;
                         }
-                        // tempGoldUp is in 0.01% units. With a reward of 1000 and tempGoldUp of
+                        // goldUp is in 0.01% units. With a reward of 1000 and goldUp of
                         // 2500, the bonus is 1000 * 0.25 = 250, for 1250 in total. CeilToInt
                         // rounds up, so any positive bonus adds at least 1.
-                        tempint += Mathf.CeilToInt( tempint * 0.0001f * tempGoldUp );
+                        gold += Mathf.CeilToInt( gold * 0.0001f * goldUp );
 
-                        SpecialDungeonGold += tempint;
+                        SpecialDungeonGold += gold;
                     }
 
                     // The int overload of Random.Range excludes its maximum, so the +1 makes Max
@@ -127,23 +127,23 @@ public partial class DungeonObject : MonoBehaviour
                             mDieParticle.Play();
                             break;
                         case HDDefine.MonsterDeadAnimationState.DieEffect:
-                            float per = ( DeadWaitTime - 0.6f ) / 0.03f;
-                            if ( per >= 1.0f )
+                            float debrisProgress = ( DeadWaitTime - 0.6f ) / 0.03f;
+                            if ( debrisProgress >= 1.0f )
                             {
                                 mMonDeadAniState = HDDefine.MonsterDeadAnimationState.ItemEffect;
                             }
                             break;
                         case HDDefine.MonsterDeadAnimationState.ItemEffect:
-                            // per1 goes from 0 at 0.63 s to 1 at 0.78 s. The sprites are then
+                            // fadeProgress goes from 0 at 0.63 s to 1 at 0.78 s. The sprites are then
                             // forced to exactly 0, so the last step does not leave a small alpha
                             // behind.
-                            float per1 = ( DeadWaitTime - 0.63f ) / 0.15f;
+                            float fadeProgress = ( DeadWaitTime - 0.63f ) / 0.15f;
 
-                            mSpecialMonsterSprites[0].alpha = 1.0f - per1;
-                            mSpecialMonsterSprites[1].alpha = 1.0f - per1;
-                            mSpecialMonsterSprites[2].alpha = 1.0f - per1;
+                            mSpecialMonsterSprites[0].alpha = 1.0f - fadeProgress;
+                            mSpecialMonsterSprites[1].alpha = 1.0f - fadeProgress;
+                            mSpecialMonsterSprites[2].alpha = 1.0f - fadeProgress;
 
-                            if ( per1 >= 1.0f )
+                            if ( fadeProgress >= 1.0f )
                             {
                                 mMonDeadAniState = HDDefine.MonsterDeadAnimationState.Disappear;
 
@@ -501,20 +501,20 @@ public partial class DungeonObject : MonoBehaviour
                             mDieParticle.Play();
                             break;
                         case HDDefine.MonsterDeadAnimationState.DieEffect:
-                            float per = ( DeadWaitTime - 0.6f ) / 0.03f;
-                            if ( per >= 1.0f )
+                            float debrisProgress = ( DeadWaitTime - 0.6f ) / 0.03f;
+                            if ( debrisProgress >= 1.0f )
                             {
                                 mMonDeadAniState = HDDefine.MonsterDeadAnimationState.ItemEffect;
                             }
                             break;
                         case HDDefine.MonsterDeadAnimationState.ItemEffect:
-                            float per1 = ( DeadWaitTime - 0.63f ) / 0.15f;
+                            float fadeProgress = ( DeadWaitTime - 0.63f ) / 0.15f;
 
-                            mSpecialMonsterSprites[0].alpha = 1.0f - per1;
-                            mSpecialMonsterSprites[1].alpha = 1.0f - per1;
-                            mSpecialMonsterSprites[2].alpha = 1.0f - per1;
+                            mSpecialMonsterSprites[0].alpha = 1.0f - fadeProgress;
+                            mSpecialMonsterSprites[1].alpha = 1.0f - fadeProgress;
+                            mSpecialMonsterSprites[2].alpha = 1.0f - fadeProgress;
 
-                            if ( per1 >= 1.0f )
+                            if ( fadeProgress >= 1.0f )
                             {
                                 mMonDeadAniState = HDDefine.MonsterDeadAnimationState.Disappear;
 

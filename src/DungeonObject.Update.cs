@@ -125,9 +125,9 @@ public partial class DungeonObject : MonoBehaviour
                                 mMonDeadAniState = MonsterDeadAnimationState.ItemEffect;
                             break;
                         case MonsterDeadAnimationState.ItemEffect:
-                            float per = (DeadWaitTime - 0.63f) / 0.15f;
-                            mMonsterSprite.alpha = 1.0f - per;
-                            if (per >= 1.0f)
+                            float fadeProgress = (DeadWaitTime - 0.63f) / 0.15f;
+                            mMonsterSprite.alpha = 1.0f - fadeProgress;
+                            if (fadeProgress >= 1.0f)
                             {
                                 mMonDeadAniState = MonsterDeadAnimationState.Disappear;
                                 mMonsterSprite.alpha = 0.0f;
@@ -240,29 +240,29 @@ public partial class DungeonObject : MonoBehaviour
     /// </summary>
     private void NormalMonsterReward()
     {
-        float tempPartyExpUp = mSkillBuffPartyExpUp;
-        float tempGoldUp = mSkillBuffGoldUp;
+        float partyExpUp = mSkillBuffPartyExpUp;
+        float goldUp = mSkillBuffGoldUp;
         for (int i = 0; i < mDungeonEquipObjects.Length; i++)
         {
             if (mDungeonEquipObjects[i].mUO != null && mDungeonEquipObjects[i].mObjectIndex != -1)
             {
-                tempPartyExpUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[SkillType.Passive_PartyExpUp].mSingle;
-                tempGoldUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[SkillType.Passive_GoldUp].mSingle;
+                partyExpUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[SkillType.Passive_PartyExpUp].mSingle;
+                goldUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[SkillType.Passive_GoldUp].mSingle;
                 if (mSkillUseState[i] == SkillUseState.Using)
                 {
-                    tempPartyExpUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[SkillType.Active_PartyExpUp].mSingle;
-                    tempGoldUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[SkillType.Active_GoldUp].mSingle;
+                    partyExpUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[SkillType.Active_PartyExpUp].mSingle;
+                    goldUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[SkillType.Active_GoldUp].mSingle;
                 }
-                tempGoldUp += DM.GetJobAbilityValue(i + (int)mDungeonType * 5, HeroJobAbilityType.GoldUp, mDungeonType) * 100.0f;
-                tempPartyExpUp += (int)(DM.GetJobAbilityValue(i + (int)mDungeonType * 5, HeroJobAbilityType.PartyExpUp, mDungeonType) * 100.0f);
+                goldUp += DM.GetJobAbilityValue(i + (int)mDungeonType * 5, HeroJobAbilityType.GoldUp, mDungeonType) * 100.0f;
+                partyExpUp += (int)(DM.GetJobAbilityValue(i + (int)mDungeonType * 5, HeroJobAbilityType.PartyExpUp, mDungeonType) * 100.0f);
             }
         }
 
         // 골드: the bonuses are in 0.01% units, as in the special dungeons.
         long gold = (long)mMonsterData.mRewardValue;
         if (mMonsterData.GoldLevelPerAcc != 0)
-            tempGoldUp += mDungeonData.sDungeonLevel.Value / mMonsterData.GoldLevelPerAcc * Common.DungeonFloorGold;
-        gold += Mathf.CeilToInt(gold * 0.0001f * tempGoldUp);
+            goldUp += mDungeonData.sDungeonLevel.Value / mMonsterData.GoldLevelPerAcc * Common.DungeonFloorGold;
+        gold += Mathf.CeilToInt(gold * 0.0001f * goldUp);
         if (DM.vBuffData[mDungeonType][BuffType.GoldAcc].bUseFlag)
             gold = (long)(gold * BuffGoldRate);
         DM.addGold(gold);
@@ -276,7 +276,7 @@ public partial class DungeonObject : MonoBehaviour
         }
 
         // 파티 경험치
-        int exp = mMonsterData.Exp + Mathf.CeilToInt(mMonsterData.Exp * 0.0001f * tempPartyExpUp);
+        int exp = mMonsterData.Exp + Mathf.CeilToInt(mMonsterData.Exp * 0.0001f * partyExpUp);
         if (DM.vBuffData[mDungeonType][BuffType.PartyExpAcc].bUseFlag)
             exp = (int)(exp * BuffPartyExpRate);
         mDungeonData.mPartyExp += exp;
@@ -335,26 +335,26 @@ public partial class DungeonObject : MonoBehaviour
                 if (DeadProcessingFlag == false)
                 {
                     DeadProcessingFlag = true;
-                    float tempGoldUp = mSkillBuffGoldUp;
+                    float goldUp = mSkillBuffGoldUp;
                     for (int i = 0; i < mDungeonEquipObjects.Length; i++)
                     {
                         if (mDungeonEquipObjects[i].mUO != null && mDungeonEquipObjects[i].mObjectIndex != -1)
                         {
-                            tempGoldUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[SkillType.Passive_GoldUp].mSingle;
+                            goldUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[SkillType.Passive_GoldUp].mSingle;
                             if (mSkillUseState[i] == SkillUseState.Using)
-                                tempGoldUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[SkillType.Active_GoldUp].mSingle;
-                            tempGoldUp += DM.GetJobAbilityValue(DM.vDeckStorage[DM.mDeckType].HeroIndexs[i], HeroJobAbilityType.GoldUp, mDungeonType) * 100.0f;
+                                goldUp += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[SkillType.Active_GoldUp].mSingle;
+                            goldUp += DM.GetJobAbilityValue(DM.vDeckStorage[DM.mDeckType].HeroIndexs[i], HeroJobAbilityType.GoldUp, mDungeonType) * 100.0f;
                         }
                     }
                     DPSRefresh();
 
                     if (mMonsterData.mRewardType == RewardType.Gold)
                     {
-                        int tempint = (int)mMonsterData.mRewardValue;
+                        int gold = (int)mMonsterData.mRewardValue;
                         if (mMonsterData.GoldLevelPerAcc != 0)
-                            tempGoldUp += mDungeonData.sDungeonLevel.Value / mMonsterData.GoldLevelPerAcc * Common.DungeonFloorGold;
-                        tempint += Mathf.CeilToInt(tempint * 0.0001f * tempGoldUp);
-                        SpecialDungeonGold += tempint;
+                            goldUp += mDungeonData.sDungeonLevel.Value / mMonsterData.GoldLevelPerAcc * Common.DungeonFloorGold;
+                        gold += Mathf.CeilToInt(gold * 0.0001f * goldUp);
+                        SpecialDungeonGold += gold;
                     }
                     int stone = UnityEngine.Random.Range(mMonsterData.AttributeCount.Min, mMonsterData.AttributeCount.Max + 1);
                     if (stone != 0)
@@ -370,10 +370,10 @@ public partial class DungeonObject : MonoBehaviour
 
                 if (DeadRewardFlag == false && DeadWaitTime >= 0.6f)
                 {
-                    float per = (DeadWaitTime - 0.6f) / 0.2f;
+                    float fadeProgress = (DeadWaitTime - 0.6f) / 0.2f;
                     for (int i = 0; i < 3; i++)
-                        mSpecialMonsterSprites[i].alpha = Mathf.Clamp01(1.0f - per);
-                    if (per >= 1.0f)
+                        mSpecialMonsterSprites[i].alpha = Mathf.Clamp01(1.0f - fadeProgress);
+                    if (fadeProgress >= 1.0f)
                         DeadRewardFlag = true;
                 }
 
