@@ -75,9 +75,7 @@ public partial class DungeonObject : MonoBehaviour
                     PartyInfoRefresh();
 
                     // 몬스터의 경험치, 골드, 다이아 보상 적용
-                    HDDefine.RewardType temprewardType = mMonsterData.mRewardType;
-
-                    if ( temprewardType == HDDefine.RewardType.Gold )
+                    if ( mMonsterData.mRewardType == HDDefine.RewardType.Gold )
                     {
                         int gold = ( int )mMonsterData.mRewardValue;
                         // The zero check skips the per-level gold bonus when GoldLevelPerAcc is 0,

@@ -259,7 +259,7 @@ public partial class DungeonObject : MonoBehaviour
         }
 
         // 골드: the bonuses are in 0.01% units, as in the special dungeons.
-        long gold = (long)mMonsterData.mRewardValue;
+        long gold = mMonsterData.mRewardValue;
         if (mMonsterData.GoldLevelPerAcc != 0)
             goldUp += mDungeonData.sDungeonLevel.Value / mMonsterData.GoldLevelPerAcc * Common.DungeonFloorGold;
         gold += Mathf.CeilToInt(gold * 0.0001f * goldUp);
