@@ -57,16 +57,16 @@ public partial class DungeonObject : MonoBehaviour
 
         // The attribute-specific passive skill sits at SkillType 9 + attribute and the active one
         // at 32 + attribute, so the SkillType enum order must stay aligned with AttributeType.
-        attackUpValue += mSkillBuffAttributeAttUp[(int)mDungeonEquipObjects[Index].mUO.stat.mAttributeType] + mDungeonEquipObjects[Index].mUO.vSkillAbilityValue[(SkillType)(9 + (int)mDungeonEquipObjects[Index].mUO.stat.mAttributeType)].mSingle;
+        attackUpValue += mSkillBuffAttributeAttUp[(int)mDungeonEquipObjects[Index].mUO.stat.mAttributeType] + mDungeonEquipObjects[Index].mUO.vSkillAbilityValue[SkillType.Passive_AttributeFireAttUp + (int)mDungeonEquipObjects[Index].mUO.stat.mAttributeType].mSingle;
         if (mSkillUseState[Index] == SkillUseState.Using)
-            attackUpValue += mDungeonEquipObjects[Index].mUO.vSkillAbilityValue[(SkillType)(32 + (int)mDungeonEquipObjects[Index].mUO.stat.mAttributeType)].mSingle;
+            attackUpValue += mDungeonEquipObjects[Index].mUO.vSkillAbilityValue[SkillType.Active_AttributeFireAttUp + (int)mDungeonEquipObjects[Index].mUO.stat.mAttributeType].mSingle;
 
         attackUpValue += (int)(DM.GetJobAbilityValue(herouid, HeroJobAbilityType.AttackUp, mDungeonType) * 100);
         // Only attributes 0 to 5 have a per-attribute job ability, stored at HeroJobAbilityType 4
         // + attribute.
         if (mDungeonEquipObjects[Index].mUO.stat.mAttributeType >= 0 && (int)mDungeonEquipObjects[Index].mUO.stat.mAttributeType < 6)
         {
-            attackUpValue += (int)(DM.GetJobAbilityValue(herouid, (HeroJobAbilityType)((int)mDungeonEquipObjects[Index].mUO.stat.mAttributeType + 4), mDungeonType) * 100);
+            attackUpValue += (int)(DM.GetJobAbilityValue(herouid, HeroJobAbilityType.FireWeaponAttackUp + (int)mDungeonEquipObjects[Index].mUO.stat.mAttributeType, mDungeonType) * 100);
         }
 
         switch (mDungeonType)
@@ -94,8 +94,8 @@ public partial class DungeonObject : MonoBehaviour
         // The grade bonus building is found by grade, so grade 1 maps to VillageAbilityType 1; the
         // attribute bonus building starts at VillageAbilityType 20. Building values are
         // percentages scaled by 100.
-        attackUpValue += DM.GetBuildingAbilityValue((VillageAbilityType)(1 + mDungeonEquipObjects[Index].mUO.stat.sGrade.Value - 1)) * 100;
-        attackUpValue += DM.GetBuildingAbilityValue((VillageAbilityType)(20 + (int)mDungeonEquipObjects[Index].mUO.stat.mAttributeType)) * 100;
+        attackUpValue += DM.GetBuildingAbilityValue(VillageAbilityType.Star1WeaponAttUp + (mDungeonEquipObjects[Index].mUO.stat.sGrade.Value - 1)) * 100;
+        attackUpValue += DM.GetBuildingAbilityValue(VillageAbilityType.FireAttributeUp + (int)mDungeonEquipObjects[Index].mUO.stat.mAttributeType) * 100;
 
         if (mDungeonType < DungeonType.WorldDungeon)
             attackUpValue += Common.PartyLevelPerAttValue * mDungeonData.mPartyLevel.Value * 100;

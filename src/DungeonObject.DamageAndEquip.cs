@@ -621,11 +621,11 @@ public partial class DungeonObject : MonoBehaviour
                 localAttackMaxPercent += this.GetRuneAbilityValue(HDDefine.RuneGetAbilityType.AttackMaxUp, this.mDungeonEquipObjects[i].mUO);
 
                 // 속성사용
-                localAttackPercent += this.mDungeonEquipObjects[i].mUO.vSkillAbilityValue[(HDDefine.SkillType)(9 + (int)this.mDungeonEquipObjects[i].mUO.stat.mAttributeType)].mSingle;
+                localAttackPercent += this.mDungeonEquipObjects[i].mUO.vSkillAbilityValue[HDDefine.SkillType.Passive_AttributeFireAttUp + (int)this.mDungeonEquipObjects[i].mUO.stat.mAttributeType].mSingle;
                 localAttackPercent += this.mSkillBuffAttributeAttUp[(int)this.mDungeonEquipObjects[i].mUO.stat.mAttributeType];
                 if (this.mSkillUseState[i] == HDDefine.SkillUseState.Using)
                 {
-                    localAttackPercent += this.mDungeonEquipObjects[i].mUO.vSkillAbilityValue[(HDDefine.SkillType)(32 + (int)this.mDungeonEquipObjects[i].mUO.stat.mAttributeType)].mSingle;
+                    localAttackPercent += this.mDungeonEquipObjects[i].mUO.vSkillAbilityValue[HDDefine.SkillType.Active_AttributeFireAttUp + (int)this.mDungeonEquipObjects[i].mUO.stat.mAttributeType].mSingle;
                 }
 
                 // 파티 레벨
@@ -639,8 +639,8 @@ public partial class DungeonObject : MonoBehaviour
                 localAttackPercent += (int)(this.DM.GetJobAbilityValue(localCharacterVillageIndex, HDDefine.HeroJobAbilityType.AttackUp, this.mDungeonType) * 100);
 
                 // 건물
-                localAttackPercent += this.DM.GetBuildingAbilityValue((HDDefine.VillageAbilityType)(1 + this.mDungeonEquipObjects[i].mUO.stat.sGrade.Value - 1)) * 100;
-                localAttackPercent += this.DM.GetBuildingAbilityValue((HDDefine.VillageAbilityType)(20 + (int)this.mDungeonEquipObjects[i].mUO.stat.mAttributeType)) * 100;
+                localAttackPercent += this.DM.GetBuildingAbilityValue(HDDefine.VillageAbilityType.Star1WeaponAttUp + (this.mDungeonEquipObjects[i].mUO.stat.sGrade.Value - 1)) * 100;
+                localAttackPercent += this.DM.GetBuildingAbilityValue(HDDefine.VillageAbilityType.FireAttributeUp + (int)this.mDungeonEquipObjects[i].mUO.stat.mAttributeType) * 100;
 
                 switch (this.mDungeonType)
                 {

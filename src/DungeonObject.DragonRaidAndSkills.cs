@@ -424,7 +424,7 @@ public partial class DungeonObject : MonoBehaviour
 
 					for (int j = 0; j < mSkillBuffAttributeAttUp.Length; j++)
 					{
-						mSkillBuffAttributeAttUp[j] += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[(SkillType)(32 + j)].mMulti;
+						mSkillBuffAttributeAttUp[j] += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[SkillType.Active_AttributeFireAttUp + j].mMulti;
 					}
 
 					// The active cooldown value goes into mSkillCooltimeSpeedDown, while the
@@ -452,7 +452,7 @@ public partial class DungeonObject : MonoBehaviour
 
 				for(int j = 0; j < mSkillBuffAttributeAttUp.Length; j++)
 				{
-					mSkillBuffAttributeAttUp[j] += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[(SkillType)(9 + j)].mMulti;
+					mSkillBuffAttributeAttUp[j] += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[SkillType.Passive_AttributeFireAttUp + j].mMulti;
 				}
 
 				mSkillCooltimeDown += mDungeonEquipObjects[i].mUO.vSkillAbilityValue[SkillType.Passive_CooltimeDown].mMulti;

@@ -611,7 +611,7 @@ public partial class DungeonObject : MonoBehaviour {
 					// Rectangle runes only pay out when the unit's attribute matches the rune's
 					// ability. The ability enum value minus 4 must equal the AttributeType value,
 					// so reordering either enum breaks this match.
-					if((int)UO.stat.mAttributeType == (int)UO.vRuneSlot[0].eRuneAbilityType - 4) {
+					if((int)UO.stat.mAttributeType == UO.vRuneSlot[0].eRuneAbilityType - RuneAbilityType.Rectangle_FireAttackUp) {
 						return UO.vRuneSlot[0].sRuneAbilityValue.Value * 100.0f;
 					}
 					break;
@@ -638,7 +638,7 @@ public partial class DungeonObject : MonoBehaviour {
 				case RuneType.Hexagon:
 					// Same attribute match as the Rectangle case, but the Hexagon ability values
 					// sit 15 above AttributeType.
-					if((int)UO.stat.mAttributeType == (int)UO.vRuneSlot[0].eRuneAbilityType - 15) {
+					if((int)UO.stat.mAttributeType == UO.vRuneSlot[0].eRuneAbilityType - RuneAbilityType.Hexagon_FireCriticalUp) {
 						return UO.vRuneSlot[0].sRuneAbilityValue.Value * 100.0f;
 					}
 					break;
@@ -665,7 +665,7 @@ public partial class DungeonObject : MonoBehaviour {
 				case RuneType.Star:
 					// Same attribute match, with Star ability values sitting 26 above
 					// AttributeType.
-					if((int)UO.stat.mAttributeType == (int)UO.vRuneSlot[0].eRuneAbilityType - 26) {
+					if((int)UO.stat.mAttributeType == UO.vRuneSlot[0].eRuneAbilityType - RuneAbilityType.Star_FireMaxAttackUp) {
 						return UO.vRuneSlot[0].sRuneAbilityValue.Value * 100.0f;
 					}
 					break;
