@@ -132,13 +132,13 @@ public class RankingItemInfoPopup : DormeBex.PopupBase
 			mExpSlider.value = 1f;
 			// Bonus percent is the level ability plus the per-grade reinforcement value times the
 			// reinforcement count, then scaled to a fraction, e.g. 20 + 5*2 = 30 gives 0.3.
-			float num = 0f;
-			num += DataManager.instance.mWeaponeLevelData.GetWeaponInfo(weaponInfo.mGrade, mUO.stat.sLevel.Value).mAbility;
-			num += Common.ReinforceAbilityValue[(int)weaponInfo.mGrade] * (float)mUO.stat.sReinforcement.Value;
-			num *= 0.01f;
+			float attackBonus = 0f;
+			attackBonus += DataManager.instance.mWeaponeLevelData.GetWeaponInfo(weaponInfo.mGrade, mUO.stat.sLevel.Value).mAbility;
+			attackBonus += Common.ReinforceAbilityValue[(int)weaponInfo.mGrade] * (float)mUO.stat.sReinforcement.Value;
+			attackBonus *= 0.01f;
 			// Bonus is truncated toward zero after scaling, e.g. min 100 at 0.3 gives 130.
-			mFixAttack.Min.Value = mUO.stat.sMinAtt.Value + (long)((float)mUO.stat.sMinAtt.Value * num);
-			mFixAttack.Max.Value = mUO.stat.sMaxAtt.Value + (long)((float)mUO.stat.sMaxAtt.Value * num);
+			mFixAttack.Min.Value = mUO.stat.sMinAtt.Value + (long)((float)mUO.stat.sMinAtt.Value * attackBonus);
+			mFixAttack.Max.Value = mUO.stat.sMaxAtt.Value + (long)((float)mUO.stat.sMaxAtt.Value * attackBonus);
 			// DPS is the average attack divided by attack speed and is written back into the
 			// object's stats; an attack speed of zero makes the float division infinite or NaN
 			// before the cast to long.
