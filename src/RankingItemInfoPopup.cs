@@ -142,7 +142,7 @@ public class RankingItemInfoPopup : DormeBex.PopupBase
 			// DPS is the average attack divided by attack speed and is written back into the
 			// object's stats; an attack speed of zero makes the float division infinite or NaN
 			// before the cast to long.
-			mUO.stat.sDPS.Value = (long)((float)(mFixAttack.Min.Value + mFixAttack.Max.Value) * 0.5f / (float)mUO.stat.sAttSpeed.Value);
+			mUO.stat.sDPS.Value = (long)((float)(mFixAttack.Min.Value + mFixAttack.Max.Value) * 0.5f / mUO.stat.sAttSpeed.Value);
 			mDPSValueLabel.text = string.Format(Common.numberFormat, mUO.stat.sDPS.Value);
 			mAttackValueLabel.text = $"{mFixAttack.Min.Value}~{mFixAttack.Max.Value}";
 			mAttackSpeedValueLabel.text = $"{mUO.stat.sAttSpeed.Value}";
@@ -160,7 +160,7 @@ public class RankingItemInfoPopup : DormeBex.PopupBase
 			mExpSlider.value = 1f;
 			mFixAttack.Min.Value = mUO.stat.sMinAtt.Value;
 			mFixAttack.Max.Value = mUO.stat.sMaxAtt.Value;
-			mUO.stat.sDPS.Value = (long)((float)(mFixAttack.Min.Value + mFixAttack.Max.Value) * 0.5f / (float)mUO.stat.sAttSpeed.Value);
+			mUO.stat.sDPS.Value = (long)((float)(mFixAttack.Min.Value + mFixAttack.Max.Value) * 0.5f / mUO.stat.sAttSpeed.Value);
 			mDPSValueLabel.text = string.Format(Common.numberFormat, mUO.stat.sDPS.Value);
 			mAttackValueLabel.text = $"{mFixAttack.Min.Value}~{mFixAttack.Max.Value}";
 			mAttackSpeedValueLabel.text = $"{mUO.stat.sAttSpeed.Value}";
