@@ -44,7 +44,7 @@ public class UniversalObject
         vSkillAbilityValue = new Dictionary<HDDefine.SkillType, HDStruct.SkillAbilityValue>();
         // Fills 115 skill type slots with zeros so SkillAbilityRefresh can index every type
         // without a missing-key check.
-        for(int i = 0; i < 115; ++i)
+        for(int i = 0; i < (int)HDDefine.SkillType.Max; ++i)
         {
             HDStruct.SkillAbilityValue mValue = new HDStruct.SkillAbilityValue();
             mValue.mSingle = 0;
@@ -65,7 +65,7 @@ public class UniversalObject
         vSkill.Clear();
 
         vSkillAbilityValue = new Dictionary<HDDefine.SkillType, HDStruct.SkillAbilityValue>();
-        for (int i = 0; i < 115; ++i)
+        for (int i = 0; i < (int)HDDefine.SkillType.Max; ++i)
         {
             HDStruct.SkillAbilityValue mValue = new HDStruct.SkillAbilityValue();
             mValue.mSingle = 0;
