@@ -352,8 +352,8 @@ public class TranscendPopup : PopupBase
 		// Transcend tier is sLevel - 30, so vTranscendExp is indexed from 0 at level 30; a base
 		// item below level 30 would give a negative index. The value is the cumulative exp still
 		// needed for the next tier.
-		long num = DM.mLegendForgeData.GetDataFromNo(mBasicUO.ItemInfoIndex).vTranscendExp[mBasicUO.stat.sLevel.Value - 30] - mBasicUO.stat.sTranscendExp.Value;
-		mMaxExpLabel.ForceText(string.Format(TextManager.instance.GetText("TranscendNeedExpText"), num));
+		long expNeeded = DM.mLegendForgeData.GetDataFromNo(mBasicUO.ItemInfoIndex).vTranscendExp[mBasicUO.stat.sLevel.Value - 30] - mBasicUO.stat.sTranscendExp.Value;
+		mMaxExpLabel.ForceText(string.Format(TextManager.instance.GetText("TranscendNeedExpText"), expNeeded));
 		mMaxLabel.ForceText(string.Format("Max+{0}", mBasicUO.stat.sLevel.Value - 30));
 		ExpCalculate();
 	}
@@ -389,12 +389,12 @@ public class TranscendPopup : PopupBase
 	{
 		// The cell size scales from a 720-wide layout by the smaller of the background width and
 		// the screen width. Example: width 540 gives a factor of 0.75 and cells of 495x123.75.
-		float num = (float)MainBackgroundSprite.width / 720f;
+		float scale = (float)MainBackgroundSprite.width / 720f;
 		if ((float)DM.ScreenSize.x < (float)MainBackgroundSprite.width)
 		{
-			num = (float)DM.ScreenSize.x / 720f;
+			scale = (float)DM.ScreenSize.x / 720f;
 		}
-		InventoryCellSize = new Vector2(660f * num, 165f * num);
+		InventoryCellSize = new Vector2(660f * scale, 165f * scale);
 		InventoryGrid.cellWidth = InventoryCellSize.x;
 		InventoryGrid.cellHeight = InventoryCellSize.y;
 		for (int i = 0; i < vInventoryCell.Length; i++)
@@ -448,32 +448,32 @@ public class TranscendPopup : PopupBase
 	/// </summary>
 	private void ExpCalculate()
 	{
-		long num = 0L;
-		long num2 = 0L;
+		long totalExp = 0L;
+		long materialExp = 0L;
 		for (int i = 0; i < vInventoryItemList.Count; i++)
 		{
 			if (vInventoryItemList[i].mSelectItem)
 			{
-				num += DM.mWeaponData.GetWeaponInfo(vInventoryItemList[i].ItemInfoIndex).mTranscendExp;
+				totalExp += DM.mWeaponData.GetWeaponInfo(vInventoryItemList[i].ItemInfoIndex).mTranscendExp;
 			}
 		}
-		num2 = num;
-		num += mBasicUO.stat.sTranscendExp.Value;
-		// num3 is the cumulative threshold for the next tier and also the divisor of the gold
-		// ratio below, so a zero entry would divide by zero.
-		long num3 = DM.mLegendForgeData.GetDataFromNo(mBasicUO.ItemInfoIndex).vTranscendExp[mBasicUO.stat.sLevel.Value - 30];
-		long num4 = num3 - num;
-		if (num4 < 0)
+		materialExp = totalExp;
+		totalExp += mBasicUO.stat.sTranscendExp.Value;
+		// nextTierExp is the cumulative threshold for the next tier and also the divisor of the
+		// gold ratio below, so a zero entry would divide by zero.
+		long nextTierExp = DM.mLegendForgeData.GetDataFromNo(mBasicUO.ItemInfoIndex).vTranscendExp[mBasicUO.stat.sLevel.Value - 30];
+		long expNeeded = nextTierExp - totalExp;
+		if (expNeeded < 0)
 		{
-			num4 = 0L;
+			expNeeded = 0L;
 		}
-		mMaxExpLabel.ForceText(string.Format(TextManager.instance.GetText("TranscendNeedExpText"), num4));
+		mMaxExpLabel.ForceText(string.Format(TextManager.instance.GetText("TranscendNeedExpText"), expNeeded));
 		MaxLabelCalcuate();
 		// Gold scales with the share of the next tier's exp that the selected materials supply.
 		// Example: mTranscendGold 1000, materials 250 exp, threshold 1000 gives 250 gold. The
 		// result is truncated toward zero by the cast, and the base item's own stored exp is not
 		// counted.
-		mNeedGold = (long)((float)DM.mWeaponeLevelData.GetWeaponInfo((Grade)(mBasicUO.stat.sGrade.Value - 1), mBasicUO.stat.sLevel.Value + 1).mTranscendGold * (float)num2 / (float)num3);
+		mNeedGold = (long)((float)DM.mWeaponeLevelData.GetWeaponInfo((Grade)(mBasicUO.stat.sGrade.Value - 1), mBasicUO.stat.sLevel.Value + 1).mTranscendGold * (float)materialExp / (float)nextTierExp);
 		NeedGoldLabel.ForceText(string.Format(Common.numberFormat, mNeedGold));
 	}
 
@@ -483,74 +483,74 @@ public class TranscendPopup : PopupBase
 	/// </summary>
 	private void MaxLabelCalcuate()
 	{
-		int num = 0;
-		int value = mBasicUO.stat.sLevel.Value - 30;
-		long num2 = 0L;
-		long num3 = 0L;
+		int tiersGained = 0;
+		int startTier = mBasicUO.stat.sLevel.Value - 30;
+		long totalExp = 0L;
+		long nextTierExp = 0L;
 		for (int i = 0; i < vInventoryItemList.Count; i++)
 		{
 			if (vInventoryItemList[i].mSelectItem)
 			{
-				num2 += DM.mWeaponData.GetWeaponInfo(vInventoryItemList[i].ItemInfoIndex).mTranscendExp;
+				totalExp += DM.mWeaponData.GetWeaponInfo(vInventoryItemList[i].ItemInfoIndex).mTranscendExp;
 			}
 		}
-		num2 += mBasicUO.stat.sTranscendExp.Value;
-		UnityEngine.Debug.Log("exp : " + num2);
+		totalExp += mBasicUO.stat.sTranscendExp.Value;
+		UnityEngine.Debug.Log("exp : " + totalExp);
 		// Thresholds are cumulative and the table holds 9 tiers (indices 0-8), so the loop stops
 		// at the first one not reached. Example: level 31 starts at index 1; with exp 500 and
 		// thresholds 300, 600 it counts one tier.
-		for (int j = value; j < 9; j++)
+		for (int j = startTier; j < 9; j++)
 		{
-			num3 = DM.mLegendForgeData.GetDataFromNo(mBasicUO.ItemInfoIndex).vTranscendExp[j];
-			if (num3 <= num2)
+			nextTierExp = DM.mLegendForgeData.GetDataFromNo(mBasicUO.ItemInfoIndex).vTranscendExp[j];
+			if (nextTierExp <= totalExp)
 			{
-				num++;
+				tiersGained++;
 				continue;
 			}
 			break;
 		}
-		UnityEngine.Debug.Log("NeedExp : " + num3);
-		mMaxLabel.ForceText(string.Format("Max+{0}", mBasicUO.stat.sLevel.Value - 30 + num));
-		mBackupMaxValue = num;
+		UnityEngine.Debug.Log("NeedExp : " + nextTierExp);
+		mMaxLabel.ForceText(string.Format("Max+{0}", mBasicUO.stat.sLevel.Value - 30 + tiersGained));
+		mBackupMaxValue = tiersGained;
 		// The top tier has been reached: the bar is shown full and the remaining exp is shown as
 		// 0.
-		if (value + num >= 9)
+		if (startTier + tiersGained >= 9)
 		{
 			mNowExpSlider.value = 1f;
 			MixObject.LevelLabel.ForceText(string.Format("Max+{0}", 9));
-			long dPS = mBasicUO.GetDPS(num);
+			long dPS = mBasicUO.GetDPS(tiersGained);
 			RightDPSLabel.text = string.Format("{0} ([00FF00]+{1}[-])", dPS, dPS - mBasicUO.stat.sDPS.Value);
 			mMaxExpLabel.ForceText(string.Format(TextManager.instance.GetText("TranscendNeedExpText"), 0));
 		}
-		else if (num > 0)
+		else if (tiersGained > 0)
 		{
-			// Index sLevel + num - 31 is the threshold of the last tier cleared, the lower bound
-			// of the partial bar. Example: level 30 with num 1 reads index 0.
-			long num4 = DM.mLegendForgeData.GetDataFromNo(mBasicUO.ItemInfoIndex).vTranscendExp[mBasicUO.stat.sLevel.Value + num - 31];
+			// Index sLevel + tiersGained - 31 is the threshold of the last tier cleared, the lower
+			// bound of the partial bar. Example: level 30 with tiersGained 1 reads index 0.
+			long tierStartExp = DM.mLegendForgeData.GetDataFromNo(mBasicUO.ItemInfoIndex).vTranscendExp[mBasicUO.stat.sLevel.Value + tiersGained - 31];
 			mMaxExpSlider.value = 0f;
-			mNowExpSlider.value = (float)(num2 - num4) / (float)(num3 - num4);
-			long dPS2 = mBasicUO.GetDPS(num);
+			mNowExpSlider.value = (float)(totalExp - tierStartExp) / (float)(nextTierExp - tierStartExp);
+			long dPS2 = mBasicUO.GetDPS(tiersGained);
 			RightDPSLabel.text = string.Format("{0} ([00FF00]+{1}[-])", dPS2, dPS2 - mBasicUO.stat.sDPS.Value);
-			MixObject.LevelLabel.ForceText(string.Format("Max+{0}", mBasicUO.stat.sLevel.Value + num - 30));
-			mMaxExpLabel.ForceText(string.Format(TextManager.instance.GetText("TranscendNeedExpText"), num3 - num2));
+			MixObject.LevelLabel.ForceText(string.Format("Max+{0}", mBasicUO.stat.sLevel.Value + tiersGained - 30));
+			mMaxExpLabel.ForceText(string.Format(TextManager.instance.GetText("TranscendNeedExpText"), nextTierExp - totalExp));
 		}
 		else
 		{
-			long num5 = 0L;
+			long tierStartExp = 0L;
 			// At tier 0 the bar starts at 0 exp because no earlier threshold exists.
 			if (mBasicUO.stat.sLevel.Value - 30 == 0)
 			{
-				num5 = 0L;
+				tierStartExp = 0L;
 			}
 			else
 			{
-				num5 = DM.mLegendForgeData.GetDataFromNo(mBasicUO.ItemInfoIndex).vTranscendExp[mBasicUO.stat.sLevel.Value + num - 31];
+				tierStartExp = DM.mLegendForgeData.GetDataFromNo(mBasicUO.ItemInfoIndex).vTranscendExp[mBasicUO.stat.sLevel.Value + tiersGained - 31];
 			}
-			mMaxExpSlider.value = (float)(mBasicUO.stat.sTranscendExp.Value - num5) / (float)(num3 - num5);
-			mNowExpSlider.value = (float)(num2 - num5) / (float)(num3 - num5);
+			mMaxExpSlider.value = (float)(mBasicUO.stat.sTranscendExp.Value - tierStartExp) / (float)(nextTierExp - tierStartExp);
+			mNowExpSlider.value = (float)(totalExp - tierStartExp) / (float)(nextTierExp - tierStartExp);
 			// When no tier is gained, the preview shows the next tier (sLevel - 29) rather than
 			// the current one.
-			MixObject.LevelLabel.ForceText(string.Format("Max+{0}", mBasicUO.stat.sLevel.Value + num - 29));
+			MixObject.LevelLabel.ForceText(string.Format("Max+{0}", mBasicUO.stat.sLevel.Value + tiersGained - 29));
 			long dPS3 = mBasicUO.GetDPS(1);
 			RightDPSLabel.text = string.Format("{0} ([00FF00]+{1}[-])", dPS3, dPS3 - mBasicUO.stat.sDPS.Value);
 		}
@@ -921,32 +921,32 @@ public class TranscendPopup : PopupBase
 		if (mNeedGold <= DM.sGold.Value)
 		{
 			DM.sGold.Value -= mNeedGold;
-			int num = 0;
-			int value = mBasicUO.stat.sLevel.Value - 30;
-			long num2 = 0L;
-			long num3 = 0L;
+			int tiersGained = 0;
+			int startTier = mBasicUO.stat.sLevel.Value - 30;
+			long materialExp = 0L;
+			long tierExp = 0L;
 			for (int i = 0; i < vInventoryItemList.Count; i++)
 			{
 				if (vInventoryItemList[i].mSelectItem)
 				{
-					num2 += DM.mWeaponData.GetWeaponInfo(vInventoryItemList[i].ItemInfoIndex).mTranscendExp;
+					materialExp += DM.mWeaponData.GetWeaponInfo(vInventoryItemList[i].ItemInfoIndex).mTranscendExp;
 				}
 			}
 			// Exp is added before the tier loop, because the loop compares cumulative thresholds
 			// with the updated stored total.
-			mBasicUO.stat.sTranscendExp.Value += (int)num2;
-			for (int j = value; j < 9; j++)
+			mBasicUO.stat.sTranscendExp.Value += (int)materialExp;
+			for (int j = startTier; j < 9; j++)
 			{
-				num3 = DM.mLegendForgeData.GetDataFromNo(mBasicUO.ItemInfoIndex).vTranscendExp[j];
-				if (num3 <= mBasicUO.stat.sTranscendExp.Value)
+				tierExp = DM.mLegendForgeData.GetDataFromNo(mBasicUO.ItemInfoIndex).vTranscendExp[j];
+				if (tierExp <= mBasicUO.stat.sTranscendExp.Value)
 				{
-					num++;
+					tiersGained++;
 					continue;
 				}
 				break;
 			}
-			mBasicUO.stat.sLevel.Value += num;
-			if (num > 0)
+			mBasicUO.stat.sLevel.Value += tiersGained;
+			if (tiersGained > 0)
 			{
 				mTranscendUpParticles[0].gameObject.SetActive(true);
 				mTranscendUpParticles[1].gameObject.SetActive(true);
