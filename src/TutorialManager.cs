@@ -987,15 +987,15 @@ public class TutorialManager : MonoBehaviour
     IEnumerator NextArrowCo()
     {
         float timeValue = 0;
-        bool flag = false;
+        bool nextArrowVisible = false;
 
         while (NextArrowFlag)
         {
             timeValue += Time.fixedDeltaTime;
             if(timeValue >= 0.5f)
             {
-                flag = !flag;
-                NextArrowObject.SetActive(flag);
+                nextArrowVisible = !nextArrowVisible;
+                NextArrowObject.SetActive(nextArrowVisible);
                 timeValue = 0f;
             }
             yield return null;
@@ -1061,7 +1061,7 @@ public class TutorialManager : MonoBehaviour
         this.TouchBlockObject.SetActive(true);
     }    
 
-    bool flag = false;
+    bool tutorialArrowVisible = false;
     float timeValue = 0f;
 
     private void VisualNovelProcess()
@@ -1162,8 +1162,8 @@ public class TutorialManager : MonoBehaviour
                     timeValue += Time.fixedDeltaTime;
                     if (timeValue >= 0.5f)
                     {
-                        flag = !flag;
-                        mTutorialArrow.SetActive(flag);
+                        tutorialArrowVisible = !tutorialArrowVisible;
+                        mTutorialArrow.SetActive(tutorialArrowVisible);
                         timeValue = 0f;
                     }
                 }
