@@ -186,8 +186,8 @@ public class CombinationResultPopup : DormeBex.PopupBase
 		mCriticalValueLabel.text = $"+{mUO.stat.sCriticalDamage.Value}%";
 		// Cells are laid out for a 720-wide reference screen. On a 1080-wide screen the factor is
 		// 1.5, giving 990x135 cells.
-		float num = DM.ScreenSize.x / 720f;
-		SkillCellSize = new Vector2(660f * num, 90f * num);
+		float scale = DM.ScreenSize.x / 720f;
+		SkillCellSize = new Vector2(660f * scale, 90f * scale);
 		SkillGrid.cellWidth = SkillCellSize.x;
 		SkillGrid.cellHeight = SkillCellSize.y;
 		for (int i = 0; i < vSkillCell.Length; i++)
@@ -267,8 +267,8 @@ public class CombinationResultPopup : DormeBex.PopupBase
 		mAttackSpeedValueLabel.text = string.Format(Common.DPSFormat, mUO.stat.sAttSpeed.Value);
 		mCriticalPercentValueLabel.text = string.Format(Common.PercentFormat, mUO.stat.sCriticalPercent.Value);
 		mCriticalValueLabel.text = $"+{mUO.stat.sCriticalDamage.Value}%";
-		float num = DM.ScreenSize.x / 720f;
-		SkillCellSize = new Vector2(660f * num, 90f * num);
+		float scale = DM.ScreenSize.x / 720f;
+		SkillCellSize = new Vector2(660f * scale, 90f * scale);
 		SkillGrid.cellWidth = SkillCellSize.x;
 		SkillGrid.cellHeight = SkillCellSize.y;
 		for (int i = 0; i < vSkillCell.Length; i++)
@@ -700,16 +700,16 @@ public class CombinationResultPopup : DormeBex.PopupBase
 		if (isMax)
 		{
 			HDStruct.WeaponInfo weaponInfo = DM.mWeaponData.GetWeaponInfo(mUO.ItemInfoIndex);
-			float num = 0f;
+			float bonusRatio = 0f;
 			// The bonus percent is the level ability plus the per-grade reinforce value times the
 			// reinforcement count, scaled by 0.01. For example, 20 + 2*5 = 30 gives 0.3, and an
 			// attack max of 1000 then shows 1300.
-			num += (float)DataManager.instance.mWeaponeLevelData.GetWeaponInfo((HDDefine.Grade)(mUO.stat.sGrade.Value - 1), mUO.stat.sLevel.Value).mAbility;
-			num += Common.ReinforceAbilityValue[mUO.stat.sGrade.Value - 1] * (float)mUO.stat.sReinforcement.Value;
-			num *= 0.01f;
+			bonusRatio += (float)DataManager.instance.mWeaponeLevelData.GetWeaponInfo((HDDefine.Grade)(mUO.stat.sGrade.Value - 1), mUO.stat.sLevel.Value).mAbility;
+			bonusRatio += Common.ReinforceAbilityValue[mUO.stat.sGrade.Value - 1] * (float)mUO.stat.sReinforcement.Value;
+			bonusRatio *= 0.01f;
 			HDStruct.lMiniMax lMiniMax = new HDStruct.lMiniMax(isMax: true);
-			lMiniMax.Min.Value = weaponInfo.mAtt.Max + (long)((float)weaponInfo.mAtt.Max * num);
-			lMiniMax.Max.Value = weaponInfo.mAtt.Max + (long)((float)weaponInfo.mAtt.Max * num);
+			lMiniMax.Min.Value = weaponInfo.mAtt.Max + (long)((float)weaponInfo.mAtt.Max * bonusRatio);
+			lMiniMax.Max.Value = weaponInfo.mAtt.Max + (long)((float)weaponInfo.mAtt.Max * bonusRatio);
 			// DPS is the average attack divided by the minimum attack speed value, the same speed
 			// the preview displays.
 			mDPSValueLabel.text = string.Format(Common.numberFormat, (float)(lMiniMax.Min.Value + lMiniMax.Max.Value) * 0.5f / (float)weaponInfo.mAttSpeed.Min);

@@ -131,7 +131,7 @@ public class JuniorAttendPopup : DormeBex.PopupBase
         // True whenever the month or the day differs from the last claim, meaning the calendar
         // date changed. The year is not compared, so the same month and day in a later year counts
         // as the same date.
-        bool flag1 = ((DM.mJuniorRewardLastGotDate.Month == HDTime.Time.Month && DM.mJuniorRewardLastGotDate.Day != HDTime.Time.Day)
+        bool dateChanged = ((DM.mJuniorRewardLastGotDate.Month == HDTime.Time.Month && DM.mJuniorRewardLastGotDate.Day != HDTime.Time.Day)
         || ((DM.mJuniorRewardLastGotDate.Month != HDTime.Time.Month) && (DM.mJuniorRewardLastGotDate.Day == HDTime.Time.Day))
         || ((DM.mJuniorRewardLastGotDate.Month != HDTime.Time.Month) && (DM.mJuniorRewardLastGotDate.Day != HDTime.Time.Day)));
 
@@ -143,7 +143,7 @@ public class JuniorAttendPopup : DormeBex.PopupBase
             case 0:
 
 
-                if (flag1)
+                if (dateChanged)
                 {
                     GetButtonSprites[0].spriteName = "ui_store_9";
                     GetButtons[0].normalSprite = "ui_store_9";
@@ -172,7 +172,7 @@ public class JuniorAttendPopup : DormeBex.PopupBase
             case 1:
 
 
-                if (flag1)
+                if (dateChanged)
                 {
                     GetButtonSprites[1].spriteName = "ui_store_9";
                     GetButtons[1].normalSprite = "ui_store_9";
@@ -200,7 +200,7 @@ public class JuniorAttendPopup : DormeBex.PopupBase
 
             case 2:
 
-                if (flag1)
+                if (dateChanged)
                 {
                     GetButtonSprites[2].spriteName = "ui_store_9";
                     GetButtons[2].normalSprite = "ui_store_9";
@@ -275,14 +275,14 @@ public class JuniorAttendPopup : DormeBex.PopupBase
         System.DateTime dummy = DM.mJuniorRewardLastGotDate.AddDays(1);
         NextDay = new System.DateTime(dummy.Year, dummy.Month, dummy.Day);
 
-        bool flag1 = ((DM.mJuniorRewardLastGotDate.Month == HDTime.Time.Month && DM.mJuniorRewardLastGotDate.Day != HDTime.Time.Day)
+        bool dateChanged = ((DM.mJuniorRewardLastGotDate.Month == HDTime.Time.Month && DM.mJuniorRewardLastGotDate.Day != HDTime.Time.Day)
         || ((DM.mJuniorRewardLastGotDate.Month != HDTime.Time.Month) && (DM.mJuniorRewardLastGotDate.Day == HDTime.Time.Day))
         || ((DM.mJuniorRewardLastGotDate.Month != HDTime.Time.Month) && (DM.mJuniorRewardLastGotDate.Day != HDTime.Time.Day)));
 
         switch (index)
         {
             case 0:
-                if (flag1)
+                if (dateChanged)
                 {
                     if (DM.mJuniorRewardGetCount == 0)
                     {
@@ -303,7 +303,7 @@ public class JuniorAttendPopup : DormeBex.PopupBase
                 break;
 
             case 1:
-                if (flag1)
+                if (dateChanged)
                 {
                     if(DM.mJuniorRewardGetCount == 1)
                     {
@@ -322,7 +322,7 @@ public class JuniorAttendPopup : DormeBex.PopupBase
                 break;
 
             case 2:
-                if (flag1)
+                if (dateChanged)
                 {
                     if (DM.mJuniorRewardGetCount == 2)
                     {

@@ -173,19 +173,19 @@ public class RebirthHousePopup : PopupBase
 
 		// The village and building bonuses are both percentages of the dungeon-only sum kept here,
 		// not of each other. The weapon points are added after them and get no percentage.
-		int temp	= rebirthPoint;
+		int dungeonPoints	= rebirthPoint;
 
 		// Integer division runs first: village points * 10 / RebirthVillageBonusPoint drops the
 		// remainder before * 0.1f, so the village bonus moves in steps of one tenth of a percent.
 		// With 2500 village points and a divisor of 100 the result is 250 * 0.1 = 25%, and 25% of
 		// 80 points gives 20.
 		int villagepoint		= Mathf.CeilToInt
-			(DataManager.instance.sVillagePoint.Value * 10 / Common.RebirthVillageBonusPoint  * 0.1f * temp * 0.01f);
+			(DataManager.instance.sVillagePoint.Value * 10 / Common.RebirthVillageBonusPoint  * 0.1f * dungeonPoints * 0.01f);
 		mVillageBonusLabel.text			= villagepoint.ToString();
 		rebirthPoint			+= villagepoint;
 
 		int buildingpoint		= Mathf.CeilToInt
-			(DM.GetBuildingAbilityValue(VillageAbilityType.RebirthReinforce) * temp * 0.01f);
+			(DM.GetBuildingAbilityValue(VillageAbilityType.RebirthReinforce) * dungeonPoints * 0.01f);
 		mRebirthBonusLabel.text			= buildingpoint.ToString();
 		rebirthPoint			+= buildingpoint;
 
@@ -253,15 +253,15 @@ public class RebirthHousePopup : PopupBase
 			}
 		}
 
-		int temp	= rebirthPoint;
+		int dungeonPoints	= rebirthPoint;
 
 		int villagepoint		= Mathf.CeilToInt
-			(DataManager.instance.sVillagePoint.Value * 10 / Common.RebirthVillageBonusPoint  * 0.1f * temp * 0.01f);
+			(DataManager.instance.sVillagePoint.Value * 10 / Common.RebirthVillageBonusPoint  * 0.1f * dungeonPoints * 0.01f);
 		mVillageBonusLabel.text			= villagepoint.ToString();
 		rebirthPoint			+= villagepoint;
 
 		int buildingpoint		= Mathf.CeilToInt
-			(DM.GetBuildingAbilityValue(VillageAbilityType.RebirthReinforce) * temp * 0.01f);
+			(DM.GetBuildingAbilityValue(VillageAbilityType.RebirthReinforce) * dungeonPoints * 0.01f);
 		mRebirthBonusLabel.text			= buildingpoint.ToString();
 		rebirthPoint			+= buildingpoint;
 

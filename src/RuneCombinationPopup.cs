@@ -391,31 +391,31 @@ public class RuneCombinationPopup : DormeBex.PopupBase
 
         MixRuneSprite.MakePixelPerfect();
 
-        float temp = 0;
+        float shapeMargin = 0;
 
         switch (mNowMixRuneObject.eRuneType)
         {
             case HDDefine.RuneType.Rectangle:
                 {
-                    temp = 1.1f;
+                    shapeMargin = 1.1f;
                 }
                 break;
 
             case HDDefine.RuneType.Pentagon:
                 {
-                    temp = 0.87f;
+                    shapeMargin = 0.87f;
                 }
                 break;
 
             case HDDefine.RuneType.Hexagon:
                 {
-                    temp = 0.85f;
+                    shapeMargin = 0.85f;
                 }
                 break;
 
             default:
                 {
-                    temp = 0.9f;
+                    shapeMargin = 0.9f;
                 }
                 break;
 
@@ -424,7 +424,7 @@ public class RuneCombinationPopup : DormeBex.PopupBase
         // Scale factor = slot width / sprite native width minus a per-shape margin, so wider
         // shapes end up relatively smaller. Example: slot 200, sprite 100, Rectangle gives 2 - 1.1
         // = 0.9.
-        float Ratio = (float)MixRuneRectBasic.width / (float)MixRuneSprite.width - temp;
+        float Ratio = (float)MixRuneRectBasic.width / (float)MixRuneSprite.width - shapeMargin;
 
         // Set after MakePixelPerfect so the scaling starts from the sprite's native size.
         MixRuneSprite.width = (int)(MixRuneSprite.width * Ratio);

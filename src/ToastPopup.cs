@@ -87,12 +87,12 @@ public class ToastPopup : DormeBex.PopupBase
 		// 1.35 the fade is 0.5 done and the background alpha is 0.3665.
 		if(DeleteTime >= 1.2f)
 		{
-			float temp = (DeleteTime - 1.2f) / 0.3f;
-			BackgroundSprite.alpha = 0.733f - 0.733f * temp;
+			float fadeProgress = (DeleteTime - 1.2f) / 0.3f;
+			BackgroundSprite.alpha = 0.733f - 0.733f * fadeProgress;
 
 			// Both alphas are forced to 0 and the object is deactivated, so overshooting the fade
 			// never leaves a negative alpha showing.
-			if(temp >= 1.0f )
+			if(fadeProgress >= 1.0f )
 			{
 				BackgroundSprite.alpha = 0f;
 				TextLabel.GetUILabel().alpha = 0f;

@@ -265,15 +265,15 @@ public class TownCommonPopup : DormeBex.PopupBase
         // with 0.4. Square sprites keep their native size.
         if(BuildingSprite.width > BuildingSprite.height)
         {
-            float temp = (float)BuildingSpriteRect.width / (float)BuildingSprite.width - 0.3f;
-            BuildingSprite.width     = (int)(BuildingSprite.width * temp);
-            BuildingSprite.height    = (int)(BuildingSprite.height * temp);
+            float spriteScale = (float)BuildingSpriteRect.width / (float)BuildingSprite.width - 0.3f;
+            BuildingSprite.width     = (int)(BuildingSprite.width * spriteScale);
+            BuildingSprite.height    = (int)(BuildingSprite.height * spriteScale);
         }
         else if(BuildingSprite.width < BuildingSprite.height)
         {
-            float temp = (float)BuildingSpriteRect.height / (float)BuildingSprite.height - 0.4f;
-            BuildingSprite.width = (int)(BuildingSprite.width * temp);
-            BuildingSprite.height = (int)(BuildingSprite.height * temp);
+            float spriteScale = (float)BuildingSpriteRect.height / (float)BuildingSprite.height - 0.4f;
+            BuildingSprite.width = (int)(BuildingSprite.width * spriteScale);
+            BuildingSprite.height = (int)(BuildingSprite.height * spriteScale);
         }
 
         //건설중.
@@ -302,13 +302,13 @@ public class TownCommonPopup : DormeBex.PopupBase
 
             // Scales cells from a 720-wide reference, using the background width or a smaller
             // screen width. For example, 1080 gives 1.5, so hero cells are 1026x648.
-            float temp = MainBackgroundSprite.width / 720f;
+            float scale = MainBackgroundSprite.width / 720f;
 
             if(DataManager.instance.ScreenSize.x < MainBackgroundSprite.width)
             {
-                temp = DataManager.instance.ScreenSize.x / 720f;
+                scale = DataManager.instance.ScreenSize.x / 720f;
             }
-            mHeroHouseCellSize = new Vector2(684 * temp, 432 * temp);
+            mHeroHouseCellSize = new Vector2(684 * scale, 432 * scale);
             mHeroHouseGrid.cellWidth = mHeroHouseCellSize.x;
             mHeroHouseGrid.cellHeight = mHeroHouseCellSize.y;
 
@@ -352,14 +352,14 @@ public class TownCommonPopup : DormeBex.PopupBase
                 }
             }
 
-            float temp = MainBackgroundSprite.width / 720f;
+            float scale = MainBackgroundSprite.width / 720f;
 
             if (DataManager.instance.ScreenSize.x < MainBackgroundSprite.width)
             {
-                temp = DataManager.instance.ScreenSize.x / 720f;
+                scale = DataManager.instance.ScreenSize.x / 720f;
             }
             // Normal cells use the same 684-wide reference but are 262 tall.
-            mNormalCellSize = new Vector2(684 * temp, 262 * temp);
+            mNormalCellSize = new Vector2(684 * scale, 262 * scale);
             mNormalGrid.cellWidth = mNormalCellSize.x;
             mNormalGrid.cellHeight = mNormalCellSize.y;
 
@@ -414,15 +414,15 @@ public class TownCommonPopup : DormeBex.PopupBase
 
         if (BuildingSprite.width > BuildingSprite.height)
         {
-            float temp = (float)BuildingSpriteRect.width / (float)BuildingSprite.width - 0.3f;
-            BuildingSprite.width = (int)(BuildingSprite.width * temp);
-            BuildingSprite.height = (int)(BuildingSprite.height * temp);
+            float spriteScale = (float)BuildingSpriteRect.width / (float)BuildingSprite.width - 0.3f;
+            BuildingSprite.width = (int)(BuildingSprite.width * spriteScale);
+            BuildingSprite.height = (int)(BuildingSprite.height * spriteScale);
         }
         else if (BuildingSprite.width < BuildingSprite.height)
         {
-            float temp = (float)BuildingSpriteRect.height / (float)BuildingSprite.height - 0.4f;
-            BuildingSprite.width = (int)(BuildingSprite.width * temp);
-            BuildingSprite.height = (int)(BuildingSprite.height * temp);
+            float spriteScale = (float)BuildingSpriteRect.height / (float)BuildingSprite.height - 0.4f;
+            BuildingSprite.width = (int)(BuildingSprite.width * spriteScale);
+            BuildingSprite.height = (int)(BuildingSprite.height * spriteScale);
         }
 
         //건설중.

@@ -102,15 +102,15 @@ public class UnMacroPopup : PopupBase {
 
 		Answer = 0;
 
-		int multy1 = 1;
+		int placeValue = 1;
 
 		for (int i = 1; i <= 4; ++i) {
 		
 			// The integer Range excludes its upper bound, so each digit is 1..8. The code
 			// therefore has no 0 or 9 and spans 1111..8888.
-			Answer += UnityEngine.Random.Range(1, 9) * multy1;
+			Answer += UnityEngine.Random.Range(1, 9) * placeValue;
 			
-			multy1 *= 10;
+			placeValue *= 10;
 		}
 
 		QuestionLabel.ForceText(string.Format("{0:d4}", Answer));
