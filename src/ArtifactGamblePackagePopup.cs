@@ -54,7 +54,7 @@ public class ArtifactGamblePackagePopup : PopupBase
 		// dismissed.
 		DeleteDelegate = DeleteMethod;
 
-		OpenAfterDelegate = OpenCelemony;
+		OpenAfterDelegate = OpenCeremony;
 		mOKButtonLabel.ForceText( TextManager.instance.GetText( "GamblePackagePopupAllOpenText" ) );
 
 		if( CloseButton != null )
@@ -129,7 +129,7 @@ public class ArtifactGamblePackagePopup : PopupBase
 		}
 	}
 	
-	private void OpenCelemony()
+	private void OpenCeremony()
 	{
 		for( int i = 0; i < 10; i++ )
 			mAGOs[i].OpenCelomonyEndFlag = true;
@@ -285,7 +285,7 @@ public class ArtifactGamblePackagePopup : PopupBase
 						// buttons and reveal count before the reveal starts again.
 						Setting();
 
-						OpenCelemony();
+						OpenCeremony();
 						
 						DataManager.instance.BuidingExpUp( HDDefine.BuildingType.LegendLab, Common.LegendLabPoint_Gamble3x10 );
 						

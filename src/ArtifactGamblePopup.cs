@@ -73,7 +73,7 @@ public class ArtifactGamblePopup : PopupBase
 		DeleteDelegate = new CloseDelegate(this.DeleteMethod);
 		// The touch button is ignored until the open animation has finished and set
 		// OpenCelomonyEndFlag.
-		OpenAfterDelegate = new OpenDelegate (OpenCelemony);
+		OpenAfterDelegate = new OpenDelegate (OpenCeremony);
 
 		if (CloseButton != null) {
 			CloseButton.NoButtonFlag = true;
@@ -305,7 +305,7 @@ public class ArtifactGamblePopup : PopupBase
 		ClosePopup();
 	}
 
-	void OpenCelemony( )
+	void OpenCeremony( )
 	{
 		OpenCelomonyEndFlag = true;
 	}

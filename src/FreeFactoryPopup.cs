@@ -60,7 +60,7 @@ public class FreeFactoryPopup : PopupBase {
 		// DeleteDelegate and OpenAfterDelegate are set here so the base popup calls these methods
 		// on close and after opening.
 		DeleteDelegate = DeleteMethod;
-		OpenAfterDelegate = OpenCelemony;
+		OpenAfterDelegate = OpenCeremony;
 
 		if(CloseButton != null){
 			CloseButton.NoButtonFlag = true;
@@ -352,7 +352,7 @@ public class FreeFactoryPopup : PopupBase {
 		ClosePopup();
 	}
 
-	void OpenCelemony(){
+	void OpenCeremony(){
 	}
 
 	/// <summary>

@@ -46,7 +46,7 @@ public class FreeHammerFactoryPopup : PopupBase
         DM = DataManager.instance;
 
         DeleteDelegate = DeleteMethod;
-        OpenAfterDelegate = OpenCelemony;
+        OpenAfterDelegate = OpenCeremony;
 
         if(CloseButton != null)
         {
@@ -189,7 +189,7 @@ public class FreeHammerFactoryPopup : PopupBase
         ClosePopup();
     }
 
-    void OpenCelemony()
+    void OpenCeremony()
     {
     }
 
