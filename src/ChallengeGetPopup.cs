@@ -59,18 +59,18 @@ public class ChallengeGetPopup : DormeBex.PopupBase
 		vPackageStoreData = DM.mPackageStoreData.GetData((int)dType);
 		// The state begins at Got and moves up one step for each package already bought. Once it
 		// reaches value 2 it is pinned at Will, so it never goes past that.
-		HDDefine.ChallengePackageState wStste = HDDefine.ChallengePackageState.Got;
+		HDDefine.ChallengePackageState state = HDDefine.ChallengePackageState.Got;
         for (int i = 0; i < vPackageStoreData.Count; i++)
         {
 		    //산건지 여부
 		    if (DM.isExistChallengeProduct((HDDefine.PackageConditionType)dType, vPackageStoreData[i].nMissionCondition))
-			    wStste++;
-            if(wStste >= (HDDefine.ChallengePackageState)2)
+			    state++;
+            if(state >= (HDDefine.ChallengePackageState)2)
             {
-                wStste = HDDefine.ChallengePackageState.Will;
+                state = HDDefine.ChallengePackageState.Will;
             }
 			// vCellList needs at least as many cells as the dungeon has packages.
-			vCellList[i].Setting(vPackageStoreData[i], wStste);
+			vCellList[i].Setting(vPackageStoreData[i], state);
 		}
     }
 }

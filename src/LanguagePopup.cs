@@ -106,34 +106,34 @@ public class LanguagePopup : DormeBex.PopupBase
 
     public void ClickChangeLangauge1()
     {
-        ChangeLangauege(0);
+        ChangeLanguage(0);
     }
 
     public void ClickChangeLangauge2()
     {
-        ChangeLangauege(1);
+        ChangeLanguage(1);
     }
 
     public void ClickChangeLangauge3()
     {
-        ChangeLangauege(2);
+        ChangeLanguage(2);
     }
 
     public void ClickChangeLangauge4()
     {
-        ChangeLangauege(3);
+        ChangeLanguage(3);
     }
 
     public void ClickChangeLangauge5()
     {
-        ChangeLangauege(4);
+        ChangeLanguage(4);
     }
 
     /// <summary>
     /// The button order maps to US, JP, KR, TW, CN. An index outside 0 to 4 keeps the current code
     /// but still saves it and reloads the text.
     /// </summary>
-    private void ChangeLangauege(int index)
+    private void ChangeLanguage(int index)
     {
         switch (index)
         {

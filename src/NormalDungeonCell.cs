@@ -144,32 +144,32 @@ public class NormalDungeonCell : MonoBehaviour {
 	/// <summary>
 	/// Builds the sprite name "star" plus the grade, e.g. grade 3 gives "star3".
 	/// </summary>
-	void starSetting(int oreder, int Index) {
+	void starSetting(int order, int Index) {
 		if(stringBuilder == null)
 			stringBuilder = new StringBuilder();
 		stringBuilder.Remove(0, stringBuilder.Length);
 		stringBuilder.Append("star");
 		stringBuilder.Append(Index);
-		GradeSprites[oreder].spriteName = stringBuilder.ToString();
+		GradeSprites[order].spriteName = stringBuilder.ToString();
 	}
 	/// <summary>
 	/// Legend grades use "ui_transcend" plus grade above level 30, otherwise "ui_legend_star" plus
 	/// grade.
 	/// </summary>
-	void legendStarSetting(int oreder, int Index) {
+	void legendStarSetting(int order, int Index) {
 		if(stringBuilder == null)
 			stringBuilder = new StringBuilder();
-		if(mDO.mDungeonEquipObjects[oreder].mUO.stat.sLevel.Value > 30) {
+		if(mDO.mDungeonEquipObjects[order].mUO.stat.sLevel.Value > 30) {
 			stringBuilder.Remove(0, stringBuilder.Length);
 			stringBuilder.Append("ui_transcend");
 			stringBuilder.Append(Index);
-			GradeSprites[oreder].spriteName = stringBuilder.ToString();
+			GradeSprites[order].spriteName = stringBuilder.ToString();
 		}
 		else {
 			stringBuilder.Remove(0, stringBuilder.Length);
 			stringBuilder.Append("ui_legend_star");
 			stringBuilder.Append(Index);
-			GradeSprites[oreder].spriteName = stringBuilder.ToString();
+			GradeSprites[order].spriteName = stringBuilder.ToString();
 		}
 	}
 	void Start () {

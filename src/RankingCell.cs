@@ -22,7 +22,7 @@ public class RankingCell : MonoBehaviour
     /// <summary>
     /// Read cursor into jData; GetIntData advances it by one for each value read.
     /// </summary>
-    int PasingCount = 0;
+    int parseIndex = 0;
     JsonData jData;
     public int mCellIndex;
 
@@ -72,8 +72,8 @@ public class RankingCell : MonoBehaviour
     /// </summary>
     int GetIntData()
     {
-        int returnData = Int32.Parse(jData[PasingCount].ToString());
-        ++PasingCount;
+        int returnData = Int32.Parse(jData[parseIndex].ToString());
+        ++parseIndex;
         return returnData;
     }
 
@@ -97,7 +97,7 @@ public class RankingCell : MonoBehaviour
                 int nResult = int.Parse(rootObject["result"].ToString());
                 // The cursor is reset before parsing so a previous response cannot shift the
                 // reads.
-                PasingCount = 0;
+                parseIndex = 0;
                 if (nResult == 0 && rootObject.Keys.Contains("info"))
                 {
                     JsonData infoDataObject = rootObject["info"];

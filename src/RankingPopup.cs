@@ -959,50 +959,50 @@ public class RankingPopup : PopupBase
 
     public void ClickSpecialDungeon1()
     {
-        SpeicalDungeonProcess(HDDefine.DungeonType.GoldDungeon);
+        SpecialDungeonProcess(HDDefine.DungeonType.GoldDungeon);
     }
 
     public void ClickSpecialDungeon2()
     {
-        SpeicalDungeonProcess(HDDefine.DungeonType.FireDungeon);
+        SpecialDungeonProcess(HDDefine.DungeonType.FireDungeon);
     }
 
     public void ClickSpecialDungeon3()
     {
-        SpeicalDungeonProcess(HDDefine.DungeonType.WaterDungeon);
+        SpecialDungeonProcess(HDDefine.DungeonType.WaterDungeon);
     }
 
     public void ClickSpecialDungeon4()
     {
-        SpeicalDungeonProcess(HDDefine.DungeonType.ThunderDungeon);
+        SpecialDungeonProcess(HDDefine.DungeonType.ThunderDungeon);
     }
 
 
     public void ClickSpecialDungeon5()
     {
-        SpeicalDungeonProcess(HDDefine.DungeonType.EarthDungeon);
+        SpecialDungeonProcess(HDDefine.DungeonType.EarthDungeon);
     }
 
     public void ClickSpecialDungeon6()
     {
-        SpeicalDungeonProcess(HDDefine.DungeonType.DarkDungeon);
+        SpecialDungeonProcess(HDDefine.DungeonType.DarkDungeon);
     }
 
     public void ClickSpecialDungeon7()
     {
-        SpeicalDungeonProcess(HDDefine.DungeonType.LightDungeon);
+        SpecialDungeonProcess(HDDefine.DungeonType.LightDungeon);
     }
 
     public void ClickSpecialDungeon8()
     {
-        SpeicalDungeonProcess(HDDefine.DungeonType.NoneDungeon);
+        SpecialDungeonProcess(HDDefine.DungeonType.NoneDungeon);
     }
 
     /// <summary>
     /// This is shared by the special dungeon buttons. Its toggle uses index type - 1, the same
     /// offset RefreshCellSetting uses for these types.
     /// </summary>
-    void SpeicalDungeonProcess(HDDefine.DungeonType type)
+    void SpecialDungeonProcess(HDDefine.DungeonType type)
     {
         mDungeonType = type;
         NormalMenuParent.SetActive(false);

@@ -468,7 +468,7 @@ public class TranscendPopup : PopupBase
 			expNeeded = 0L;
 		}
 		mMaxExpLabel.ForceText(string.Format(TextManager.instance.GetText("TranscendNeedExpText"), expNeeded));
-		MaxLabelCalcuate();
+		MaxLabelCalculate();
 		// Gold scales with the share of the next tier's exp that the selected materials supply.
 		// Example: mTranscendGold 1000, materials 250 exp, threshold 1000 gives 250 gold. The
 		// result is truncated toward zero by the cast, and the base item's own stored exp is not
@@ -481,7 +481,7 @@ public class TranscendPopup : PopupBase
 	/// Counts how many tiers the stored exp plus selected material exp would clear, and stores that
 	/// count in mBackupMaxValue, which SelectItem reads as its cap.
 	/// </summary>
-	private void MaxLabelCalcuate()
+	private void MaxLabelCalculate()
 	{
 		int tiersGained = 0;
 		int startTier = mBasicUO.stat.sLevel.Value - 30;

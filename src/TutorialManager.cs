@@ -71,7 +71,7 @@ public class TutorialManager : MonoBehaviour
     string[] tutorial14String = new string[] { "tutorial14String1", "tutorial14String2", "tutorial14String3" };
     string[] tutorial15String = new string[] { "tutorial15String1" };
     string[] tutorial16String = new string[] { "tutorial16String1", "tutorial16String2" };
-    string[] tutorial17Stirng = new string[] { "tutorial17String1", "tutorial17String2" };
+    string[] tutorial17String = new string[] { "tutorial17String1", "tutorial17String2" };
     string[] tutorial18String = new string[] { "tutorial18String1" };
 
     private static TutorialManager _instance;
@@ -851,36 +851,36 @@ public class TutorialManager : MonoBehaviour
     /// <summary>
     /// 집중모드 세팅. 중앙 또는 오른쪽 피벗을 기준으로 영역을 잡음
     /// </summary>
-    public void FocusSetting(UIWidget ForcusObject)
+    public void FocusSetting(UIWidget focusObject)
     {
         SelectBackground.SetActive(true);     
         mFocusUseFlag = true;
-        mNowFocusObject = ForcusObject;
-        switch (ForcusObject.pivot)
+        mNowFocusObject = focusObject;
+        switch (focusObject.pivot)
         {
             case UIWidget.Pivot.Right:
                 // With a Right pivot, the widget's position is its right edge. The rectangle
                 // therefore runs from x - width to x, and the arrow sits at x - width/2. For
                 // example, x = 300 and width = 100 give a span of 200 to 300 and an arrow at 250.
-                Vector2 AddPivotRect_Right = new Vector2(ForcusObject.width, ForcusObject.height * 0.5f);
-                Vector3 vLocalPos_Right = ForcusObject.transform.localPosition;
+                Vector2 AddPivotRect_Right = new Vector2(focusObject.width, focusObject.height * 0.5f);
+                Vector3 vLocalPos_Right = focusObject.transform.localPosition;
 
                 SelectBackgroundRect[0].localPosition = new Vector2(vLocalPos_Right.x - AddPivotRect_Right.x, vLocalPos_Right.y - AddPivotRect_Right.y);
                 SelectBackgroundRect[1].localPosition = new Vector2(vLocalPos_Right.x - AddPivotRect_Right.x, vLocalPos_Right.y + AddPivotRect_Right.y);
                 SelectBackgroundRect[2].localPosition = new Vector2(vLocalPos_Right.x, vLocalPos_Right.y + AddPivotRect_Right.y);
                 SelectBackgroundRect[3].localPosition = new Vector2(vLocalPos_Right.x, vLocalPos_Right.y - AddPivotRect_Right.y);
 
-                mNowFocusRectSize = new Vector2(ForcusObject.width, ForcusObject.height);
+                mNowFocusRectSize = new Vector2(focusObject.width, focusObject.height);
 
-                SelectArrowTP.from = new Vector3(vLocalPos_Right.x - ForcusObject.width * 0.5f, vLocalPos_Right.y + AddPivotRect_Right.y + 20);
-                SelectArrowTP.to = new Vector3(vLocalPos_Right.x - ForcusObject.width * 0.5f, vLocalPos_Right.y + AddPivotRect_Right.y);
+                SelectArrowTP.from = new Vector3(vLocalPos_Right.x - focusObject.width * 0.5f, vLocalPos_Right.y + AddPivotRect_Right.y + 20);
+                SelectArrowTP.to = new Vector3(vLocalPos_Right.x - focusObject.width * 0.5f, vLocalPos_Right.y + AddPivotRect_Right.y);
                 SelectArrowTP.PlayForward();
                 break;
             case UIWidget.Pivot.Center:
                 // With a Center pivot, the rectangle extends half the size each way. For example,
                 // a widget at (0, 0) that is 200 x 80 gets corners at ±100 and ±40.
-                Vector2 AddPivotRect = new Vector2(ForcusObject.width * 0.5f, ForcusObject.height * 0.5f);
-                Vector3 vLocalPos = ForcusObject.transform.localPosition;
+                Vector2 AddPivotRect = new Vector2(focusObject.width * 0.5f, focusObject.height * 0.5f);
+                Vector3 vLocalPos = focusObject.transform.localPosition;
 
                 SelectBackgroundRect[0].localPosition = new Vector2(vLocalPos.x - AddPivotRect.x, vLocalPos.y - AddPivotRect.y);
                 SelectBackgroundRect[1].localPosition = new Vector2(vLocalPos.x - AddPivotRect.x, vLocalPos.y + AddPivotRect.y);
@@ -1143,7 +1143,7 @@ public class TutorialManager : MonoBehaviour
                             StartCoroutine(VisualNovelTutorialStartCo(tutorial16String[NowStep]));
                             break;
                         case 57:
-                            StartCoroutine(VisualNovelTutorialStartCo(tutorial17Stirng[NowStep]));
+                            StartCoroutine(VisualNovelTutorialStartCo(tutorial17String[NowStep]));
                             break;     
                             case 63:
                             StartCoroutine(VisualNovelTutorialStartCo(tutorial18String[NowStep]));
@@ -1527,7 +1527,7 @@ public class TutorialManager : MonoBehaviour
                 
             case 57:    //히어로 전직 공지
                 NowStep++;
-                if(NowStep == tutorial17Stirng.Length)
+                if(NowStep == tutorial17String.Length)
                 {
                     mVisualNovelState = VisualNovelState.None;
                     mVisualWaitTime = 0;
@@ -1550,7 +1550,7 @@ public class TutorialManager : MonoBehaviour
                 }
                 else
                 {
-                    StartCoroutine(VisualNovelTutorialStartCo(tutorial17Stirng[NowStep]));
+                    StartCoroutine(VisualNovelTutorialStartCo(tutorial17String[NowStep]));
                 }
                 break;
             case 63:    //히어로 전직 공지

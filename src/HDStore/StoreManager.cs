@@ -420,7 +420,7 @@ namespace HDStore {
             }
         }
 
-        void PakageBuy(int ProductIndex , bool FullLevelUp = false)
+        void PackageBuy(int ProductIndex , bool FullLevelUp = false)
         {
 
         }
