@@ -180,9 +180,9 @@ public class DailyMissionPopup : DormeBex.PopupBase
 		// Scale from a 720-wide layout, capped by the screen width, e.g. a 1080 screen with a 900
 		// background gives 1.25 and cells of 802.5 x 225.
 		float scale = (float)MainBackgroundSprite.width / 720f;
-		if ((float)DM.ScreenSize.x < (float)MainBackgroundSprite.width)
+		if (DM.ScreenSize.x < (float)MainBackgroundSprite.width)
 		{
-			scale = (float)DM.ScreenSize.x / 720f;
+			scale = DM.ScreenSize.x / 720f;
 		}
 		mNormalCellSize = new Vector2(642f * scale, 180f * scale);
 		mNormalGrid.cellWidth = mNormalCellSize.x;

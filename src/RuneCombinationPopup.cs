@@ -317,7 +317,7 @@ public class RuneCombinationPopup : DormeBex.PopupBase
         float Ratio = (float)MainBackgroundSprite.width / 720;
         if (DM.ScreenSize.x < MainBackgroundSprite.width)
         {
-            Ratio = (float)DM.ScreenSize.x / 720;
+            Ratio = DM.ScreenSize.x / 720;
         }
 
         mCellSize = new Vector2((float)656 * Ratio, (float)130 * Ratio);

@@ -390,9 +390,9 @@ public class TranscendPopup : PopupBase
 		// The cell size scales from a 720-wide layout by the smaller of the background width and
 		// the screen width. Example: width 540 gives a factor of 0.75 and cells of 495x123.75.
 		float scale = (float)MainBackgroundSprite.width / 720f;
-		if ((float)DM.ScreenSize.x < (float)MainBackgroundSprite.width)
+		if (DM.ScreenSize.x < (float)MainBackgroundSprite.width)
 		{
-			scale = (float)DM.ScreenSize.x / 720f;
+			scale = DM.ScreenSize.x / 720f;
 		}
 		InventoryCellSize = new Vector2(660f * scale, 165f * scale);
 		InventoryGrid.cellWidth = InventoryCellSize.x;
