@@ -79,12 +79,13 @@ public class FreeFactoryPopup : PopupBase {
 		case FreeFactoryType.MagicStone:
 			TitleLabel.ForceText(TextManager.instance.GetText ("OfferwallButtonText1"));
 
-			// Claims left today map to the reward index as min(20 - count, 5), and the result only
-			// drops below 5 once more than 14 claims remain. With 18 left the index is 2; with 10
-			// left 20 - 10 = 10 is not below 6, so the index is 5. FreeMagicRewardValue must hold
-			// at least six entries, from 0 through 5.
-			int GetCountNumber = ((20 - DataManager.instance.sFreeMagicStoneFactoryTodayCount.Value) < 6)
-				? (20 - DataManager.instance.sFreeMagicStoneFactoryTodayCount.Value) : 5;
+			// Claims left today map to the reward index as min(daily max - count, 5), with the
+			// daily max Common.FreeMagicStoneFactoryDailyMaxCount (20), and the result only drops
+			// below 5 once more than 14 claims remain. With 18 left the index is 2; with 10 left
+			// 20 - 10 = 10 is not below 6, so the index is 5. FreeMagicRewardValue must hold at
+			// least six entries, from 0 through 5.
+			int GetCountNumber = ((Common.FreeMagicStoneFactoryDailyMaxCount - DataManager.instance.sFreeMagicStoneFactoryTodayCount.Value) < 6)
+				? (Common.FreeMagicStoneFactoryDailyMaxCount - DataManager.instance.sFreeMagicStoneFactoryTodayCount.Value) : 5;
 			int gold_2 = Common.FreeMagicRewardValue[GetCountNumber];
 
 			// This is midnight at the start of tomorrow by HDTime.Time, the target for the reset
@@ -366,8 +367,8 @@ public class FreeFactoryPopup : PopupBase {
 			if(DataManager.instance.sFreeMagicStoneFactoryTodayCount.Value != 0
 				&& WaitDate.TotalSeconds <= 0){
 
-				int GetCountNumber = ((20 - DataManager.instance.sFreeMagicStoneFactoryTodayCount.Value) < 6)
-					? (20 - DataManager.instance.sFreeMagicStoneFactoryTodayCount.Value) : 5;
+				int GetCountNumber = ((Common.FreeMagicStoneFactoryDailyMaxCount - DataManager.instance.sFreeMagicStoneFactoryTodayCount.Value) < 6)
+					? (Common.FreeMagicStoneFactoryDailyMaxCount - DataManager.instance.sFreeMagicStoneFactoryTodayCount.Value) : 5;
 				int gold = Common.FreeMagicRewardValue[GetCountNumber];
 
 				// The count drops before the reward is granted and before the save, so the saved
@@ -393,8 +394,8 @@ public class FreeFactoryPopup : PopupBase {
 				// The index is recomputed after the decrement so the comment label previews the
 				// next claim, not the one just granted. Going from 16 to 15 left moves the index
 				// from 4 to 5.
-				GetCountNumber = ((20 - DataManager.instance.sFreeMagicStoneFactoryTodayCount.Value) < 6)
-					? (20 - DataManager.instance.sFreeMagicStoneFactoryTodayCount.Value) : 5;
+				GetCountNumber = ((Common.FreeMagicStoneFactoryDailyMaxCount - DataManager.instance.sFreeMagicStoneFactoryTodayCount.Value) < 6)
+					? (Common.FreeMagicStoneFactoryDailyMaxCount - DataManager.instance.sFreeMagicStoneFactoryTodayCount.Value) : 5;
 				gold = Common.FreeMagicRewardValue[GetCountNumber];
 				CommentLabel.ForceText (string.Format (TextManager.instance.GetText ("FactoryReward6Text"), gold));
 			}
