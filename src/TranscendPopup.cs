@@ -496,10 +496,10 @@ public class TranscendPopup : PopupBase
 		}
 		totalExp += mBasicUO.stat.sTranscendExp.Value;
 		UnityEngine.Debug.Log("exp : " + totalExp);
-		// Thresholds are cumulative and the table holds 9 tiers (indices 0-8), so the loop stops
-		// at the first one not reached. Example: level 31 starts at index 1; with exp 500 and
-		// thresholds 300, 600 it counts one tier.
-		for (int j = startTier; j < 9; j++)
+		// Thresholds are cumulative and the table holds Common.TranscendMaxLevel tiers (9, indices
+		// 0-8), so the loop stops at the first one not reached. Example: level 31 starts at index
+		// 1; with exp 500 and thresholds 300, 600 it counts one tier.
+		for (int j = startTier; j < Common.TranscendMaxLevel; j++)
 		{
 			nextTierExp = DM.mLegendForgeData.GetDataFromNo(mBasicUO.ItemInfoIndex).vTranscendExp[j];
 			if (nextTierExp <= totalExp)
@@ -514,10 +514,10 @@ public class TranscendPopup : PopupBase
 		mBackupMaxValue = tiersGained;
 		// The top tier has been reached: the bar is shown full and the remaining exp is shown as
 		// 0.
-		if (startTier + tiersGained >= 9)
+		if (startTier + tiersGained >= Common.TranscendMaxLevel)
 		{
 			mNowExpSlider.value = 1f;
-			MixObject.LevelLabel.ForceText(string.Format("Max+{0}", 9));
+			MixObject.LevelLabel.ForceText(string.Format("Max+{0}", Common.TranscendMaxLevel));
 			long dPS = mBasicUO.GetDPS(tiersGained);
 			RightDPSLabel.text = string.Format("{0} ([00FF00]+{1}[-])", dPS, dPS - mBasicUO.stat.sDPS.Value);
 			mMaxExpLabel.ForceText(string.Format(TextManager.instance.GetText("TranscendNeedExpText"), 0));
@@ -935,7 +935,7 @@ public class TranscendPopup : PopupBase
 			// Exp is added before the tier loop, because the loop compares cumulative thresholds
 			// with the updated stored total.
 			mBasicUO.stat.sTranscendExp.Value += (int)materialExp;
-			for (int j = startTier; j < 9; j++)
+			for (int j = startTier; j < Common.TranscendMaxLevel; j++)
 			{
 				tierExp = DM.mLegendForgeData.GetDataFromNo(mBasicUO.ItemInfoIndex).vTranscendExp[j];
 				if (tierExp <= mBasicUO.stat.sTranscendExp.Value)
