@@ -58,14 +58,14 @@ public class ChallengeGetPopup : DormeBex.PopupBase
     {
 		vPackageStoreData = DM.mPackageStoreData.GetData((int)dType);
 		// The state begins at Got and moves up one step for each package already bought. Once it
-		// reaches value 2 it is pinned at Will, so it never goes past that.
+		// reaches Will (value 2) it is pinned there, so it never goes past that.
 		HDDefine.ChallengePackageState state = HDDefine.ChallengePackageState.Got;
         for (int i = 0; i < vPackageStoreData.Count; i++)
         {
 		    //산건지 여부
 		    if (DM.isExistChallengeProduct((HDDefine.PackageConditionType)dType, vPackageStoreData[i].nMissionCondition))
 			    state++;
-            if(state >= (HDDefine.ChallengePackageState)2)
+            if(state >= HDDefine.ChallengePackageState.Will)
             {
                 state = HDDefine.ChallengePackageState.Will;
             }
