@@ -88,7 +88,7 @@ public class Common
     public const int DefaultRuneInventoryCount = 4;
     public const int RuneInventoryPlusMax = 16;
     /// <summary>
-    /// Base price of a rune row; RuneInventoryBuyCallback charges the literal 50, so they match.
+    /// Base price of a rune row, which RuneInventoryBuyCallback charges.
     /// </summary>
     public const int RuneBasicCost = 50;
     public const int RuneInventoryMaxCost = 500;
