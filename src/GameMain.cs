@@ -4526,11 +4526,6 @@ public class GameMain : SceneBase
         selectDeckPopup.Setting(global::HDDefine.DeckType.DragonRaid, global::HDDefine.DungeonType.DragonRaid);
     }
 
-    private void ErrorCallback()
-    {
-        DormeBex.PopupManager.instance.CloseSelectPopup(HDDefine.PopupType.SelectPopup);
-    }
-
     public void ClickMoneyPopupButton()
     {
         MoneyStorePopup moneyStorePopup = DormeBex.PopupManager.instance.CreatePopup<MoneyStorePopup>(HDDefine.PopupType.MoneyStorePopup);

@@ -561,10 +561,5 @@ public class TitleScript : SceneBase
     {
         DormeBex.PopupManager.instance.CloseSelectPopup(HDDefine.PopupType.SelectPopup);
     }
-
-    void ErrorCallback()
-    {
-        DormeBex.PopupManager.instance.CloseSelectPopup(HDDefine.PopupType.SelectPopup);
-    }
     #endregion
 }

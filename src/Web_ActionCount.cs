@@ -76,17 +76,8 @@ public class Web_ActionCount : NetworkBase
                     this.callback(true);
                 break;
             case -1: //token 모름
-                if (this.callback != null)
-                    this.callback(false);
-                break;
             case -2: //profile 존재 하지 않음
-                if (this.callback != null)
-                    this.callback(false);
-                break;
             case -4: //점수검증값이 이상할 때 리턴
-                if (this.callback != null)
-                    this.callback(false);
-                break;
             default:
                 if (this.callback != null)
                     this.callback(false);
