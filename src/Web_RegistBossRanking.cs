@@ -16,7 +16,7 @@ public class Web_RegistBossRanking : NetworkBase
 	
 	public override string GetURL()
 	{
-		return Common.rURL + "normal";
+		return Common.rURL + "/normal";
 	}
 		
 	public override string Request()

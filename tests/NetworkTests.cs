@@ -254,6 +254,7 @@ public class NetworkTests
             answered = null;
             NetworkManager.instance.Web_Request(new Web_RegistBossRanking(answer));
             Assert.True(done());
+            Assert.Single(game.Server.ReceivedAt("/rank/normal"));
             NetworkManager.instance.Web_Request(new Web_RegistNormalRanking(null));
             game.Run(0.5f);
             Assert.Single(game.Server.ReceivedAt("/rank/dungeon"));

@@ -323,7 +323,6 @@ namespace GameServer
                 case "/rank/ranking": return RegistRanking(Body(r));
                 case "/rank/ranking2": return RankingInfo(Body(r));
                 case "/rank/dungeon": return RegistNormalRanking(Body(r));
-                case "/ranknormal":
                 case "/rank/normal": return BossRanking(Body(r));
                 case "/rank/dinfo": return get ? UserInfo(r) : RegistInfo(Body(r));
                 case "/rank/rankers": return Rankers(r);
