@@ -81,7 +81,7 @@ public class RankingCell : MonoBehaviour
     {
         // Input is released first on every path, including the error paths.
         DataManager.instance.TouchBlock(false, false);
-        if (netCode == LanviRexCode.NetworkPoor || netCode == LanviRexCode.NetworkPoor)
+        if (netCode == LanviRexCode.NetworkPoor || netCode == LanviRexCode.NotReachable)
         {
             PopupManager.instance.CreateToast("Network Error", false);
         }

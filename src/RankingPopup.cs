@@ -400,7 +400,7 @@ public class RankingPopup : PopupBase
         // locked.
         DM.TouchBlock(false, false);
         
-        if (netCode == LanviRexCode.NetworkPoor || netCode == LanviRexCode.NetworkPoor )
+        if (netCode == LanviRexCode.NetworkPoor || netCode == LanviRexCode.NotReachable )
         {
             PopupManager.instance.CreateToast("Network Error", false);
             return;
