@@ -135,12 +135,13 @@ public class ArtifactGambleObject : MonoBehaviour
     }
 
     /// <summary>
-    /// Same grade check as the reveal, for callers that reapply the frame effect.
+    /// Same grade check as the reveal, for callers that reapply the frame effect; a box not yet
+    /// opened keeps its frame off.
     /// </summary>
     public void EffectCheck()
     {
         // 유물일떄만
-        if (DM.GetInventoryItem(mItemIndex).stat.sGrade.Value > 4)
+        if (OpenCompleteFlag && DM.GetInventoryItem(mItemIndex).stat.sGrade.Value > 4)
         {
             SSRectEffect[0].PosSetting(HDRectEffect.RectEffectStartPos.TopLeft);
             SSRectEffect[1].PosSetting(HDRectEffect.RectEffectStartPos.BottomRight);

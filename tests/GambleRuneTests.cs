@@ -55,6 +55,15 @@ public class GambleRuneTests
             // The package popup shows the ten; opening them all offers ten more at the discount.
             ArtifactGamblePackagePopup package = PopupManager.instance.GetPopup<ArtifactGamblePackagePopup>(PopupType.GamblePackagePopup);
             game.Run(1f);
+            // Closing one opened box's item info lights no frame on a box still shut.
+            int shut = Enumerable.Range(1, 9).First(i => game.DM.mGamble10UOList[i].stat.sGrade.Value > 4);
+            package.mAGOs[0].ClickTouchButton();
+            game.Run(1f);
+            package.mAGOs[0].ClickItemInfo();
+            game.Run(1f);
+            PopupManager.instance.GetPopup<CombinationResultPopup>(PopupType.CombinationResultPopup).ClickClose();
+            game.Run(1f);
+            Assert.False(package.mAGOs[shut].SSRectEffect[0].gameObject.activeSelf);
             package.ClickOkButton();
             Assert.Equal(10, package.CompleteCount);
             Assert.True(package.MoreBuyButton.activeSelf);
