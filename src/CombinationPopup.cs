@@ -358,8 +358,8 @@ public class CombinationPopup : DormeBex.PopupBase {
 		MixStarSprite.spriteName = stringBuilder.ToString();
 
 		//인벤토리 갯수계산
+		sItemInventoryValue = 2;
 		if(vInventoryItemList.Count > 30){
-			sItemInventoryValue = 2;
 			sItemInventoryValue += Mathf.CeilToInt((vInventoryItemList.Count - 30f)/5f);
 		}
 

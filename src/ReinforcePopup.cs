@@ -520,10 +520,10 @@ public class ReinforcePopup : PopupBase
 		mSelectUO = null;
 
 		// Each scroll row adds 5 items beyond the first 30. For example, 43 items gives 2 +
-		// ceil(13 / 5) = 5. With 30 or fewer items the previous value is kept, not reset to 2.
+		// ceil(13 / 5) = 5. With 30 or fewer items it is 2.
+		sItemInventoryValue = 2;
 		if (vInventoryItemList.Count > 30)
 		{
-			sItemInventoryValue = 2;
 			sItemInventoryValue += Mathf.CeilToInt(((float)vInventoryItemList.Count - 30) / 5f);
 		}
 

@@ -327,10 +327,10 @@ public class TranscendPopup : PopupBase
 		SelectIndex = -1;
 		mSelectUO = null;
 		// Each extra 5 items past 30 adds one scroll row to sItemInventoryValue. Example: 37 items
-		// gives 2 + ceil(7/5) = 4. At 30 items or fewer the previous value is kept.
+		// gives 2 + ceil(7/5) = 4. At 30 items or fewer it is 2.
+		sItemInventoryValue = 2;
 		if (vInventoryItemList.Count > 30)
 		{
-			sItemInventoryValue = 2;
 			sItemInventoryValue += Mathf.CeilToInt(((float)vInventoryItemList.Count - 30f) / 5f);
 		}
 		InventoryCellIndex = 2;

@@ -37,8 +37,14 @@ public class ForgeTests
             int cost = Common.WeaponReinforceCost[2, 0];
             game.DM.sGold.Value = cost + 1;
 
+            // Reopened with a short list after a long one, scrolling down recycles no row.
+            int[] extra = Enumerable.Range(0, 35).Select(i => game.DM.BuyItemSelect(0)).ToArray();
             ReinforcePopup popup = OpenReinforce(game, weapon);
             Assert.NotNull(popup);
+            foreach (int i in extra)
+                game.DM.GetInventoryItem(i).stat.mLock = true;
+            popup.Setting(weapon);
+            Assert.False(game.ScrollRecyclesFirstRow(popup.InventoryTrans, popup.vInventoryCell));
             popup.SelectItem(Material(popup, material));
             popup.ClickReinforce();
             Assert.Equal(1, game.DM.sGold.Value);
@@ -220,6 +226,15 @@ public class ForgeTests
             item.Setting(weapon);
             item.ClickTranscend();
             TranscendPopup popup = PopupManager.instance.GetPopup<TranscendPopup>(PopupType.TranscendPopup);
+            // Reopened with a short list after a long one, scrolling down recycles no row.
+            int[] extra = Enumerable.Range(0, 35).Select(i => game.DM.BuyItemSelect(45)).ToArray();
+            foreach (int i in extra)
+                game.DM.GetInventoryItem(i).stat.sReinforcement.Value = mat.stat.sMaxReinforcement.Value;
+            popup.Setting(weapon);
+            foreach (int i in extra)
+                game.DM.GetInventoryItem(i).stat.mLock = true;
+            popup.Setting(weapon);
+            Assert.False(game.ScrollRecyclesFirstRow(popup.InventoryTrans, popup.vInventoryCell));
             popup.SelectItem(popup.vInventoryCell.SelectMany(c => c.EquipmentObjects).First(o => o.mObjectIndex == material));
             long cost = popup.mNeedGold;
             Assert.True(cost > 0);

@@ -58,6 +58,17 @@ public sealed class Game : IDisposable
             GameHost.Step();
     }
 
+    /// <summary>
+    /// Scrolls an item list far down for a frame; true when its first row cell was recycled.
+    /// </summary>
+    public bool ScrollRecyclesFirstRow(Transform list, UniversalInvenCell[] cells)
+    {
+        Vector3 top = cells[0].CellTrans.localPosition;
+        list.localPosition = new Vector3(0f, 10000f, 0f);
+        Run(0.1f);
+        return cells[0].CellTrans.localPosition != top;
+    }
+
     public bool RunUntil(Func<bool> condition, float maxSeconds)
     {
         for (float t = 0; t < maxSeconds; t += 1f / 30f)

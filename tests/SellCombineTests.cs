@@ -151,7 +151,13 @@ public class SellCombineTests
             int material = NewWeapon(game, Grade.Star1, true);
             game.DM.sGold.Value = Common.CombinationCost[0] + 10;
             CombinationPopup mix = PopupManager.instance.CreatePopup<CombinationPopup>(PopupType.CombinationPopup);
+            // Reopened with a short list after a long one, scrolling down recycles no row.
+            int[] extra = Enumerable.Range(0, 35).Select(i => NewWeapon(game, Grade.Star1, true)).ToArray();
             mix.Setting(basic);
+            foreach (int i in extra)
+                game.DM.GetInventoryItem(i).stat.mLock = true;
+            mix.Setting(basic);
+            Assert.False(game.ScrollRecyclesFirstRow(mix.InventoryTrans, mix.vInventoryCell));
             InventoryObject cell = mix.vInventoryCell.SelectMany(c => c.EquipmentObjects).First(o => o.mObjectIndex == material);
             mix.SelectItem(cell.gameObject);
             int made = game.DM.mUniqueItemIndex;
